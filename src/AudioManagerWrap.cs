@@ -1,0 +1,578 @@
+using System;
+using LuaInterface;
+
+/// <summary>
+/// Lua binding for AudioManager. Every callback returns how many values it pushed onto the Lua
+/// stack, and any managed exception goes through toluaL_exception so it surfaces as a Lua error
+/// instead of crossing the native boundary.
+/// </summary>
+public class AudioManagerWrap
+{
+	public static void Register(LuaState L)
+	{
+		// AudioManager is registered with MonoBehaviour as its base, so members of that base class
+		// registered elsewhere stay reachable from Lua on the same object.
+		L.BeginClass(typeof(AudioManager), typeof(UnityEngine.MonoBehaviour), null);
+		L.RegFunction("Setup", new LuaCSFunction(AudioManagerWrap.Setup));
+		L.RegFunction("SetLinster", new LuaCSFunction(AudioManagerWrap.SetLinster));
+		L.RegFunction("Play3DSound", new LuaCSFunction(AudioManagerWrap.Play3DSound));
+		L.RegFunction("is3DSoundPlaying", new LuaCSFunction(AudioManagerWrap.is3DSoundPlaying));
+		L.RegFunction("Stop3DSound", new LuaCSFunction(AudioManagerWrap.Stop3DSound));
+		L.RegFunction("PlayBGM", new LuaCSFunction(AudioManagerWrap.PlayBGM));
+		L.RegFunction("StopBGM", new LuaCSFunction(AudioManagerWrap.StopBGM));
+		L.RegFunction("PlayAmb", new LuaCSFunction(AudioManagerWrap.PlayAmb));
+		L.RegFunction("StopAmb", new LuaCSFunction(AudioManagerWrap.StopAmb));
+		L.RegFunction("PlayUISound", new LuaCSFunction(AudioManagerWrap.PlayUISound));
+		L.RegFunction("StopUISound", new LuaCSFunction(AudioManagerWrap.StopUISound));
+		L.RegFunction("Release", new LuaCSFunction(AudioManagerWrap.Release));
+		// Lua's __eq goes through UnityEngine.Object equality, so a destroyed component compares
+		// equal to nil-backed objects the way Unity defines it.
+		L.RegFunction("__eq", new LuaCSFunction(AudioManagerWrap.op_Equality));
+		L.RegFunction("__tostring", new LuaCSFunction(ToLua.op_ToString));
+		// A null setter makes the field read-only from Lua; maxVolume, isMuteBGM and
+		// isMuteSoundEffect are the only writable ones.
+		L.RegVar("maxVolume", new LuaCSFunction(AudioManagerWrap.get_maxVolume), new LuaCSFunction(AudioManagerWrap.set_maxVolume));
+		// Instance is read as a static, so Lua reads it with a dot and no self argument.
+		L.RegVar("Instance", new LuaCSFunction(AudioManagerWrap.get_Instance), null);
+		L.RegVar("isMuteBGM", new LuaCSFunction(AudioManagerWrap.get_isMuteBGM), new LuaCSFunction(AudioManagerWrap.set_isMuteBGM));
+		L.RegVar("BGMName", new LuaCSFunction(AudioManagerWrap.get_BGMName), null);
+		L.RegVar("AMBName", new LuaCSFunction(AudioManagerWrap.get_AMBName), null);
+		L.RegVar("isMuteSoundEffect", new LuaCSFunction(AudioManagerWrap.get_isMuteSoundEffect), new LuaCSFunction(AudioManagerWrap.set_isMuteSoundEffect));
+		L.EndClass();
+	}
+
+	/// <summary>
+	/// Methods called with a colon from Lua get the AudioManager as argument 1, so argument counts
+	/// include it.
+	/// </summary>
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int Setup(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			audioManager.Setup();
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// The listener must be a GameObject; CheckObject raises a Lua error for any other type.
+	/// </summary>
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int SetLinster(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 2);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			UnityEngine.GameObject l = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
+			audioManager.SetLinster(l);
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Overloads are picked only by argument count: 3 gives name and position, 4 adds a volume
+	/// scale, 5 a parent Transform, 6 a lifetime. Types are not used to choose, so skipping a
+	/// middle argument is not possible.
+	/// </summary>
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int Play3DSound(IntPtr L)
+	{
+		int result;
+		try
+		{
+			int num = LuaDLL.lua_gettop(L);
+			if (num == 3)
+			{
+				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name = ToLua.CheckString(L, 2);
+				// ToVector3 does not check its argument the way the Check* calls do, so a
+				// non-vector here is not reported by this line.
+				UnityEngine.Vector3 worldPos = ToLua.ToVector3(L, 3);
+				int n = audioManager.Play3DSound(name, worldPos);
+				// The returned integer is the handle that is3DSoundPlaying and Stop3DSound take.
+				LuaDLL.lua_pushinteger(L, n);
+				result = 1;
+			}
+			else if (num == 4)
+			{
+				AudioManager audioManager2 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name2 = ToLua.CheckString(L, 2);
+				UnityEngine.Vector3 worldPos2 = ToLua.ToVector3(L, 3);
+				float volumscale = (float)LuaDLL.luaL_checknumber(L, 4);
+				int n2 = audioManager2.Play3DSound(name2, worldPos2, volumscale);
+				LuaDLL.lua_pushinteger(L, n2);
+				result = 1;
+			}
+			else if (num == 5)
+			{
+				AudioManager audioManager3 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name3 = ToLua.CheckString(L, 2);
+				UnityEngine.Vector3 worldPos3 = ToLua.ToVector3(L, 3);
+				float volumscale2 = (float)LuaDLL.luaL_checknumber(L, 4);
+				UnityEngine.Transform parent = (UnityEngine.Transform)ToLua.CheckObject<UnityEngine.Transform>(L, 5);
+				int n3 = audioManager3.Play3DSound(name3, worldPos3, volumscale2, parent);
+				LuaDLL.lua_pushinteger(L, n3);
+				result = 1;
+			}
+			else
+			{
+				// Any count outside 3 to 6 raises a Lua error naming the method.
+				if (num != 6)
+				{
+					result = LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.Play3DSound");
+					return result;
+				}
+				AudioManager audioManager4 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name4 = ToLua.CheckString(L, 2);
+				UnityEngine.Vector3 worldPos4 = ToLua.ToVector3(L, 3);
+				float volumscale3 = (float)LuaDLL.luaL_checknumber(L, 4);
+				UnityEngine.Transform parent2 = (UnityEngine.Transform)ToLua.CheckObject<UnityEngine.Transform>(L, 5);
+				float lifetime = (float)LuaDLL.luaL_checknumber(L, 6);
+				int n4 = audioManager4.Play3DSound(name4, worldPos4, volumscale3, parent2, lifetime);
+				LuaDLL.lua_pushinteger(L, n4);
+				result = 1;
+			}
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int is3DSoundPlaying(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 2);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			// A Lua number is truncated toward zero, so 2.9 becomes handle 2.
+			int n = (int)LuaDLL.luaL_checknumber(L, 2);
+			bool b = audioManager.is3DSoundPlaying(n);
+			LuaDLL.lua_pushboolean(L, b);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int Stop3DSound(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 2);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			int n = (int)LuaDLL.luaL_checknumber(L, 2);
+			audioManager.Stop3DSound(n);
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Two arguments play at the default volume; three add a volume scale.
+	/// </summary>
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int PlayBGM(IntPtr L)
+	{
+		int result;
+		try
+		{
+			int num = LuaDLL.lua_gettop(L);
+			if (num == 2)
+			{
+				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name = ToLua.CheckString(L, 2);
+				audioManager.PlayBGM(name);
+				result = 0;
+			}
+			else if (num == 3)
+			{
+				AudioManager audioManager2 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name2 = ToLua.CheckString(L, 2);
+				float volumscale = (float)LuaDLL.luaL_checknumber(L, 3);
+				audioManager2.PlayBGM(name2, volumscale);
+				result = 0;
+			}
+			else
+			{
+				result = LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.PlayBGM");
+			}
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int StopBGM(IntPtr L)
+	{
+		int result;
+		try
+		{
+			// The boolean is required; omitting it is an argument-count error, not a default.
+			ToLua.CheckArgsCount(L, 2);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			bool resetBGM = LuaDLL.luaL_checkboolean(L, 2);
+			audioManager.StopBGM(resetBGM);
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int PlayAmb(IntPtr L)
+	{
+		int result;
+		try
+		{
+			// Same count-based overload choice as PlayBGM.
+			int num = LuaDLL.lua_gettop(L);
+			if (num == 2)
+			{
+				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name = ToLua.CheckString(L, 2);
+				audioManager.PlayAmb(name);
+				result = 0;
+			}
+			else if (num == 3)
+			{
+				AudioManager audioManager2 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name2 = ToLua.CheckString(L, 2);
+				float volumscale = (float)LuaDLL.luaL_checknumber(L, 3);
+				audioManager2.PlayAmb(name2, volumscale);
+				result = 0;
+			}
+			else
+			{
+				result = LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.PlayAmb");
+			}
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int StopAmb(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			audioManager.StopAmb();
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int PlayUISound(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 2);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			string name = ToLua.CheckString(L, 2);
+			audioManager.PlayUISound(name);
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int StopUISound(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			audioManager.StopUISound();
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int Release(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+			audioManager.Release();
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Both operands are read with ToObject without a type check, so the casts throw for values
+	/// that are not UnityEngine.Object, and that surfaces as a Lua error.
+	/// </summary>
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int op_Equality(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ToLua.CheckArgsCount(L, 2);
+			UnityEngine.Object x = (UnityEngine.Object)ToLua.ToObject(L, 1);
+			UnityEngine.Object y = (UnityEngine.Object)ToLua.ToObject(L, 2);
+			bool b = x == y;
+			LuaDLL.lua_pushboolean(L, b);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Property getters read self with ToObject; a nil self makes the cast yield null, and the
+	/// resulting exception is reported with the "attempt to index ... on a nil value" text.
+	/// </summary>
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_maxVolume(IntPtr L)
+	{
+		int result;
+		object obj = null;
+		try
+		{
+			obj = ToLua.ToObject(L, 1);
+			AudioManager audioManager = (AudioManager)obj;
+			float maxVolume = audioManager.maxVolume;
+			LuaDLL.lua_pushnumber(L, (double)maxVolume);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index maxVolume on a nil value");
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_Instance(IntPtr L)
+	{
+		int result;
+		try
+		{
+			// The cast selects the UnityEngine.Object overload of Push, so a destroyed instance
+			// reaches Lua as Unity defines null.
+			ToLua.Push(L, (UnityEngine.Object)AudioManager.Instance);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_isMuteBGM(IntPtr L)
+	{
+		int result;
+		object obj = null;
+		try
+		{
+			obj = ToLua.ToObject(L, 1);
+			AudioManager audioManager = (AudioManager)obj;
+			bool isMuteBGM = audioManager.isMuteBGM;
+			LuaDLL.lua_pushboolean(L, isMuteBGM);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteBGM on a nil value");
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_BGMName(IntPtr L)
+	{
+		int result;
+		object obj = null;
+		try
+		{
+			obj = ToLua.ToObject(L, 1);
+			AudioManager audioManager = (AudioManager)obj;
+			string bGMName = audioManager.BGMName;
+			// The name string goes to Lua unchanged; what a null value becomes depends on
+			// lua_pushstring.
+			LuaDLL.lua_pushstring(L, bGMName);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index BGMName on a nil value");
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_AMBName(IntPtr L)
+	{
+		int result;
+		object obj = null;
+		try
+		{
+			obj = ToLua.ToObject(L, 1);
+			AudioManager audioManager = (AudioManager)obj;
+			string aMBName = audioManager.AMBName;
+			LuaDLL.lua_pushstring(L, aMBName);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index AMBName on a nil value");
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_isMuteSoundEffect(IntPtr L)
+	{
+		int result;
+		object obj = null;
+		try
+		{
+			obj = ToLua.ToObject(L, 1);
+			AudioManager audioManager = (AudioManager)obj;
+			bool isMuteSoundEffect = audioManager.isMuteSoundEffect;
+			LuaDLL.lua_pushboolean(L, isMuteSoundEffect);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteSoundEffect on a nil value");
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Setters take self at index 1 and the new value at index 2, as tolua passes them for
+	/// assignment.
+	/// </summary>
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int set_maxVolume(IntPtr L)
+	{
+		int result;
+		object obj = null;
+		try
+		{
+			obj = ToLua.ToObject(L, 1);
+			AudioManager audioManager = (AudioManager)obj;
+			// luaL_checknumber rejects non-numbers; the double is narrowed to float, so precision
+			// beyond float is lost.
+			float maxVolume = (float)LuaDLL.luaL_checknumber(L, 2);
+			audioManager.maxVolume = maxVolume;
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index maxVolume on a nil value");
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int set_isMuteBGM(IntPtr L)
+	{
+		int result;
+		object obj = null;
+		try
+		{
+			obj = ToLua.ToObject(L, 1);
+			AudioManager audioManager = (AudioManager)obj;
+			// luaL_checkboolean requires a real boolean here.
+			bool isMuteBGM = LuaDLL.luaL_checkboolean(L, 2);
+			audioManager.isMuteBGM = isMuteBGM;
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteBGM on a nil value");
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int set_isMuteSoundEffect(IntPtr L)
+	{
+		int result;
+		object obj = null;
+		try
+		{
+			obj = ToLua.ToObject(L, 1);
+			AudioManager audioManager = (AudioManager)obj;
+			bool isMuteSoundEffect = LuaDLL.luaL_checkboolean(L, 2);
+			audioManager.isMuteSoundEffect = isMuteSoundEffect;
+			result = 0;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteSoundEffect on a nil value");
+		}
+		return result;
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+public class CCommandLine
+{
+    public  void Init()
+    {
+    }
+
+    void ParseCommandLine()
+    {
+        string[] args = System.Environment.GetCommandLineArgs();
+    }
+}

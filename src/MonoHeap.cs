@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+public class MonoHeap
+{
+
+    public static void PrintMonoHeapInfo(String ExtraInfo, bool CheckBreak, long breakPointValue)
+    {
+    }
+
+}
