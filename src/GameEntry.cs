@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's entry script: the first scene's driver, which Unity wakes and ticks each frame.
+/// </summary>
+public class GameEntry : MonoBehaviour
+{
+    public static GameEntry Instance;
+
+    public CRuntime Runtime = new CRuntime();
+
+    void Awake()
+    {
+        Instance = this;
+        Runtime.OnLaunch();
+    }
+
+    void Update()
+    {
+        Runtime.OnTickBegin(Time.deltaTime);
+    }
+
+    void LateUpdate()
+    {
+        Runtime.OnTickEnd(Time.deltaTime);
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        Runtime.OnApplicationPause(pause);
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for UnityEngine.Application: the data folder is a setting (the host's argument).
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        public static string dataPath { get; set; } = "data";
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        internal static void Report(string text, LogType type)
+        {
+            if (logMessageReceived != null)
+                logMessageReceived(text, "", type);
+        }
+
+        public static void Quit()
+        {
+            PlayerLoop.quitRequested = true;
+        }
+    }
+}
