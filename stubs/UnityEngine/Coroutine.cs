@@ -127,7 +127,6 @@ namespace UnityEngine
             if (yielded is WaitForEndOfFrame)
             {
                 m_endOfFrame = true;
-                m_waiting = PlayerLoop.NextFrame();
                 return true;
             }
             Coroutine co = yielded as Coroutine;
