@@ -13,11 +13,13 @@ public class GameEntry : MonoBehaviour
     {
         Instance = this;
         Runtime.OnLaunch();
+        gameObject.AddComponent<LuaClient>();
     }
 
     void Update()
     {
         Runtime.OnTickBegin(Time.deltaTime);
+        BuildingUpdateMgr.instance.Update();
     }
 
     void LateUpdate()

@@ -1,0 +1,3 @@
+-- The entry script LuaClient runs; the game's own scripts are not in this repository.
+function Main()
+end

@@ -1,0 +1,16 @@
+using LuaInterface;
+
+/// <summary>
+/// The project's binding registry: registers every wrap with the Lua state.
+/// </summary>
+public static class LuaBinder
+{
+    public static void Bind(LuaState L)
+    {
+        L.BeginModule(null);
+        BuildingUpdateMgrWrap.Register(L);
+        CharEquipWrap.Register(L);
+        CharPartWrap.Register(L);
+        L.EndModule();
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for tolua#'s EventOp: the change an EventObject carries.
+namespace LuaInterface
+{
+    public enum EventOp
+    {
+        None,
+        Add,
+        Sub,
+    }
+}
