@@ -1,0 +1,11 @@
+/// <summary>
+/// One PlayGfx event of an AnimSet: the raw parameter string, its time and the parsed parameters
+/// (null when the string failed to parse).
+/// </summary>
+[System.Serializable]
+public class GfxData
+{
+    public string data;
+    public float time;
+    public OutLivedGFXParam param;
+}
