@@ -170,7 +170,7 @@ public static class AnimDeserializea
                 }
                 else
                 {
-                    Debug.Log("Failed to read gfx Time");
+                    Debug.Log("Failed to read gfx end");
                     return false;
                 }
                 break;

@@ -84,6 +84,7 @@ public class GameEventManager
             if (!funcFond)
                eventList.Add(new eventData(func,handle));
 
+            retbool = !funcFond;
             return retbool;
         }
 
@@ -189,7 +190,7 @@ public class GameEventManager
                     errStr += objs.Length.ToString();
                     foreach(object o in objs)
                     {
-                        errStr += " " + o.ToString();
+                        errStr += " " + o;
                     }
                     Debug.LogError(errStr);
                     Debug.Log(e);

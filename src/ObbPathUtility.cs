@@ -136,6 +136,7 @@ public class ObbPathUtility
 			if( !isShowMsgBox && ObbCheckFailedMsg != null )
 			{
 				ObbCheckFailedMsg.SetActive( true );
+				isShowMsgBox = true;
 
 				Debug.Log( "Obb File Has Error,Show Quit MsgBox" );
 			}
