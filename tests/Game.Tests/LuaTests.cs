@@ -95,4 +95,87 @@ function Add(go) BuildingUpdateMgr.instance:AddBuilding(go) end
         BuildingUpdateMgr.instance.ClearAllBuildings();
         PlayerLoop.Quit();
     }
+
+    [Fact]
+    public void WrongArgumentsReachLuaAsCatchableErrors()
+    {
+        LuaState lua = Start(@"
+Errors = {}
+function Main()
+    local m = BuildingUpdateMgr.New()
+    local function try(f) local ok, err = pcall(f) Errors[#Errors + 1] = ok and 'ok' or err end
+    try(function() m:SetRole(m) end)
+    try(function() m:SetCloseToRoleRadius('far') end)
+    try(function() m:SetCloseToRoleRadius() end)
+    try(function() BuildingUpdateMgr.New(1) end)
+    try(function() m.onCloseToRole = print end)
+    try(function() m.onCloseToRole = m.onCloseToRole + m end)
+    try(function() BuildingUpdateMgr.OnCloseToRoleDelegate(1) end)
+    try(function() m.radius = 1 end)
+    try(function() m:SetCloseToRoleRadius(1) m:SetRole(nil) end)
+end
+function Fail() error('lua side') end");
+        LuaTable errors = lua.GetTable("Errors");
+        Assert.Matches("Main.lua:\\d+: bad argument #2 \\(GameObject expected, got BuildingUpdateMgr\\)$", (string)errors[1]);
+        Assert.EndsWith("bad argument #2 (number expected, got string)", (string)errors[2]);
+        Assert.EndsWith("no overload for method takes '1' arguments", (string)errors[3]);
+        Assert.EndsWith("invalid arguments to ctor method: BuildingUpdateMgr.New", (string)errors[4]);
+        Assert.Contains("can only appear on the left hand side of += or -=", (string)errors[5]);
+        Assert.EndsWith("(OnCloseToRoleDelegate expected, got BuildingUpdateMgr)", (string)errors[6]);
+        Assert.EndsWith("bad argument #1 (function expected, got number)", (string)errors[7]);
+        Assert.EndsWith("field or property 'radius' does not exist", (string)errors[8]);
+        Assert.Equal("ok", errors[9]);
+        // A Lua error in a function C# calls comes back as an exception.
+        LuaException e = Assert.Throws<LuaException>(() => LuaFramework.Util.CallLuaMethod("", "Fail"));
+        Assert.Contains("lua side", e.Message);
+        PlayerLoop.Quit();
+    }
+
+    [Fact]
+    public void CharEnumsFromLua()
+    {
+        LuaState lua = Start(@"
+R = {}
+function Main()
+    R[1] = tostring(CharEquip.e_Hair) .. tostring(CharEquip.e_Feet) .. tostring(CharPart.e_pelvis)
+    R[2] = CharEquip.IntToEnum(2) == CharEquip.e_Leg and CharPart.IntToEnum(7) == CharPart.count
+    R[3] = CharEquip.IntToEnum(4) == CharEquip.count and CharEquip.e_Hair ~= CharEquip.e_Torso
+    R[4] = pcall(function() CharEquip.e_Hair = CharEquip.e_Leg end)
+end");
+        LuaTable r = lua.GetTable("R");
+        Assert.Equal("e_Haire_Feete_pelvis", r[1]);
+        Assert.Equal(true, r[2]);
+        Assert.Equal(true, r[3]);
+        Assert.Equal(false, r[4]);
+        PlayerLoop.Quit();
+    }
+
+    [Fact]
+    public void LuaFunctionsCachedByName()
+    {
+        LuaState lua = Start(@"
+Calls = {n = 0}
+Panel = {}
+function Main() end
+function Hit(k) Calls.n = Calls.n + (k or 1) end
+function Panel.Click() Calls.n = Calls.n + 100 end
+function Define() function Later() end end");
+        LuaFunction hit = LuaCallBackHolder.GetFunction("Hit");
+        Assert.Same(hit, LuaCallBackHolder.GetFunction("Hit"));
+        hit.Call();
+        LuaFramework.Util.CallLuaMethod("", "Hit", 10);
+        LuaFramework.Util.CallLuaMethod("Panel", "Click");
+        Assert.Equal(111.0, lua.GetTable("Calls")["n"]);
+
+        // A missing name is not cached: once Lua defines it, the next lookup finds it.
+        Assert.Null(LuaCallBackHolder.GetFunction("Later"));
+        LuaCallBackHolder.GetFunction("Define").Call();
+        Assert.NotNull(LuaCallBackHolder.GetFunction("Later"));
+
+        LuaCallBackHolder.Release();
+        Assert.Throws<LuaException>(() => hit.Call());
+        Assert.NotSame(hit, LuaCallBackHolder.GetFunction("Hit"));
+        PlayerLoop.Quit();
+        Assert.Empty(LuaCallBackHolder.m_functionDic);
+    }
 }
