@@ -18,6 +18,7 @@ public class GameEntry : MonoBehaviour
     void Update()
     {
         Runtime.OnTickBegin(Time.deltaTime);
+        FenreVio.DelayTaskManager.instance.OnUpdate();
     }
 
     void LateUpdate()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debugger;
 using System;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;

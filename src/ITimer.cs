@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a timed event.
+/// </summary>
+public interface ITimer
+{
+}
