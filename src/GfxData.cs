@@ -1,6 +1,8 @@
 /// <summary>
-/// An effect of an anim set: its parameter string, parsed param and start time.
+/// One PlayGfx event of an AnimSet: the raw parameter string, its time and the parsed parameters
+/// (null when the string failed to parse).
 /// </summary>
+[System.Serializable]
 public class GfxData
 {
     public string data;

@@ -1,6 +1,8 @@
 /// <summary>
-/// A sound of an anim set: its parameter string, parsed param and start time.
+/// One PlaySound event of an AnimSet: the raw parameter string, its time and the parsed parameters
+/// (null when the string failed to parse).
 /// </summary>
+[System.Serializable]
 public class SfxData
 {
     public string data;
