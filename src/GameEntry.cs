@@ -20,6 +20,7 @@ public class GameEntry : MonoBehaviour
     {
         Runtime.OnTickBegin(Time.deltaTime);
         BuildingUpdateMgr.instance.Update();
+        FenreVio.DelayTaskManager.instance.OnUpdate();
     }
 
     void LateUpdate()
