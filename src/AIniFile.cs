@@ -297,10 +297,9 @@ public class AIniFile
 	}
 
 	/// <summary>
-	/// Reads four ints in the order left, top, right, bottom. ARectI is a struct passed by value,
-	/// so SetRect changes only the local copy.
+	/// Reads four ints in the order left, top, right, bottom.
 	/// </summary>
-	public Boolean GetValueAsIntRect(Byte[] szSect, Byte[] szKey, ARectI pRect)
+	public Boolean GetValueAsIntRect(Byte[] szSect, Byte[] szKey, ref ARectI pRect)
 	{
 		var buffer = new Int32[4];
 		if (!GetValueAsIntArray(szSect, szKey, 4, buffer)) return false;

@@ -13,6 +13,9 @@ public class GameEntry : MonoBehaviour
     {
         Instance = this;
         Runtime.OnLaunch();
+        AFileWrapper.exp_af_Initialize();
+        AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
+        ANativeRuntime.Init();
     }
 
     void Update()
