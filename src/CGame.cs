@@ -4,4 +4,6 @@
 public class CGame
 {
     public static readonly CGame Instance = new CGame();
+
+    public AssetBundleSystem.AssetBundleLoader abLoader = new AssetBundleSystem.AssetBundleLoader();
 }
