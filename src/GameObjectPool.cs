@@ -236,6 +236,7 @@ public class GameObjectPool
 
         Object.Destroy(rootNode);
         rootNode = null;
+        curCacheCount = 0;
 	}
 
     /// <summary> 清除预加载池和缓存池的所有数据 </summary>
@@ -246,6 +247,7 @@ public class GameObjectPool
         m_pool.Clear();
         Object.Destroy(rootNode);
         rootNode = null;
+        curCacheCount = 0;
     }
     
     /// <summary>

@@ -86,6 +86,7 @@ namespace FenreVio
             enumer.Dispose();
 
             m_cacheData.Clear();
+            curCacheCount = 0;
         }
     }
 }
