@@ -48,6 +48,7 @@ namespace UnityEngine
             return new ResourceRequest(path, type);
         }
 
+        // Later loads read their assets afresh; the operation itself has nothing left to do.
         public static AsyncOperation UnloadUnusedAssets()
         {
             s_loaded.Clear();
