@@ -21,6 +21,7 @@ public class ResourcesTests : IDisposable
         Directory.CreateDirectory(m_data);
         Application.dataPath = m_data;
         Application.logMessageReceived += OnLog;
+        Write("Lua/Main.lua", "function Main() end");
     }
 
     public void Dispose()
