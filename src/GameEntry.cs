@@ -16,6 +16,7 @@ public class GameEntry : MonoBehaviour
         AFileWrapper.exp_af_Initialize();
         AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
         ANativeRuntime.Init();
+        DataPoolMgr.Instance.Init();
         gameObject.AddComponent<LuaClient>();
     }
 

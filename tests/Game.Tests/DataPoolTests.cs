@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using LuaInterface;
 using UnityEngine;
 using Xunit;
 
@@ -11,11 +12,12 @@ public class DataPoolTests : IDisposable
     readonly string dir = Path.Combine(Path.GetTempPath(), "dptests_" + Guid.NewGuid().ToString("N"));
     readonly List<string> logs = new List<string>();
 
+    // The data folder is dir/data, so the loose pools ("/../DataPool/...") land in dir/DataPool.
     public DataPoolTests()
     {
-        Directory.CreateDirectory(dir);
-        Application.dataPath = dir;
-        AFileWrapper.exp_af_SetBaseDir(dir);
+        Directory.CreateDirectory(Path.Combine(dir, "data"));
+        Application.dataPath = Path.Combine(dir, "data");
+        AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
         Application.logMessageReceived += OnLog;
     }
 
@@ -26,6 +28,8 @@ public class DataPoolTests : IDisposable
 
     public void Dispose()
     {
+        DataPoolMgr.Instance.isReadDPC = false;
+        DataPoolMgr.Instance.Release();
         Application.logMessageReceived -= OnLog;
         PlayerLoop.Quit();
         Directory.Delete(dir, true);
@@ -37,7 +41,7 @@ public class DataPoolTests : IDisposable
     [Fact]
     public void PoolQueriesIteratesAndFindsByKey()
     {
-        FileTests.Write(Path.Combine(dir, "DataPool", "test.dpc"), Pool);
+        FileTests.Write(Path.Combine(dir, "data", "DataPool", "test.dpc"), Pool);
         var dp = new DataPool();
         Assert.True(dp.LoadFromPackage("DataPool\\test.dpc", DataPool.DataPoolLoad.ReadOnly));
 
@@ -92,19 +96,12 @@ public class DataPoolTests : IDisposable
     [Fact]
     public void PoolLoadsLooseFilesAndRefusesBadOnes()
     {
-        FileTests.Write(Path.Combine(dir, "..", Path.GetFileName(dir) + "_dp", "a.dpc"), Pool);
-        FileTests.Write(Path.Combine(dir, "bad.dpc"), "{\"a\":");
-        FileTests.Write(Path.Combine(dir, "list.dpc"), "[1,2]");
+        FileTests.Write(Path.Combine(dir, "DataPool", "a.dpc"), Pool);
+        FileTests.Write(Path.Combine(dir, "data", "bad.dpc"), "{\"a\":");
+        FileTests.Write(Path.Combine(dir, "data", "list.dpc"), "[1,2]");
         var dp = new DataPool();
-        try
-        {
-            Assert.True(dp.Load("/../" + Path.GetFileName(dir) + "_dp/a.dpc", DataPool.DataPoolLoad.ReadOnly));
-            Assert.Equal("sword", dp.Query("items[0].name").ToString());
-        }
-        finally
-        {
-            Directory.Delete(dir + "_dp", true);
-        }
+        Assert.True(dp.Load("/../DataPool/a.dpc", DataPool.DataPoolLoad.ReadOnly));
+        Assert.Equal("sword", dp.Query("items[0].name").ToString());
         Assert.False(dp.Load("bad.dpc", DataPool.DataPoolLoad.ReadOnly));
         Assert.False(dp.Load("list.dpc", DataPool.DataPoolLoad.ReadOnly));
         Assert.False(dp.Load("none.dpc", DataPool.DataPoolLoad.ReadOnly));
@@ -114,7 +111,7 @@ public class DataPoolTests : IDisposable
     [Fact]
     public void AnimEventsComeFromAnimDpc()
     {
-        FileTests.Write(Path.Combine(dir, "DataPool", "anim.dpc"),
+        FileTests.Write(Path.Combine(dir, "data", "DataPool", "anim.dpc"),
             "{\"animevent\":[{\"run\":{\"anim\":[{\"func\":\"Step\",\"param\":\"L\",\"time\":0.25},{\"func\":\"Step\",\"param\":\"R\",\"time\":0.75}]}}]}");
         Assert.True(DataAnimEvent.LoadData());
 
@@ -127,7 +124,7 @@ public class DataPoolTests : IDisposable
     public void TestDataPoolSampleRuns()
     {
         var equipment = Enumerable.Range(0, 11).Select(i => "{\"id\":" + (12600 + i) + ",\"name\":\"eq" + i + "\",\"equip_type\":" + i + "}");
-        FileTests.Write(Path.Combine(dir, "TestCompileFromFile.DTP"), "{\"equipment_essence\":[" + string.Join(",", equipment)
+        FileTests.Write(Path.Combine(dir, "data", "TestCompileFromFile.DTP"), "{\"equipment_essence\":[" + string.Join(",", equipment)
             + "],\"loot_object_essence\":[{\"id\":12701},{\"id\":12702}]}");
         new GameObject("test").AddComponent<TestDataPool>();
         PlayerLoop.RunFrame();
@@ -136,5 +133,89 @@ public class DataPoolTests : IDisposable
             "== FindByKey(equipment_essence) ==", "DWORD equip_type=10", "loot_object_essence[2]", "loot_object_essence[1].id=12702" })
             Assert.Contains(line, logs);
         Assert.Equal(2, logs.Count(l => l == "IsValid(=false):False"));
+    }
+
+    // Starts the game on the test's data folder with a Main.lua that stands in for the game's data-pool scripts.
+    LuaState Start()
+    {
+        FileTests.Write(Path.Combine(dir, "data", "Lua", "Main.lua"), "Reloaded = {}\nfunction Main() end\n"
+            + "function API_ReloadDatapoolFinished(tab) Reloaded[#Reloaded + 1] = tab end\n"
+            + "DataPoolManager = { GetData = function(store, tbl, id, key) return 'lua ' .. tbl .. id .. key end }\n");
+        DataPoolMgr.Instance.Release();
+        new GameObject("GameEntry").AddComponent<GameEntry>();
+        return LuaClient.Instance.Lua;
+    }
+
+    [Fact]
+    public void StartLoadsPoolsThatAnswerLuaAndReload()
+    {
+        string pools = Path.Combine(dir, "data", "DataPool");
+        FileTests.Write(Path.Combine(pools, "elementdata.dpc"), Pool);
+        FileTests.Write(Path.Combine(pools, "version.dpc"), "{\"v\":1}");
+        FileTests.Write(Path.Combine(pools, "gameui_eng.dpc"), "{\"ui\":{\"title\":\"T\"}}");
+        LuaState lua = Start();
+        var E = DataPoolMgr.EDataPoolStore.Element;
+
+        Assert.Equal("", DataPoolMgr.GetDataStr(E, "item", 5, "name"));
+        DataPoolMgr.EnableLuaTbls(false);
+        DataPoolMgr.SetKeyOfArray(E, "item", "items", "id");
+        DataPoolMgr.SetKeyOfArray(DataPoolMgr.EDataPoolStore.Server, "item", "items", "id");
+        Assert.Contains("There is no datapool to setKeyofArray", logs);
+        Assert.Equal("sword", DataPoolMgr.GetDataStr(E, "item", 5, "name"));
+        Assert.Equal("", DataPoolMgr.GetDataStr(E, "item", 99, "name"));
+        Assert.Null(DataPoolMgr.FindByKey(DataPoolMgr.EDataPoolStore.GameUI, "item", 5));
+        Assert.Equal("T", DataPoolMgr.GetQueryTable(DataPoolMgr.EDataPoolStore.GameUI, "ui")["title"]);
+
+        LuaTable cfg = DataPoolMgr.GetQueryTable(E, "cfg");
+        Assert.Equal(3.0, cfg["ver"]);
+        Assert.Equal("v", ((LuaTable)cfg["sub"])["k"]);
+        LuaTable items = DataPoolMgr.GetQueryTable(E, "items");
+        var first = (LuaTable)items[1];
+        Assert.Equal(new object[] { "sword", 1.5, "b", -7.0 },
+            new[] { first["name"], first["w"], ((LuaTable)first["tags"])[2], ((LuaTable)items[2])["id"] });
+        Assert.Null(DataPoolMgr.GetQueryTable(E, "nope"));
+        Assert.Contains(" DataPoolVariable is not valid:nope", logs);
+
+        DataPoolMgr.EnableLuaTbls(true);
+        Assert.Equal("lua item5name", DataPoolMgr.GetDataStr(E, "item", 5, "name"));
+
+        FileTests.Write(Path.Combine(pools, "elementdata.dpc"), Pool.Replace("sword", "axe"));
+        DataPoolMgr.Instance.ReloadDPC("items", "elementdata");
+        DataPoolMgr.Instance.ReloadDPC("other", "unknown");
+        Assert.Equal("axe", ((LuaTable)DataPoolMgr.GetQueryTable(E, "items")[1])["name"]);
+        LuaTable reloaded = lua.GetTable("Reloaded");
+        Assert.Equal("items", reloaded[1]);
+        Assert.Null(reloaded[2]);
+    }
+
+    [Fact]
+    public void LoosePoolsTurnIntoLuaTablesWithProgress()
+    {
+        FileTests.Write(Path.Combine(dir, "DataPool", "elementdata.dpc"), Pool);
+        FileTests.Write(Path.Combine(dir, "DataPool", "Lua", "elementdata+items.lua"), "return 1");
+        FileTests.Write(Path.Combine(dir, "DataPool", "Lua", "extra.dpc"), "{}");
+        FileTests.Write(Path.Combine(dir, "data", "DataPool", "Lua", "elementdata+items.lua"), "return 2");
+        DataPoolMgr.Instance.isReadDPC = true;
+        LuaState lua = Start();
+
+        var progress = new List<string>();
+        LuaTable all = DataPoolMgr.LoadDp(lua, "elementdata", null, (name, idx, num) => progress.Add(name + idx + num));
+        Assert.Equal(3.0, ((LuaTable)all["cfg"])["ver"]);
+        LuaTable one = DataPoolMgr.LoadDp(lua, "elementdata", "cfg", (name, idx, num) => progress.Add(name + idx + num));
+        Assert.Null(one["items"]);
+        Assert.Equal(new[] { "items02", "cfg12", "cfg01" }, progress);
+        Assert.Equal("sword", ((LuaTable)((LuaTable)DataPoolMgr.LoadDp("elementdata")["items"])[1])["name"]);
+        Assert.Equal(new[] { "items", "cfg" }, DataPoolMgr.GetDpTblNames("elementdata"));
+
+        Assert.Equal("return 1", DataPoolMgr.LoadLuaTbl("elementdata", "items"));
+        Assert.Equal("", DataPoolMgr.LoadLuaTbl("elementdata", "cfg"));
+        DataPoolMgr.Instance.isReadDPC = false;
+        Assert.Equal("return 2", DataPoolMgr.LoadLuaTbl("elementdata", "items"));
+        Assert.Equal("", DataPoolMgr.LoadLuaTbl("elementdata", "cfg"));
+
+        string pools = Path.Combine(dir, "DataPool");
+        Assert.Equal(pools + "/elementdata.dpc", DataPoolMgr.GetFiles(pools, "*.dpc", true)[1]);
+        Assert.Null(DataPoolMgr.GetFiles(pools, "*.dpc", true)[2]);
+        Assert.Equal(pools + "/Lua/extra.dpc", DataPoolMgr.GetFiles(pools, "*.dpc", false)[2]);
     }
 }

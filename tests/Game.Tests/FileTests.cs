@@ -38,6 +38,7 @@ public class FileTests : IDisposable
     public void StartReadsFilesWithGbkNamesUnderTheDataFolder()
     {
         Write(Path.Combine(dir, "配置", "表.txt"), "内容");
+        Write(Path.Combine(dir, "Lua", "Main.lua"), "function Main() end");
         new GameObject("GameEntry").AddComponent<GameEntry>();
         GC.Collect();
         GC.WaitForPendingFinalizers();
