@@ -9,6 +9,9 @@ namespace UnityEngine
 
         public static string dataPath { get; set; } = "data";
 
+        // A setting: this machine is on a local network unless a test says otherwise.
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
         public static bool isPlaying
         {
             get { return true; }
