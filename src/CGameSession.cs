@@ -113,6 +113,7 @@ public class CGameSession
         System.Console.WriteLine(" password = " + (System.String.IsNullOrEmpty(Password) ? "" : "******"));
         System.Console.WriteLine(" statusd ip = " + StatusdIp);
         System.Console.WriteLine(" statusd port = " + StatusdPort);
+        NetwokManager.Instance.CallBack = CallBack;
         NetwokManager.Instance.Open(IP, Port, UserName, Password, StatusdIp, StatusdPort);
         return true;
     }

@@ -9,6 +9,12 @@ public class GameEntry : MonoBehaviour
 
     public CRuntime Runtime = new CRuntime();
 
+    // The device and the client's ids and versions that the login sends.
+    public string deviceID = System.Environment.MachineName;
+    public string clientId = "1";
+    public string programVer = "1.0.0";
+    public string resBase = "1.0.0";
+
     void Awake()
     {
         Instance = this;
@@ -17,6 +23,9 @@ public class GameEntry : MonoBehaviour
         AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
         ANativeRuntime.Init();
         gameObject.AddComponent<LuaClient>();
+        NetwokManager.Instance.Init();
+        CGame.Instance.GameSession = new CGameSession();
+        CGame.Instance.GameSession.Init();
     }
 
     void Update()
@@ -24,6 +33,8 @@ public class GameEntry : MonoBehaviour
         Runtime.OnTickBegin(Time.deltaTime);
         BuildingUpdateMgr.instance.Update();
         FenreVio.DelayTaskManager.instance.OnUpdate();
+        NetwokManager.Instance.Tick(Time.deltaTime);
+        CGame.Instance.Tick(Time.deltaTime);
     }
 
     void LateUpdate()
@@ -34,5 +45,37 @@ public class GameEntry : MonoBehaviour
     void OnApplicationPause(bool pause)
     {
         Runtime.OnApplicationPause(pause);
+    }
+
+    void OnApplicationQuit()
+    {
+        NetwokManager.Instance.Close();
+    }
+
+    // What the server tells the client is the UI's to answer: each goes to the Lua function of the
+    // same name.
+    public void ConnectServer(int code)
+    {
+        LuaFramework.Util.CallLuaMethod(string.Empty, "ConnectServer", code);
+    }
+
+    public void MaintainServer(int code, string msg)
+    {
+        LuaFramework.Util.CallLuaMethod(string.Empty, "MaintainServer", code, msg);
+    }
+
+    public void authFail()
+    {
+        LuaFramework.Util.CallLuaMethod(string.Empty, "authFail");
+    }
+
+    public void KickoutPlayer(int reason)
+    {
+        LuaFramework.Util.CallLuaMethod(string.Empty, "KickoutPlayer", reason);
+    }
+
+    public void ReloadScene()
+    {
+        LuaFramework.Util.CallLuaMethod(string.Empty, "ReloadScene");
     }
 }

@@ -12,5 +12,6 @@ public static class LuaBinder
         CharEquipWrap.Register(L);
         CharPartWrap.Register(L);
         L.EndModule();
+        SysWarp.Bind(L);
     }
 }

@@ -1,16 +1,166 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
-using System.Text;
 using System.Threading;
-using GNET;
 using GNET.Common;
 using GNET.Common.Security;
+using LuaInterface;
 using UnityEngine;
 using Xunit;
 
 public class NetworkTests
 {
+    // The Lua side of every test: settings pointing at the test's server, and handlers that log.
+    const string Script = @"
+Rec = { log = '' }
+function Note(...) Rec.log = Rec.log .. table.concat({...}, ' ') .. ';' end
+function Main() end
+NetConnectionInfo = {}
+function InitNetwork()
+    NetConnectionInfo = { ip = '127.0.0.1', port = PORT, statusdIP = '127.0.0.1', statusdPort = 0, username = 'alice', password = 'secret' }
+end
+function DeserializeAndProcessCommand(_, data) Note('recv', data) end
+function ConnectServer(code) Note('ConnectServer', code) end
+function MaintainServer(code, msg) Note('MaintainServer', code, msg) end
+function authFail() Note('authFail') end
+function KickoutPlayer(reason) Note('KickoutPlayer', reason) end
+function ReloadScene() Note('ReloadScene') end
+";
+
+    GameServer.Server server;
+
+    // Starts a server on a free loopback port and the game on a data folder whose Main.lua points at it.
+    LuaState Start(string lua = "")
+    {
+        server = new GameServer.Server(IPAddress.Loopback, 0, new Dictionary<string, string> { { "alice", "secret" } });
+        server.Start();
+        string dir = Path.Combine(Path.GetTempPath(), "nettests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
+        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), Script.Replace("PORT", server.Port.ToString()) + lua);
+        Application.dataPath = dir;
+        new GameObject("GameEntry").AddComponent<GameEntry>();
+        Assert.True(Frames(() => CGame.Instance.GameSession.IsConnected()));
+        return LuaClient.Instance.Lua;
+    }
+
+    void Stop()
+    {
+        PlayerLoop.Quit();
+        server.Stop();
+    }
+
+    static bool Frames(Func<bool> until)
+    {
+        for (int i = 0; i < 300 && !until(); i++)
+        {
+            Thread.Sleep(10);
+            PlayerLoop.RunFrame();
+        }
+        return until();
+    }
+
+    static string Log(LuaState lua)
+    {
+        return (string)lua.GetTable("Rec")["log"];
+    }
+
+    GameServer.Received Next()
+    {
+        GameServer.Received r;
+        Assert.True(server.Received.TryTake(out r, 3000));
+        return r;
+    }
+
+    [Fact]
+    public void SessionConnectsClosesAndReportsARefusedLogin()
+    {
+        LuaState lua = Start();
+        CGameSession session = CGame.Instance.GameSession;
+        Assert.Equal("alice", session.UserName);
+        session.Close();
+        Assert.False(session.IsConnected());
+
+        session.LoginServer("127.0.0.1", (ushort)server.Port, "alice", "secret", "127.0.0.1", 0);
+        Assert.True(Frames(() => session.IsConnected()));
+        CGame.Instance.Exit();
+        Assert.False(session.IsConnected());
+        Assert.True(PlayerLoop.quitRequested);
+
+        session.LoginServer("127.0.0.1", (ushort)server.Port, "alice", "wrong", "127.0.0.1", 0);
+        Assert.True(Frames(() => Log(lua) == "authFail;"));
+        Assert.False(session.IsConnected());
+        Stop();
+    }
+
+    [Fact]
+    public void GameProtocolsGoFromCSharpAndLuaWithTheirLists()
+    {
+        LuaState lua = Start(@"
+function FromLua()
+    sys.SendGameProtocol('bcd', 2)
+    sys.SendGameProtocolByArg('efg', 3, '7', '8:9')
+    Rec.ok, Rec.err = pcall(sys.SendGameProtocolByArg, 'x', 1, '1:y', '')
+end");
+        CGame.Instance.GameSession.SendGameProtocol("a", "12:34", "5");
+        GameServer.Received r = Next();
+        Assert.Equal("a", System.Text.Encoding.UTF8.GetString(r.Data));
+        Assert.Equal(new long[] { 12, 34 }, r.Targets);
+        Assert.Equal(new long[] { 5 }, r.Camps);
+        Assert.Throws<FormatException>(() => CGame.Instance.GameSession.SendGameProtocol("a", "12:", ""));
+
+        lua.GetFunction("FromLua").Call();
+        r = Next();
+        Assert.Equal("bc", System.Text.Encoding.UTF8.GetString(r.Data));
+        Assert.Empty(r.Targets);
+        Assert.Empty(r.Camps);
+        r = Next();
+        Assert.Equal("efg", System.Text.Encoding.UTF8.GetString(r.Data));
+        Assert.Equal(new long[] { 7 }, r.Targets);
+        Assert.Equal(new long[] { 8, 9 }, r.Camps);
+        Assert.Equal(false, lua.GetTable("Rec")["ok"]);
+        Assert.Contains("format", (string)lua.GetTable("Rec")["err"]);
+        Assert.False(server.Received.TryTake(out r, 100));
+        Stop();
+    }
+
+    [Fact]
+    public void ReceivedPacketsReachLuaInOrderOnTheNextFrame()
+    {
+        LuaState lua = Start();
+        int before = CGameSession.count;
+        foreach (string p in new[] { "p1", "p2", "p3" })
+            CGame.Instance.GameSession.SendGameProtocol(p, "", "");
+        // The echoes arrive on the network thread while no frame runs.
+        for (int i = 0; i < 300 && CGameSession.count < before + 3; i++)
+            Thread.Sleep(10);
+        Assert.Equal(before + 3, CGameSession.count);
+        Assert.Equal("", Log(lua));
+        PlayerLoop.RunFrame();
+        Assert.Equal("recv p1;recv p2;recv p3;", Log(lua));
+        Stop();
+    }
+
+    [Fact]
+    public void ServerNoticesReachGameEntry()
+    {
+        LuaState lua = Start();
+        string expected = "";
+        string[][] cases =
+        {
+            new[] { "outofdate", "ConnectServer 3" }, new[] { "maintain back at noon", "MaintainServer 5 back at noon" },
+            new[] { "authfail", "authFail" }, new[] { "timeout", "ConnectServer 2" }, new[] { "clear", "ConnectServer 4" },
+            new[] { "kick 7", "KickoutPlayer 7" }, new[] { "reload", "ReloadScene" },
+        };
+        foreach (string[] c in cases)
+        {
+            Assert.True(server.Notify(c[0]));
+            expected += c[1] + ";";
+            Assert.True(Frames(() => Log(lua) == expected), Log(lua));
+        }
+        Stop();
+    }
+
     [Fact]
     public void Rc4GivesTheKnownStreamAndRoundTrips()
     {
@@ -21,61 +171,5 @@ public class NetworkTests
         Security dec = (Security)enc.Clone();
         dec.SetParameter(new Octets("Key"));
         Assert.Equal("Plaintext", dec.Update(o).ToString());
-    }
-}
-
-public class RecordingClient : IGameClient
-{
-    public List<string> Log = new List<string>();
-    void Add(string s) { lock (Log) Log.Add(s); }
-    public void OnClientOutOfDate() { Add("outofdate"); }
-    public void OnServerMaintaining(Octets info) { Add("maintain " + info); }
-    public void OnAuthFailed() { Add("authfail"); }
-    public void OnSendGameProtocolTimeout() { Add("timeout"); }
-    public void OnTimeoutClear() { Add("clear"); }
-    public void OnKickout(int reason) { Add("kick " + reason); }
-    public void DoReload() { Add("reload"); }
-    public void OnRecvGameProtocol(Octets p) { Add("recv " + p); }
-    public int GetLocalTime() { return 0; }
-    public long GetLocalTimeInMicroSec() { return DateTime.UtcNow.Ticks / 10; }
-    public string GetDeviceID() { return "dev"; }
-    public int RandomInt() { return 4; }
-    public Octets GetClientId() { return new Octets("1"); }
-    public Octets GetExeVer() { return new Octets("1.0"); }
-    public Octets GetResVer() { return new Octets("1.0"); }
-}
-
-public class SmokeTests
-{
-    static bool Wait(Func<bool> f) { for (int i = 0; i < 200 && !f(); i++) { Thread.Sleep(10); Connection.GetInstance().Tick(0.1f); } return f(); }
-
-    [Fact]
-    public void Smoke()
-    {
-        var server = new GameServer.Server(IPAddress.Loopback, 0, new Dictionary<string, string> { { "alice", "secret" } });
-        server.Start();
-        var c = Connection.GetInstance();
-        var rc = new RecordingClient();
-        c.Open("127.0.0.1", server.Port, "alice", "secret", rc);
-        Assert.True(Wait(() => c.IsEstablished()));
-        Assert.True(Wait(() => c.GetLatency() >= 0));
-        var t = new LongVector(); t.Add(5);
-        var camps = new LongVector(); camps.Add(9);
-        Assert.True(c.SendGameProtocol(new Octets("hello"), t, camps));
-        Assert.True(Wait(() => rc.Log.Contains("recv hello")));
-        GameServer.Received r;
-        Assert.True(server.Received.TryTake(out r, 1000));
-        Assert.Equal(new long[] { 9 }, r.Camps);
-        foreach (string n in new[] { "outofdate", "maintain down now", "authfail", "timeout", "clear", "kick 7", "reload" })
-        {
-            server.Notify(n);
-            Assert.True(Wait(() => rc.Log.Contains(n)), n);
-        }
-        c.Open("127.0.0.1", server.Port, "alice", "wrong", rc);
-        rc.Log.Clear();
-        Assert.True(Wait(() => rc.Log.Contains("authfail")));
-        Assert.False(c.IsEstablished());
-        c.Close();
-        server.Stop();
     }
 }
