@@ -9,7 +9,7 @@ using LuaInterface;
 using UnityEngine;
 using Xunit;
 
-public class NetworkTests
+public partial class NetworkTests
 {
     // The Lua side of every test: settings pointing at the test's server, and handlers that log.
     const string Script = @"
