@@ -48,6 +48,8 @@ function ReloadScene() Note('ReloadScene') end
     {
         PlayerLoop.Quit();
         server.Stop();
+        // Echoes that came after the last frame would otherwise reach the next test's Lua.
+        CGameSession.NewPrtcList.Clear();
     }
 
     static bool Frames(Func<bool> until)
