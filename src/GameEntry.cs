@@ -22,6 +22,7 @@ public class GameEntry : MonoBehaviour
         AFileWrapper.exp_af_Initialize();
         AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
         ANativeRuntime.Init();
+        DataPoolMgr.Instance.Init();
         gameObject.AddComponent<LuaClient>();
         NetwokManager.Instance.Init();
         CGame.Instance.GameSession = new CGameSession();
