@@ -167,6 +167,8 @@ public static class CGamePathFinder
         bool isFind = false;
         try
         {
+            // Reset first so a failed search gives null, not the path from an earlier call.
+            way_points = null;
             if (is4Owner)
             {
                 isFind = API_PathFinder_FindPath4Owner(from, to, CopyData);
@@ -175,8 +177,6 @@ public static class CGamePathFinder
             {
                 isFind = API_PathFinder_FindPath(from, to, CopyData);
             }
-            // FindPath never resets way_points, so a failed search can return the path from an
-            // earlier call.
             return way_points;
         }
         catch (System.Exception e)
