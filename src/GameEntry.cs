@@ -13,11 +13,17 @@ public class GameEntry : MonoBehaviour
     {
         Instance = this;
         Runtime.OnLaunch();
+        AFileWrapper.exp_af_Initialize();
+        AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
+        ANativeRuntime.Init();
+        gameObject.AddComponent<LuaClient>();
     }
 
     void Update()
     {
         Runtime.OnTickBegin(Time.deltaTime);
+        BuildingUpdateMgr.instance.Update();
+        FenreVio.DelayTaskManager.instance.OnUpdate();
     }
 
     void LateUpdate()
