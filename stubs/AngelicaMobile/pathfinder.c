@@ -2,7 +2,8 @@
  * Stand-in for the path finder of the engine's native library AngelicaMobile (the API_PathFinder_* entry points
  * that CGamePathFinder.cs imports). cdecl; a C# bool is a 4-byte int.
  *
- * The map of scene <id> is the text file "maps/<id>.txt" under the base folder:
+ * The map of scene <id> is the text file "maps/<id>.txt", read through the file functions (packages, then the base
+ * folder):
  *   <width> <height>                 size in cells; a cell is one world unit, cell (x, z) covers [x, x+1) x [z, z+1)
  *   <height rows of width chars>     row z, cells x = 0..width-1: '#' blocked, '.' walkable, '0'-'9' walkable in
  *                                    that region (region 0 elsewhere)
@@ -28,8 +29,9 @@ enum { K_FREE, K_ITEM, K_BOARD, K_MINE, K_WALL, K_DOOR };
 typedef struct { int kind, x, z, w, h, open; } Obj; /* walls and doors keep their cells in x and z */
 typedef struct { int kind, tid, w, h; } Tmpl;
 
-/* The base folder (exp_af_SetBaseDir) comes from the file functions of this library. */
-__attribute__((weak)) const char *angelica_base_dir(void) { return "."; }
+/* The file functions of this library (angelica.c). */
+int exp_af_ReadFileAllBytes(const unsigned char *path, int pathLen, unsigned char **data, int *length);
+void exp_af_ReleaseFileBuffer(void *buf);
 
 static int s_inited, s_fromPck, s_w, s_h, s_nobj, s_ntmpl;
 static unsigned char *s_blocked, *s_region, *s_edge;
@@ -39,7 +41,7 @@ static Tmpl *s_tmpl;
 
 int API_PathFinder_InitMapDataPool(int bLoadFromPck)
 {
-    /* Packages are folders under the base folder in this stand-in, so both sources read the same map files. */
+    /* The file functions look in the mounted packages and then under the base folder, so one read serves both. */
     s_fromPck = bLoadFromPck;
     s_inited = 1;
     return 0;
@@ -68,14 +70,16 @@ void API_PathFinder_Release(void)
 
 int API_PathFinder_LoadMapData(int id)
 {
-    char path[1024], ch, kind[16];
-    int w, h, tid, tw, th, i;
-    snprintf(path, sizeof path, "%s/maps/%d.txt", angelica_base_dir(), id);
-    FILE *f = fopen(path, "r");
-    if (!f)
+    char path[64], ch, kind[16];
+    unsigned char *data;
+    int w, h, tid, tw, th, i, n = snprintf(path, sizeof path, "maps/%d.txt", id);
+    if (!exp_af_ReadFileAllBytes((unsigned char *)path, n, &data, &n))
         return 0;
-    if (fscanf(f, "%d %d", &w, &h) != 2 || w <= 0 || h <= 0) {
-        fclose(f);
+    FILE *f = fmemopen(data, n, "r");
+    if (!f || fscanf(f, "%d %d", &w, &h) != 2 || w <= 0 || h <= 0) {
+        if (f)
+            fclose(f);
+        exp_af_ReleaseFileBuffer(data);
         return 0;
     }
     API_PathFinder_ClearMapData();
@@ -90,6 +94,7 @@ int API_PathFinder_LoadMapData(int id)
         s_tmpl[s_ntmpl++] = (Tmpl){ strcmp(kind, "mine") ? K_ITEM : K_MINE, tid, tw, th };
     }
     fclose(f);
+    exp_af_ReleaseFileBuffer(data);
     s_w = w; s_h = h;
     if (i < w * h)
         API_PathFinder_ClearMapData();
