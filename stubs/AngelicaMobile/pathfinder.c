@@ -33,7 +33,7 @@ typedef struct { int kind, tid, w, h; } Tmpl;
 int exp_af_ReadFileAllBytes(const unsigned char *path, int pathLen, unsigned char **data, int *length);
 void exp_af_ReleaseFileBuffer(void *buf);
 
-static int s_inited, s_fromPck, s_w, s_h, s_nobj, s_ntmpl;
+static int s_w, s_h, s_nobj, s_ntmpl;
 static unsigned char *s_blocked, *s_region, *s_edge;
 static int *s_occ, *s_mem;
 static Obj *s_obj;
@@ -41,9 +41,8 @@ static Tmpl *s_tmpl;
 
 int API_PathFinder_InitMapDataPool(int bLoadFromPck)
 {
-    /* The file functions look in the mounted packages and then under the base folder, so one read serves both. */
-    s_fromPck = bLoadFromPck;
-    s_inited = 1;
+    /* Maps are read when loaded, through the file functions, which look in the mounted packages and then under the
+     * base folder: one read serves both sources, so there is nothing to set up. */
     return 0;
 }
 
@@ -65,7 +64,6 @@ void API_PathFinder_Release(void)
 {
     API_PathFinder_ClearMapData();
     API_PathFinder_ReleaseMem();
-    s_inited = 0;
 }
 
 int API_PathFinder_LoadMapData(int id)
