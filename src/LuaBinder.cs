@@ -11,6 +11,9 @@ public static class LuaBinder
         BuildingUpdateMgrWrap.Register(L);
         CharEquipWrap.Register(L);
         CharPartWrap.Register(L);
+        LocalNotificationWrap.Register(L);
+        ChannelSdkManagerWrap.Register(L);
+        BuglyTestWrap.Register(L);
         L.EndModule();
     }
 }

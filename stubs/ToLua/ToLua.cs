@@ -231,7 +231,39 @@ namespace LuaInterface
                 return Enum.ToObject(type, Convert.ToInt64(value));
             if (value is double && type.IsPrimitive)
                 return Convert.ChangeType(value, type);
+            if (value is LuaTable && KeyField(type) != null)
+                return FromTable((LuaTable)value, type);
             return value;
+        }
+
+        // Color32, TimeSpan and DateTime cross from Lua as tables: {r=, g=, b=, a=}, {seconds=} and
+        // os.date("*t")'s {year=, month=, day=, hour=, min=, sec=} (local time).
+        static string KeyField(Type type)
+        {
+            return type == typeof(Color32) ? "r" : type == typeof(TimeSpan) ? "seconds" : type == typeof(DateTime) ? "year" : null;
+        }
+
+        internal static bool HasKeyField(Lua l, int pos, Type type)
+        {
+            pos = l.AbsIndex(pos);
+            l.PushString(KeyField(type));
+            bool has = l.RawGet(pos) == LuaType.Number;
+            l.Pop(1);
+            return has;
+        }
+
+        static object FromTable(LuaTable t, Type type)
+        {
+            Func<string, double> num = key => t[key] is double ? (double)t[key] : 0;
+            object o;
+            if (type == typeof(Color32))
+                o = new Color32((byte)num("r"), (byte)num("g"), (byte)num("b"), (byte)num("a"));
+            else if (type == typeof(TimeSpan))
+                o = TimeSpan.FromSeconds(num("seconds"));
+            else
+                o = new DateTime((int)num("year"), (int)num("month"), (int)num("day"), (int)num("hour"), (int)num("min"), (int)num("sec"), DateTimeKind.Local);
+            t.Dispose();
+            return o;
         }
 
         public static int op_ToString(IntPtr L)

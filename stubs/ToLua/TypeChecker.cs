@@ -20,6 +20,8 @@ namespace LuaInterface
                 return lt == LuaType.Number;
             if (t == typeof(UnityEngine.Vector3) || t == typeof(UnityEngine.Vector2))
                 return lt == LuaType.Table;
+            if (t == typeof(UnityEngine.Color32) || t == typeof(TimeSpan) || t == typeof(DateTime))
+                return lt == LuaType.Table ? ToLua.HasKeyField(l, pos, t) : lt == LuaType.UserData && t.IsInstanceOfType(LuaState.Get(L).GetUserObject(l, l.AbsIndex(pos)));
             if (t == typeof(LuaFunction) || t == typeof(LuaTable))
                 return lt == (t == typeof(LuaFunction) ? LuaType.Function : LuaType.Table) || lt == LuaType.Nil;
             if (lt == LuaType.Nil)
