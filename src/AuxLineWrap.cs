@@ -33,7 +33,7 @@ public class AuxLineWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			result = LuaDLL.toluaL_exception(L, e);
 		}
 		return result;
 	}
@@ -57,7 +57,7 @@ public class AuxLineWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			result = LuaDLL.toluaL_exception(L, e);
 		}
 		return result;
 	}

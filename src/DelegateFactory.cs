@@ -9,6 +9,7 @@ public static class DelegateFactory
     public static void Init()
     {
         DelegateTraits<BuildingUpdateMgr.OnCloseToRoleDelegate>.Init((func, self) => new BuildingUpdateMgr.OnCloseToRoleDelegate(go => Call(func, self, go)));
+        DelegateTraits<ModelSelect.OnPicked>.Init((func, self) => new ModelSelect.OnPicked(go => Call(func, self, go)));
     }
 
     static void Call<T>(LuaFunction func, LuaTable self, T arg)

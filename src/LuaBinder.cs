@@ -11,6 +11,17 @@ public static class LuaBinder
         BuildingUpdateMgrWrap.Register(L);
         CharEquipWrap.Register(L);
         CharPartWrap.Register(L);
+        UIWorldMapWrap.Register(L);
+        BuildMapWrap.Register(L);
+        UIAdjustMapWrap.Register(L);
+        UIAnchorWrap.Register(L);
+        UITwoFingerWrap.Register(L);
+        UIWidgetContainerWrap.Register(L);
+        ModelSelectWrap.Register(L);
+        AuxLineWrap.Register(L);
+        L.BeginModule("UITweener");
+        UITweener_StyleWrap.Register(L);
+        L.EndModule();
         L.EndModule();
     }
 }

@@ -1,4 +1,5 @@
 using LuaInterface;
+using UnityEngine;
 
 namespace LuaFramework
 {
@@ -7,6 +8,14 @@ namespace LuaFramework
     /// </summary>
     public static class Util
     {
+        /// <summary>
+        /// The camera the game world is seen through.
+        /// </summary>
+        public static Camera GetMainCam()
+        {
+            return Camera.main;
+        }
+
         /// <summary>
         /// Calls module.func with the given arguments; an empty module name means a global function.
         /// </summary>
