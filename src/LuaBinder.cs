@@ -14,6 +14,17 @@ public static class LuaBinder
         LocalNotificationWrap.Register(L);
         ChannelSdkManagerWrap.Register(L);
         BuglyTestWrap.Register(L);
+        UIWorldMapWrap.Register(L);
+        BuildMapWrap.Register(L);
+        UIAdjustMapWrap.Register(L);
+        UIAnchorWrap.Register(L);
+        UITwoFingerWrap.Register(L);
+        UIWidgetContainerWrap.Register(L);
+        ModelSelectWrap.Register(L);
+        AuxLineWrap.Register(L);
+        L.BeginModule("UITweener");
+        UITweener_StyleWrap.Register(L);
+        L.EndModule();
         L.EndModule();
         SysWarp.Bind(L);
     }
