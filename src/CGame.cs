@@ -10,6 +10,10 @@ public class CGame
     // The session to the game server; the start creates it.
     public CGameSession GameSession;
 
+    // The expansion packs and the map checks that rest on them; the start inits them once the files are up.
+    public ExpansionPackManager ExpansionPackMgr = new ExpansionPackManager();
+    public ECExpansionPackNotify ExpansionPackNotify = new ECExpansionPackNotify();
+
     public void Tick(float deltaTime)
     {
         GameSession.Tick(deltaTime);

@@ -29,6 +29,13 @@ public class GameEntry : MonoBehaviour
         CGame.Instance.GameSession.Init();
     }
 
+    // The expansion packs are read once the files are up.
+    void Start()
+    {
+        CGame.Instance.ExpansionPackMgr.Init();
+        CGame.Instance.ExpansionPackNotify.Init();
+    }
+
     void Update()
     {
         Runtime.OnTickBegin(Time.deltaTime);

@@ -1,7 +1,9 @@
 // Stand-in for the game server, run from the command line:
 //   dotnet run --project stubs/GameServer -- [--ip ADDRESS] [--port N] [--user NAME:PASSWORD]...
+//     [--update DIR [--update-port N]]
 // It listens on loopback port 29000 unless told otherwise, then reads notices from standard input,
-// one a line (see Server.Notify); "quit" stops it.
+// one a line (see Server.Notify); "quit" stops it. With --update it also serves the update files of
+// DIR over HTTP on loopback port 29100 unless told otherwise (see UpdateServer).
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -16,12 +18,18 @@ namespace GameServer
             IPAddress address = IPAddress.Loopback;
             int port = 29000;
             Dictionary<string, string> users = new Dictionary<string, string>();
+            string updateDir = null;
+            int updatePort = 29100;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--ip")
                     address = IPAddress.Parse(args[i + 1]);
                 else if (args[i] == "--port")
                     port = int.Parse(args[i + 1]);
+                else if (args[i] == "--update")
+                    updateDir = args[i + 1];
+                else if (args[i] == "--update-port")
+                    updatePort = int.Parse(args[i + 1]);
                 else if (args[i] == "--user")
                 {
                     string[] u = args[i + 1].Split(new[] { ':' }, 2);
@@ -31,6 +39,12 @@ namespace GameServer
             Server server = new Server(address, port, users);
             server.Start();
             Console.WriteLine("GameServer listening on " + address + ":" + server.Port);
+            if (updateDir != null)
+            {
+                UpdateServer update = new UpdateServer(updateDir, updatePort);
+                update.Start();
+                Console.WriteLine("Update server on http://127.0.0.1:" + update.Port + "/ serving " + updateDir);
+            }
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
