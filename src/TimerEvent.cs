@@ -122,6 +122,7 @@ public class SfxTimerEvent : TimerEvent, INoKeyPoolObj
 {
     public Entity entity;
     public OutLivedSoundParam param;
+    public int soundID = -1;
 
     public SfxTimerEvent()
     {
@@ -145,9 +146,7 @@ public class SfxTimerEvent : TimerEvent, INoKeyPoolObj
     {
         try
         {
-            // The sound handle is written into id, so it replaces the allocated event id that
-            // reset later gives back.
-            id = AudioManager.Instance.Play3DSound(param.strFilePath, entity.Position, 10f, param.isFollow ? entity.gameObject.transform : null, 1f);
+            soundID = AudioManager.Instance.Play3DSound(param.strFilePath, entity.Position, 10f, param.isFollow ? entity.gameObject.transform : null, 1f);
             base.OnTime();
         }
         catch (System.Exception)
@@ -157,7 +156,7 @@ public class SfxTimerEvent : TimerEvent, INoKeyPoolObj
 
     public override void OnKilled()
     {
-        AudioManager.Instance.Stop3DSound(id);
+        AudioManager.Instance.Stop3DSound(soundID);
         base.OnKilled();
     }
 
@@ -175,6 +174,7 @@ public class SfxTimerEvent : TimerEvent, INoKeyPoolObj
         entity = null;
         frame = 0f;
         id = -1;
+        soundID = -1;
     }
 
     public void destory()

@@ -319,6 +319,7 @@ namespace FenreVio
             Quaternion rot = Quaternion.Euler(0, angleY, 0);
             mCutsceneTartObj.Init(logicID, ObjectType.e_CutsceneTarget, string.Empty, pos, rot, isVisitable);
             mCutsceneTartObj.CreateObject(LoadPriority.eHigh);
+            addToUpdateList(mCutsceneTartObj);
          
             return mCutsceneTartObj;
         }

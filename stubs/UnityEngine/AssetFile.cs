@@ -3,6 +3,7 @@
 //   .prefab  a GameObject; each line names a component type of the root ("FenreVio.CMainCamera"), or of a
 //            child given by its path ("Body/Head: MeshRenderer"; "Body/Hand:" makes the child only);
 //   .anim    an AnimationClip; the first line holds its length and, optionally, its wrap mode ("1.5 Loop");
+//   .ogg/.wav  an AudioClip whose text is its length in seconds;
 //   .png/.jpg/.tga  a blank Texture;   anything else  a TextAsset holding the text.
 // Assets stay out of the scene: their behaviours wake only in the copies that Instantiate makes.
 using System;
@@ -29,6 +30,12 @@ namespace UnityEngine
                     clip.length = words.Length > 0 ? float.Parse(words[0], CultureInfo.InvariantCulture) : 0f;
                     clip.wrapMode = words.Length > 1 ? (WrapMode)Enum.Parse(typeof(WrapMode), words[1], true) : WrapMode.Default;
                     asset = clip;
+                    break;
+                case ".ogg":
+                case ".wav":
+                    AudioClip sound = new AudioClip();
+                    sound.length = text.Trim().Length > 0 ? float.Parse(text.Trim(), CultureInfo.InvariantCulture) : 0f;
+                    asset = sound;
                     break;
                 case ".png":
                 case ".jpg":
