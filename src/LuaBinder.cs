@@ -11,6 +11,21 @@ public static class LuaBinder
         BuildingUpdateMgrWrap.Register(L);
         CharEquipWrap.Register(L);
         CharPartWrap.Register(L);
+        LocalNotificationWrap.Register(L);
+        ChannelSdkManagerWrap.Register(L);
+        BuglyTestWrap.Register(L);
+        UIWorldMapWrap.Register(L);
+        BuildMapWrap.Register(L);
+        UIAdjustMapWrap.Register(L);
+        UIAnchorWrap.Register(L);
+        UITwoFingerWrap.Register(L);
+        UIWidgetContainerWrap.Register(L);
+        ModelSelectWrap.Register(L);
+        AuxLineWrap.Register(L);
+        L.BeginModule("UITweener");
+        UITweener_StyleWrap.Register(L);
         L.EndModule();
+        L.EndModule();
+        SysWarp.Bind(L);
     }
 }
