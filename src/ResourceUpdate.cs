@@ -30,11 +30,16 @@ public static class ResourceUpdate
 			yield break;
 		}
 
-		//用移动数据网络下载之前先问玩家
-		CReturnTuple<bool> canDownload = new CReturnTuple<bool>();
-		foreach( var _ in GameUpdateManager.instance.ConfirmWirelessDownloading( canDownload ) ) yield return null;
-		GameUpdateManager.instance.SetConfirmWirelessDownloadingResult( canDownload.value_0 );
-		if( !canDownload.value_0 )
+		//用移动数据网络下载之前先问玩家，记住他的回答
+		bool canDownload;
+		if( GameUpdateManager.instance.NeedConfirmWirelessDownloading( out canDownload ) )
+		{
+			CReturnTuple<bool> answer = new CReturnTuple<bool>();
+			foreach( var _ in GameUpdateManager.instance.ConfirmWirelessDownloading( answer ) ) yield return null;
+			canDownload = answer.value_0;
+			GameUpdateManager.instance.SetConfirmWirelessDownloadingResult( canDownload );
+		}
+		if( !canDownload )
 			yield break;
 
 		string server = CPatcher.ServerUrl();

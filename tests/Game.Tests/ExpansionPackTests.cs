@@ -31,8 +31,11 @@ public class ExpansionPackTests
             FileTests.Write(Path.Combine(dir, "Configs", "expansion_pack_config.xml"), config);
         FileTests.Write(Path.Combine(dir, "Configs", "update_server.txt"), "http://127.0.0.1:" + updatePort + "/");
         Application.dataPath = dir;
+        // The start reads the config afresh once the update flow is over.
+        ExpansionPackInfo before, info;
+        CGame.Instance.ExpansionPackMgr.FindPackInfo("base", out before);
         new GameObject("GameEntry").AddComponent<GameEntry>();
-        PlayerLoop.RunFrame();
+        Frames(() => config == null || (CGame.Instance.ExpansionPackMgr.FindPackInfo("base", out info) && info != before));
         return ECExpansionPackNotify.instance;
     }
 
@@ -90,6 +93,8 @@ public class ExpansionPackTests
     public void WithoutAConfigEveryMapCanBeEntered()
     {
         ECExpansionPackNotify notify = Start(null);
+        CGame.Instance.ExpansionPackMgr.Init();
+        notify.Init();
         Assert.Empty(notify.expPackDependList);
         Assert.True(notify.CanEnterMap(string.Empty));
         Assert.Equal(ExpansionPackStateType.Unknown, CGame.Instance.ExpansionPackMgr.GetPackStateType("east"));
