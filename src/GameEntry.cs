@@ -23,6 +23,7 @@ public class GameEntry : MonoBehaviour
         AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
         ANativeRuntime.Init();
         DataPoolMgr.Instance.Init();
+        CGamePathFinder.InitMapDataPool();
         gameObject.AddComponent<LuaClient>();
         NetwokManager.Instance.Init();
         CGame.Instance.GameSession = new CGameSession();

@@ -1,4 +1,6 @@
+using System;
 using LuaInterface;
+using UnityEngine;
 
 /// <summary>
 /// The project's binding registry: registers every wrap with the Lua state.
@@ -22,10 +24,31 @@ public static class LuaBinder
         UIWidgetContainerWrap.Register(L);
         ModelSelectWrap.Register(L);
         AuxLineWrap.Register(L);
+        CGamePathFinderWrap.Register(L);
         L.BeginModule("UITweener");
         UITweener_StyleWrap.Register(L);
         L.EndModule();
         L.EndModule();
         SysWarp.Bind(L);
+        FromTable<Pos2D>(t => new Pos2D(Convert.ToSingle(t["x"]), Convert.ToSingle(t["z"])));
+        FromTable<MapWallPos>(t => new MapWallPos(Convert.ToInt32(t["one"]), Convert.ToInt32(t["another"])));
+    }
+
+    /// <summary>
+    /// Lets Lua pass T as a table ({x, z} for Pos2D, {one, another} for MapWallPos) as well as the object itself.
+    /// </summary>
+    static void FromTable<T>(Func<LuaTable, T> read)
+    {
+        // TypeTraits<Vector3>.Check is true for a Lua table.
+        TypeTraits<T>.Check = (L, pos) => TypeTraits<Vector3>.Check(L, pos) || ToLua.ToObject(L, pos) is T;
+        StackTraits<T>.To = (L, pos) =>
+        {
+            if (!TypeTraits<Vector3>.Check(L, pos))
+                return (T)ToLua.ToObject(L, pos);
+            LuaTable t = ToLua.CheckLuaTable(L, pos);
+            T value = read(t);
+            t.Dispose();
+            return value;
+        };
     }
 }
