@@ -1,5 +1,4 @@
 using UnityEngine;
-using PathologicalGames;
 /// <summary>
 /// Reticle whose arrows and corners spread apart as the hit rate falls.
 /// </summary>

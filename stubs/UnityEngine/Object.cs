@@ -13,10 +13,17 @@ namespace UnityEngine
         string m_name = "";
         internal bool m_destroyed;
 
+        // A component's name is its GameObject's.
         public string name
         {
-            get { return m_name; }
-            set { m_name = value; }
+            get { return this is Component ? ((Component)this).gameObject.name : m_name; }
+            set
+            {
+                if (this is Component)
+                    ((Component)this).gameObject.name = value;
+                else
+                    m_name = value;
+            }
         }
 
         public int GetInstanceID()
