@@ -184,8 +184,16 @@ public class Inputer
                 MainPlayerController.Instance.Move(moveOffset);
             }
         }
-        // The WASD handlers set offsetMove and isMoving; it is sent as a second Move after the
-        // joystick's.
+        // Runs the handlers of the keys down in this camera state. The WASD handlers set offsetMove
+        // (built afresh each frame) and isMoving; it is sent as a second Move after the joystick's.
+        offsetMove = Vector3.zero;
+        foreach (string key in StateList[state])
+        {
+            if (IsKeyOn(key))
+            {
+                stateEvent[key]();
+            }
+        }
         if (isMoving && offsetMove != Vector3.zero)
         {
             MainPlayerController.Instance.Move(offsetMove);
@@ -283,8 +291,8 @@ public class Inputer
             }
             CSightCamera.Single.Height(offset);
         });
-        // Upper-case W/A/S/D move the character through offsetMove. Each sets only one axis, and
-        // nothing here resets offsetMove, so earlier values stay until something clears them.
+        // Upper-case W/A/S/D move the character through offsetMove. Each sets only one axis;
+        // UpdateList clears offsetMove before running them.
         stateEvent.Add("W", delegate ()
         {
             offsetMove.z = 100;
@@ -357,5 +365,28 @@ public class Inputer
         StateList.Add(CameraState.DEFAULE, new List<string>() { "Stop", "W", "A", "S", "D", "C+U", "Shift", "J", "K", "F", "L", "X" });
         StateList.Add(CameraState.MMO, new List<string>() { "Stop", "W", "A", "S", "D", "C+U", "Shift", "J", "F", "X", "Q", "E", "R", "ScrollWheelM", "RightM" });
         StateList.Add(CameraState.SIGHT, new List<string>() { "w", "a", "s", "d", "C+U", "Shift", "J", "F", "X", "Q", "E", "R", "ScrollWheelM", "RightM" });
+    }
+
+    /// <summary>
+    /// Whether the input a stateEvent key names is on this frame: W/A/S/D (either case) while held,
+    /// the other keys once a press. "Stop" is sent by UpdateList itself.
+    /// </summary>
+    private static bool IsKeyOn(string key)
+    {
+        switch (key)
+        {
+            case "Stop":
+                return false;
+            case "C+U":
+                return (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)) && Input.GetKeyDown(KeyCode.U);
+            case "Shift":
+                return Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift);
+            case "RightM":
+                return Input.GetMouseButton(1);
+            case "ScrollWheelM":
+                return Input.GetAxis("Mouse ScrollWheel") != 0;
+        }
+        KeyCode code = (KeyCode)System.Enum.Parse(typeof(KeyCode), key.ToUpper());
+        return "WASD".Contains(key.ToUpper()) ? Input.GetKey(code) : Input.GetKeyDown(code);
     }
 }

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Engine;
-using DataAbout;
 using LuaInterface;
 
 namespace FenreVio
