@@ -40,6 +40,10 @@ public class GameEntry : MonoBehaviour
 
     void LateUpdate()
     {
+        if (FenreVio.CMainCamera.instance != null)
+            FenreVio.CMainCamera.instance.OnLateUpdate(Time.deltaTime);
+        if (FenreVio.CMiniMapCamera.instance != null)
+            FenreVio.CMiniMapCamera.instance.OnLateUpdate(Time.deltaTime);
         Runtime.OnTickEnd(Time.deltaTime);
     }
 

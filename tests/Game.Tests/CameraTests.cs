@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using FenreVio;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// Issue 10: the main and mini-map cameras from their placeholders, ticked by the game's late update.
+public class CameraTests : IDisposable
+{
+    internal static string NewDataFolder(string mainLua)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "cam-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
+        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), mainLua);
+        Directory.CreateDirectory(Path.Combine(dir, "Resources", "other"));
+        string shipped = Path.Combine(AppContext.BaseDirectory, "../../../../../data/Resources/other");
+        foreach (string f in Directory.GetFiles(shipped))
+            File.Copy(f, Path.Combine(dir, "Resources", "other", Path.GetFileName(f)));
+        Application.dataPath = dir;
+        return dir;
+    }
+
+    public void Dispose()
+    {
+        PlayerLoop.Quit();
+    }
+
+    // What GameEngine.CreateMainCamera does with the placeholder.
+    static T Create<T>(string path) where T : Component
+    {
+        GameObject go = Object.Instantiate(Resources.Load<GameObject>(path));
+        Object.DontDestroyOnLoad(go);
+        return go.GetComponent<T>();
+    }
+
+    [Fact]
+    public void CamerasFollowTheirTargetFromTheLateTick()
+    {
+        NewDataFolder("function Main() end");
+        new GameObject("GameEntry").AddComponent<GameEntry>();
+        CMainCamera main = Create<CMainCamera>("other/MainCamera");
+        main.Init();
+        CMiniMapCamera mini = Create<CMiniMapCamera>("other/MiniMapCamera");
+        mini.Init();
+        Assert.Same(main, CMainCamera.instance);
+        Assert.Same(mini, CMiniMapCamera.instance);
+
+        GameObject player = new GameObject("player");
+        player.transform.position = new Vector3(10, 0, 10);
+        main.LookAtImmidiate(player);
+        mini.LookAtImmidiate(player);
+        Assert.Equal(new Vector3(10, 50, -40), main.transform.position);
+        Assert.Equal(new Vector3(10, 100, 10), mini.transform.position);
+        Assert.Equal(0f, main.GetCameraRotation().eulerAngles.x, 3);
+
+        player.transform.position = new Vector3(20, 0, 10);
+        PlayerLoop.RunFrame(0.05f);
+        Assert.Equal(new Vector3(15, 50, -40), main.transform.position);   // half way (10 * 0.05)
+        Assert.Equal(new Vector3(20, 100, 10), mini.transform.position);
+        Assert.Equal(36f, main.cmr.fieldOfView, 3);                          // half way from 60 to 12
+
+        main.SetFieldOfView(30f, 100f);
+        main.Concentrate(true);
+        PlayerLoop.RunFrame(0.05f);
+        Assert.Equal(30f, main.cmr.fieldOfView, 3);
+        main.Concentrate(false);
+        Assert.Equal(0f, main.m_ConcentratedFieldOfView);
+
+        // The cutscene turns the script off: its camera goes off with it.
+        main.enabled = false;
+        Assert.False(main.cmr.enabled);
+        main.enabled = true;
+        Assert.True(main.cmr.enabled);
+    }
+
+    [Fact]
+    public void ShakeStaysWithinItsAmountAndDiesDown()
+    {
+        NewDataFolder("function Main() end");
+        CMainCamera main = Create<CMainCamera>("other/MainCamera");
+        main.Init();
+        GameObject player = new GameObject("player");
+        main.LookAtImmidiate(player);
+        Vector3 rest = main.transform.position;
+        main.SetCameraShakeParam(0.1f, 0.5f, 1f);
+        main.OnLateUpdate(0.05f);
+        float d = (main.transform.position - rest).magnitude;
+        Assert.True(d > 0f && d <= 0.5f);
+        main.OnLateUpdate(0.05f);
+        main.OnLateUpdate(0.05f);
+        Assert.Equal(rest, main.transform.position);
+    }
+}
