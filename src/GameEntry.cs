@@ -23,6 +23,7 @@ public class GameEntry : MonoBehaviour
         AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
         ANativeRuntime.Init();
         DataPoolMgr.Instance.Init();
+        CGamePathFinder.InitMapDataPool();
         gameObject.AddComponent<LuaClient>();
         NetwokManager.Instance.Init();
         CGame.Instance.GameSession = new CGameSession();
@@ -47,6 +48,10 @@ public class GameEntry : MonoBehaviour
 
     void LateUpdate()
     {
+        if (FenreVio.CMainCamera.instance != null)
+            FenreVio.CMainCamera.instance.OnLateUpdate(Time.deltaTime);
+        if (FenreVio.CMiniMapCamera.instance != null)
+            FenreVio.CMiniMapCamera.instance.OnLateUpdate(Time.deltaTime);
         Runtime.OnTickEnd(Time.deltaTime);
     }
 
