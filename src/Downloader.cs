@@ -24,7 +24,7 @@ public class Downloader
 
 		if( task.Status != TaskStatus.RanToCompletion )
 		{
-			UnityEngine.Debug.Log( string.Format( "Failed to download {0}: {1}", url, task.Exception.InnerException.Message ) );
+			UnityEngine.Debug.Log( string.Format( "Failed to download {0}: {1}", url, task.IsFaulted ? task.Exception.InnerException.Message : "timed out" ) );
 			result.value_0 = DownloadTaskErrorCode.NetworkError;
 			yield break;
 		}
