@@ -34,6 +34,7 @@ public class GameEntry : MonoBehaviour
         Runtime.OnTickBegin(Time.deltaTime);
         BuildingUpdateMgr.instance.Update();
         FenreVio.DelayTaskManager.instance.OnUpdate();
+        AsyncObjectQueue.instance.UpdateWaitResources();
         NetwokManager.Instance.Tick(Time.deltaTime);
         CGame.Instance.Tick(Time.deltaTime);
     }

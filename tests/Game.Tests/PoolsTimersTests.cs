@@ -15,6 +15,7 @@ public class PoolsTimersTests
         {
             PlayerLoop.RunFrame(0.125f);
             DelayTaskManager.instance.OnUpdate();
+            AsyncObjectQueue.instance.UpdateWaitResources();
         }
     }
 
@@ -35,6 +36,52 @@ public class PoolsTimersTests
         DelayTaskManager.instance.RemoveTask(c);
         Frames(3);
         Assert.Equal(new[] { "b" + (start + 1), "d" + (start + 1), "a" + (start + 2) }, log);
+    }
+
+    class Waiter : IAsyncObject
+    {
+        public List<string> log = new List<string>();
+
+        protected override void updateForItem(AsyncLoadInfo loadInfo) { log.Add("ok " + loadInfo.m_path); }
+        protected override void updateForBadResource(AsyncLoadInfo loadInfo) { log.Add("bad " + loadInfo.m_path); }
+    }
+
+    static AsyncLoadInfo Load(Waiter w, string path, LoadPriority p)
+    {
+        AsyncLoadInfo info = new AsyncResourcesLoadInfo { m_path = path, m_loadPriority = p, m_state = LoadState.e_loading };
+        w.WaitforResource(AsyncObjectQueue.instance, info);
+        return info;
+    }
+
+    [Fact]
+    public void AsyncObject_GetsLoadsByPriority_FailedOnesApart_LeavesQueueWhenNoneLeft()
+    {
+        Waiter w = new Waiter();
+        AsyncLoadInfo l = Load(w, "l", LoadPriority.eLow);
+        AsyncLoadInfo n1 = Load(w, "n1", LoadPriority.eNormal);
+        AsyncLoadInfo h = Load(w, "h", LoadPriority.eHigh);
+        AsyncLoadInfo n2 = Load(w, "n2", LoadPriority.eNormal);
+        Frames(1);
+        Assert.Empty(w.log);
+        n1.m_state = LoadState.e_invalid;
+        n2.m_state = h.m_state = LoadState.e_loaded;
+        Frames(1);
+        Assert.Equal(new[] { "ok h", "ok n2", "bad n1" }, w.log);
+        Assert.False(w.isProcessing);
+        Assert.Same(AsyncObjectQueue.instance, w.m_queue);
+        w.CancelWaitResources(l);
+        l.m_state = LoadState.e_loaded;
+        Frames(1);
+        Assert.Null(w.m_queue);
+        Assert.Equal(3, w.log.Count);
+
+        Waiter w2 = new Waiter();
+        Load(w2, "x", LoadPriority.eLow);
+        Load(w2, "y", LoadPriority.eLow);
+        w2.CancelAllWaitResources();
+        Frames(1);
+        Assert.Null(w2.m_queue);
+        Assert.Empty(w2.log);
     }
 
     [Fact]
