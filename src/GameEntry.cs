@@ -23,6 +23,10 @@ public class GameEntry : MonoBehaviour
         AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
         ANativeRuntime.Init();
         DataPoolMgr.Instance.Init();
+        FenreVio.AnimDB.Init();
+        DataAnimEvent.LoadData();
+        if (AnimSetMgr.Instance.Init())
+            AnimSetMgr.Instance.Convet2StaticData();
         gameObject.AddComponent<LuaClient>();
         NetwokManager.Instance.Init();
         CGame.Instance.GameSession = new CGameSession();

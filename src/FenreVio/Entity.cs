@@ -100,7 +100,7 @@ namespace FenreVio
             WaitforResource(Singleton<AsyncObjectQueue>.instance, m_loadInfo);
         }
 
-        public void SyncCreateObject()
+        public virtual void SyncCreateObject()
         {
             if (m_obj != null || !m_sceneNode.isActive)
                 return;
@@ -202,6 +202,38 @@ namespace FenreVio
                     return c;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Plays an effect at the named mount point (the root for an empty or unknown name).
+        /// </summary>
+        public int PlayGfx(string path, string mountPt, int tag, Vector3 offset, Vector3 euler, float scale, float duration, bool isFollow, bool inheritRotation)
+        {
+            return GfxManager.Instance.PlayGfx(path, GetMountPoint(mountPt, tag, false), offset, euler, scale, duration, isFollow, inheritRotation);
+        }
+
+        /// <summary>
+        /// Plays a sound at the entity for lifetime seconds; a following one moves with its object.
+        /// </summary>
+        public int PlaySound(string path, float lifetime, bool isFollow, float volume)
+        {
+            return AudioManager.Instance.Play3DSound(path, Position, volume, isFollow && m_obj != null ? m_obj.transform : null, lifetime);
+        }
+
+        /// <summary>
+        /// Only characters play clips; for other entities these do nothing.
+        /// </summary>
+        public virtual void PlayAnimation(string anim, float fadeTime)
+        {
+        }
+
+        public virtual void StopAnimation(string anim)
+        {
+        }
+
+        public virtual string BuildRealAnimName(string anim)
+        {
+            return anim;
         }
 
         public void SetTarget(bool isTarget)
