@@ -27,6 +27,7 @@ public class GameEntry : MonoBehaviour
         DataAnimEvent.LoadData();
         if (AnimSetMgr.Instance.Init())
             AnimSetMgr.Instance.Convet2StaticData();
+        CGamePathFinder.InitMapDataPool();
         gameObject.AddComponent<LuaClient>();
         NetwokManager.Instance.Init();
         CGame.Instance.GameSession = new CGameSession();
@@ -44,6 +45,10 @@ public class GameEntry : MonoBehaviour
 
     void LateUpdate()
     {
+        if (FenreVio.CMainCamera.instance != null)
+            FenreVio.CMainCamera.instance.OnLateUpdate(Time.deltaTime);
+        if (FenreVio.CMiniMapCamera.instance != null)
+            FenreVio.CMiniMapCamera.instance.OnLateUpdate(Time.deltaTime);
         Runtime.OnTickEnd(Time.deltaTime);
     }
 
