@@ -11,6 +11,7 @@ public class StackObjPool
     public StackObjPool(int capacity)
     {
         m_capacity = capacity;
+        ObjPoolGCHolder.instance.Register(this);
     }
 
     public object alloc()

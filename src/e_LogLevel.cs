@@ -1,0 +1,6 @@
+public enum e_LogLevel
+{
+    Info,
+    Warning,
+    Error,
+}
