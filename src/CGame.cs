@@ -13,6 +13,21 @@ public class CGame
     public void Tick(float deltaTime)
     {
         GameSession.Tick(deltaTime);
+        ResourcesManager.Instance.OnUpdate();
+        UIResourcesManager.Instance.OnUpdate();
+        Singleton<AsyncObjectQueue>.instance.UpdateWaitResources();
+        FenreVio.DelayTaskManager.instance.OnUpdate();
+        CGame_TimerMgr.Instance.Tick(deltaTime);
+        FenreVio.C3DObjectManager.Instance.OnUpdate(deltaTime);
+        MainPlayerController.Instance.OnUpdate(deltaTime);
+        BuildingUpdateMgr.instance.Update();
+    }
+
+    public void LateTick(float deltaTime)
+    {
+        FenreVio.C3DObjectManager.Instance.OnLateUpdate(deltaTime);
+        MainPlayerController.Instance.OnLateUpdate(deltaTime);
+        CGame_TimerMgr.Instance.EndLateTick(deltaTime);
     }
 
     /// <summary>

@@ -15,16 +15,24 @@ public class GameEntry : MonoBehaviour
     public string programVer = "1.0.0";
     public string resBase = "1.0.0";
 
+    // The radius around the player within which scene nodes are active.
+    public float AOIActiveRadius = 50f;
+
     void Awake()
     {
         Instance = this;
+        // The entry drives the engine's coroutines, so it outlives scene loads.
+        DontDestroyOnLoad(gameObject);
+        CThread.Init();
         Runtime.OnLaunch();
-        AFileWrapper.exp_af_Initialize();
-        AFileWrapper.exp_af_SetBaseDir(Application.dataPath);
-        ANativeRuntime.Init();
+        StartCoroutine(GameEngine.Instance.Init(this).GetEnumerator());
+        ResourcesManager.Instance.Init();
+        UIResourcesManager.Instance.Init();
+        GameEngine.Instance.CreateMainCamera();
+        GameSceneManager.instance.Init();
+        FenreVio.C3DObjectManager.Instance.Init();
         DataPoolMgr.Instance.Init();
         gameObject.AddComponent<LuaClient>();
-        NetwokManager.Instance.Init();
         CGame.Instance.GameSession = new CGameSession();
         CGame.Instance.GameSession.Init();
     }
@@ -32,25 +40,28 @@ public class GameEntry : MonoBehaviour
     void Update()
     {
         Runtime.OnTickBegin(Time.deltaTime);
-        BuildingUpdateMgr.instance.Update();
-        FenreVio.DelayTaskManager.instance.OnUpdate();
-        NetwokManager.Instance.Tick(Time.deltaTime);
+        GameEngine.Instance.BeginTick(Time.deltaTime);
         CGame.Instance.Tick(Time.deltaTime);
+        GameEngine.Instance.EndTick(Time.deltaTime);
     }
 
     void LateUpdate()
     {
+        GameEngine.Instance.BeginLateTick(Time.deltaTime);
+        CGame.Instance.LateTick(Time.deltaTime);
+        GameEngine.Instance.EndLateTick(Time.deltaTime);
         Runtime.OnTickEnd(Time.deltaTime);
     }
 
     void OnApplicationPause(bool pause)
     {
         Runtime.OnApplicationPause(pause);
+        GameEngine.Instance.OnApplicationPause(pause);
     }
 
     void OnApplicationQuit()
     {
-        NetwokManager.Instance.Close();
+        GameEngine.Instance.Release();
     }
 
     // What the server tells the client is the UI's to answer: each goes to the Lua function of the

@@ -22,6 +22,9 @@ public static class LuaBinder
         UIWidgetContainerWrap.Register(L);
         ModelSelectWrap.Register(L);
         AuxLineWrap.Register(L);
+        UIUtilWrap.Register(L);
+        AudioManagerWrap.Register(L);
+        CObjMiniMapManagerWrap.Register(L);
         L.BeginModule("UITweener");
         UITweener_StyleWrap.Register(L);
         L.EndModule();

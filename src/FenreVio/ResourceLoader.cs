@@ -77,6 +77,7 @@ namespace FenreVio
         public void Reset()
         {
             CancelAllWaitResources();
+            m_loadingAnimSet.Clear();
         }
     }
 }

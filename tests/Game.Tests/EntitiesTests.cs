@@ -67,6 +67,7 @@ end
         Directory.CreateDirectory(Path.Combine(dir, "Lua"));
         File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), MainLua);
         Application.dataPath = dir;
+        EngineTests.Cameras(Application.dataPath);
         new GameObject("GameEntry").AddComponent<GameEntry>();
         m_lua = LuaClient.Instance.Lua;
         C3DSceneGrid.instance.ActiveRadius = 10;

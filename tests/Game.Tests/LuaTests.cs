@@ -13,6 +13,7 @@ public class LuaTests
         Directory.CreateDirectory(Path.Combine(dir, "Lua"));
         File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), mainLua);
         Application.dataPath = dir;
+        EngineTests.Cameras(Application.dataPath);
         new GameObject("GameEntry").AddComponent<GameEntry>();
         return LuaClient.Instance.Lua;
     }

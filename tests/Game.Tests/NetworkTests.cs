@@ -39,6 +39,7 @@ function ReloadScene() Note('ReloadScene') end
         Directory.CreateDirectory(Path.Combine(dir, "Lua"));
         File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), Script.Replace("PORT", server.Port.ToString()) + lua);
         Application.dataPath = dir;
+        EngineTests.Cameras(Application.dataPath);
         new GameObject("GameEntry").AddComponent<GameEntry>();
         Assert.True(Frames(() => CGame.Instance.GameSession.IsConnected()));
         return LuaClient.Instance.Lua;

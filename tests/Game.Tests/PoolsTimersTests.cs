@@ -9,6 +9,7 @@ public class PoolsTimersTests
     public void DelayTasks_RunAfterTheirFrames_RemovedOnesNever_QueuedFromCallbackSamePass()
     {
         DelayTaskManager.instance.Clear();
+        EngineTests.Cameras(Application.dataPath);
         new GameObject("entry").AddComponent<GameEntry>();
         List<string> log = new List<string>();
         DelayTaskManager.instance.DoItDelay(() => log.Add("a" + Time.frameCount), 2);

@@ -57,6 +57,7 @@ public class ResourcesTests : IDisposable
 
     static GameEntry Start()
     {
+        EngineTests.Cameras(Application.dataPath);
         GameEntry entry = new GameObject("GameEntry").AddComponent<GameEntry>();
         Object.DontDestroyOnLoad(entry.gameObject);
         return entry;

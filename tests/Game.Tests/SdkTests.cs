@@ -16,6 +16,7 @@ public class SdkTests
         Application.dataPath = dir;
         LocalNotification.scheduled.Clear();
         LocalNotification.channels.Clear();
+        EngineTests.Cameras(Application.dataPath);
         new GameObject("GameEntry").AddComponent<GameEntry>();
         return LuaClient.Instance.Lua;
     }

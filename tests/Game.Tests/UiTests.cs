@@ -22,6 +22,7 @@ function Try(f, ...) local ok, err = pcall(f, ...) return ok and 'ok' or err end
         Directory.CreateDirectory(Path.Combine(dir, "Lua"));
         File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), Helpers + lua);
         Application.dataPath = dir;
+        EngineTests.Cameras(Application.dataPath);
         new GameObject("GameEntry").AddComponent<GameEntry>();
         return LuaClient.Instance.Lua;
     }
