@@ -32,6 +32,10 @@ public class GameEntry : MonoBehaviour
         GameSceneManager.instance.Init();
         FenreVio.C3DObjectManager.Instance.Init();
         DataPoolMgr.Instance.Init();
+        FenreVio.AnimDB.Init();
+        DataAnimEvent.LoadData();
+        if (AnimSetMgr.Instance.Init())
+            AnimSetMgr.Instance.Convet2StaticData();
         gameObject.AddComponent<LuaClient>();
         CGame.Instance.GameSession = new CGameSession();
         CGame.Instance.GameSession.Init();
