@@ -25,6 +25,9 @@ public static class LuaBinder
         UIUtilWrap.Register(L);
         AudioManagerWrap.Register(L);
         CObjMiniMapManagerWrap.Register(L);
+        MainPlayerControllerWrap.Register(L);
+        Singleton_FenreVio_C3DCutsceneManagerWrap.Register(L);
+        CGamePathFinderWrap.Register(L);
         L.BeginModule("UITweener");
         UITweener_StyleWrap.Register(L);
         L.EndModule();
