@@ -36,6 +36,7 @@ public class GameEntry : MonoBehaviour
         DataAnimEvent.LoadData();
         if (AnimSetMgr.Instance.Init())
             AnimSetMgr.Instance.Convet2StaticData();
+        CGamePathFinder.InitMapDataPool();
         gameObject.AddComponent<LuaClient>();
         CGame.Instance.GameSession = new CGameSession();
         CGame.Instance.GameSession.Init();
