@@ -24,6 +24,11 @@ public static class LuaBinder
         UIWidgetContainerWrap.Register(L);
         ModelSelectWrap.Register(L);
         AuxLineWrap.Register(L);
+        UIUtilWrap.Register(L);
+        AudioManagerWrap.Register(L);
+        CObjMiniMapManagerWrap.Register(L);
+        MainPlayerControllerWrap.Register(L);
+        Singleton_FenreVio_C3DCutsceneManagerWrap.Register(L);
         CGamePathFinderWrap.Register(L);
         L.BeginModule("UITweener");
         UITweener_StyleWrap.Register(L);

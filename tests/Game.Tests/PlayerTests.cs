@@ -281,7 +281,6 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
         cm.CameraFov(40);
         for (int i = 0; i < 5; i++)
         {
-            C3DObjectManager.Instance.OnUpdate(0.1f);               // the entities' tick is not joined yet
             PlayerLoop.RunFrame(0.1f);
         }
         Assert.Equal(5f, target.gameObject.transform.position.x, 3);
