@@ -49,6 +49,7 @@ public class AnimationTests : IDisposable
             File.WriteAllText(file, Files[i + 1]);
         }
         Application.dataPath = dir;
+        EngineTests.Cameras(dir);
         new GameObject("GameEntry").AddComponent<GameEntry>();
         C3DSceneGrid.instance.ActiveRadius = 10;
         C3DSceneGrid.instance.OnSceneLoaded(100, 100);
