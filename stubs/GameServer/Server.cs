@@ -61,7 +61,8 @@ namespace GameServer
                     t.Start();
                 }
             }
-            catch (SocketException)
+            // A stop between two accepts ends the loop either way.
+            catch (Exception e) when (e is SocketException || e is InvalidOperationException)
             {
             }
         }

@@ -65,6 +65,7 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
         C3DObjectManager.Instance.ClearAll();
         C3DSceneGrid.instance.Clear();
         m_mpc.Destory();
+        m_mpc.GetChar().reset();                                   // the player is a process-wide singleton
         PlayerLoop.Quit();
         GameObjectPool.Instance.ReleaseAll();
     }
@@ -115,6 +116,7 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
         Assert.Equal(new Vector3(5, 50, -49), CMainCamera.instance.transform.position);
 
         m_mpc.Destory();
+        m_mpc.GetChar().reset();                                   // the player is a process-wide singleton
         Assert.Null(c.gameObject);
     }
 
