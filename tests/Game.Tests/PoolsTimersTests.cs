@@ -8,7 +8,7 @@ using Xunit;
 // Pools and ids, game timers, frame-delayed tasks, the async wait queue and the anim sets (issue 5).
 public class PoolsTimersTests
 {
-    // One frame with the ticks that GameEntry runs.
+    // Frames with the ticks that CGame runs.
     static void Frames(int n)
     {
         for (int i = 0; i < n; ++i)
@@ -16,7 +16,76 @@ public class PoolsTimersTests
             PlayerLoop.RunFrame(0.125f);
             DelayTaskManager.instance.OnUpdate();
             AsyncObjectQueue.instance.UpdateWaitResources();
+            CGame_TimerMgr.Instance.Tick(Time.deltaTime);
+            CGame_TimerMgr.Instance.EndLateTick(Time.deltaTime);
         }
+    }
+
+    class Ev : TimerEvent
+    {
+        List<string> m_log;
+        string m_name;
+
+        public Ev(List<string> log, string name, float time) : base(time)
+        {
+            m_log = log;
+            m_name = name;
+        }
+
+        public override void OnTime() { m_log.Add(m_name); }
+        public override void Release() { m_log.Add(m_name + "~"); }
+    }
+
+    [Fact]
+    public void GameTimer_OrderedScaledPausedLooped_EndsDeferredAndIsReused()
+    {
+        CGame_TimerMgr mgr = CGame_TimerMgr.Instance;
+        mgr.Release();
+        List<string> log = new List<string>();
+        int id = mgr.AddNewTimer(1f, new TimerEvent[] { new Ev(log, "b", 0.75f), new Ev(log, "a", 0.25f) }, 2f, 2);
+        mgr.AddTimerEvt(id, new Ev(log, "c", 0.5f));
+        CGame_Timer timer = mgr.t_Query[id];
+        timer.AfterEndEvent = () => log.Add("end, still listed: " + mgr.t_Query.ContainsKey(id));
+        Frames(4);
+        Assert.Equal(new[] { "a", "c", "b" }, log);
+        mgr.StopTimer(id);
+        Frames(2);
+        mgr.ReStartTimer(id);
+        mgr.SetTimerVelocity(id, 4f);
+        // Second loop at 0.5 a frame: one event per tick, so "b" is cut off when the time is up.
+        Frames(2);
+        Assert.Equal(new[] { "a", "c", "b", "a", "c", "end, still listed: True", "a~", "c~", "b~" }, log);
+        Assert.False(mgr.t_Query.ContainsKey(id));
+        Assert.Equal(id, mgr.AddNewTimer(1f, null));
+        Assert.Same(timer, mgr.t_Query[id]);
+    }
+
+    [Fact]
+    public void GameTimer_EndlessWithEqualTimes_RemovedTwiceIsRecycledOnce()
+    {
+        CGame_TimerMgr mgr = CGame_TimerMgr.Instance;
+        mgr.Release();
+        List<string> log = new List<string>();
+        int id = mgr.AddNewTimer(-1f, null);
+        mgr.AddTimerEvt(id, new Ev(log, "e1", 0f));
+        mgr.AddTimerEvt(id, new Ev(log, "e2", 0f));
+        mgr.AddTimerEvt(id, new Ev(log, "e0", -1f));
+        for (int i = 0; i < 50; ++i)
+        {
+            mgr.Tick(1f);
+            mgr.EndLateTick(1f);
+        }
+        Assert.Equal(new[] { "e0", "e1", "e2" }, log);
+        mgr.RemoveTimer(id);
+        mgr.RemoveTimer(id);
+        Assert.True(mgr.t_Query.ContainsKey(id));
+        mgr.EndLateTick(0f);
+        int a = mgr.AddNewTimer(1f, null);
+        int b = mgr.AddNewTimer(1f, null);
+        Assert.NotEqual(a, b);
+        Assert.NotSame(mgr.t_Query[a], mgr.t_Query[b]);
+        mgr.Tick(1f);
+        Assert.Equal(new[] { "e0", "e1", "e2", "e0~", "e1~", "e2~" }, log);
     }
 
     [Fact]
@@ -104,6 +173,7 @@ public class PoolsTimersTests
             FileTests.Write(Path.Combine(dir, "data", "DataPool", "animset.dpc"),
                 "{\"animset\":[{\"name\":\"run\",\"anim_name\":\"run01\",\"anim\":[]}]}");
             AnimSetMgr mgr = AnimSetMgr.Instance;
+            mgr.Release();
 
             DataPoolMgr.Instance.isReadDPC = true;
             Assert.True(mgr.Init());
