@@ -15,7 +15,7 @@ public static class ANativeRuntime
 	public delegate int Delegate_mbstowcs_converter(int codePage, System.IntPtr inStr, int inLen, System.IntPtr outBuffer, int outSize);
 
 	/// <summary>
-	/// Never assigned. The callbacks are passed to native code as temporary delegates instead.
+	/// Keep the callbacks handed to native code alive.
 	/// </summary>
 	private static ANativeRuntime.Delegate_wcstombs_converter s_wcsToMbsConverter;
 	private static ANativeRuntime.Delegate_mbstowcs_converter s_mbsToWcsConverter;
@@ -44,9 +44,11 @@ public static class ANativeRuntime
 	#region [Misc functions]
 	static void InitEncodingConvertor()
 	{
+		s_wcsToMbsConverter = ANativeRuntime.WcsToMbsConverter;
+		s_mbsToWcsConverter = ANativeRuntime.MbsToWcsConverter;
 		ANativeRuntime.exp_init_encodingConverter(
-			ANativeRuntime.WcsToMbsConverter,
-			ANativeRuntime.MbsToWcsConverter
+			s_wcsToMbsConverter,
+			s_mbsToWcsConverter
 			);
 	}
 
