@@ -167,7 +167,6 @@ public static class CGamePathFinder
         bool isFind = false;
         try
         {
-            // Reset first so a failed search gives null, not the path from an earlier call.
             way_points = null;
             if (is4Owner)
             {

@@ -3,7 +3,6 @@ namespace GameServer
 {
     public class Received
     {
-        public long Role;
         public long[] Targets;
         public long[] Camps;
         public byte[] Data;

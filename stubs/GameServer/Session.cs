@@ -18,7 +18,6 @@ namespace GameServer
         readonly NetworkStream stream;
         Rc4 input, output;
         public long Role;
-        public string User;
 
         public Session(Server server, TcpClient client)
         {
@@ -45,7 +44,7 @@ namespace GameServer
                     }
                     else if (type == GAME_PROTOCOL)
                     {
-                        Received p = new Received { Role = Role, Targets = ReadIds(r), Camps = ReadIds(r) };
+                        Received p = new Received { Targets = ReadIds(r), Camps = ReadIds(r) };
                         p.Data = r.ReadBytes(r.ReadInt32());
                         server.Forward(this, p);
                     }
@@ -81,7 +80,6 @@ namespace GameServer
             });
             input = new Rc4(key);
             output = new Rc4(key);
-            User = user;
             server.Add(this);
         }
 

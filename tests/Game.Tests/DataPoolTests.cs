@@ -41,7 +41,7 @@ public class DataPoolTests : IDisposable
     [Fact]
     public void PoolQueriesIteratesAndFindsByKey()
     {
-        FileTests.Write(Path.Combine(dir, "data", "DataPool", "test.dpc"), Pool);
+        TestData.Write(Path.Combine(dir, "data", "DataPool", "test.dpc"), Pool);
         var dp = new DataPool();
         Assert.True(dp.LoadFromPackage("DataPool\\test.dpc", DataPool.DataPoolLoad.ReadOnly));
 
@@ -96,9 +96,9 @@ public class DataPoolTests : IDisposable
     [Fact]
     public void PoolLoadsLooseFilesAndRefusesBadOnes()
     {
-        FileTests.Write(Path.Combine(dir, "DataPool", "a.dpc"), Pool);
-        FileTests.Write(Path.Combine(dir, "data", "bad.dpc"), "{\"a\":");
-        FileTests.Write(Path.Combine(dir, "data", "list.dpc"), "[1,2]");
+        TestData.Write(Path.Combine(dir, "DataPool", "a.dpc"), Pool);
+        TestData.Write(Path.Combine(dir, "data", "bad.dpc"), "{\"a\":");
+        TestData.Write(Path.Combine(dir, "data", "list.dpc"), "[1,2]");
         var dp = new DataPool();
         Assert.True(dp.Load("/../DataPool/a.dpc", DataPool.DataPoolLoad.ReadOnly));
         Assert.Equal("sword", dp.Query("items[0].name").ToString());
@@ -111,7 +111,7 @@ public class DataPoolTests : IDisposable
     [Fact]
     public void AnimEventsComeFromAnimDpc()
     {
-        FileTests.Write(Path.Combine(dir, "data", "DataPool", "anim.dpc"),
+        TestData.Write(Path.Combine(dir, "data", "DataPool", "anim.dpc"),
             "{\"animevent\":[{\"run\":{\"anim\":[{\"func\":\"Step\",\"param\":\"L\",\"time\":0.25},{\"func\":\"Step\",\"param\":\"R\",\"time\":0.75}]}}]}");
         Assert.True(DataAnimEvent.LoadData());
 
@@ -124,7 +124,7 @@ public class DataPoolTests : IDisposable
     public void TestDataPoolSampleRuns()
     {
         var equipment = Enumerable.Range(0, 11).Select(i => "{\"id\":" + (12600 + i) + ",\"name\":\"eq" + i + "\",\"equip_type\":" + i + "}");
-        FileTests.Write(Path.Combine(dir, "data", "TestCompileFromFile.DTP"), "{\"equipment_essence\":[" + string.Join(",", equipment)
+        TestData.Write(Path.Combine(dir, "data", "TestCompileFromFile.DTP"), "{\"equipment_essence\":[" + string.Join(",", equipment)
             + "],\"loot_object_essence\":[{\"id\":12701},{\"id\":12702}]}");
         new GameObject("test").AddComponent<TestDataPool>();
         PlayerLoop.RunFrame();
@@ -138,12 +138,10 @@ public class DataPoolTests : IDisposable
     // Starts the game on the test's data folder with a Main.lua that stands in for the game's data-pool scripts.
     LuaState Start()
     {
-        FileTests.Write(Path.Combine(dir, "data", "Lua", "Main.lua"), "Reloaded = {}\nfunction Main() end\n"
+        DataPoolMgr.Instance.Release();
+        TestData.StartGame(Application.dataPath, "Reloaded = {}\nfunction Main() end\n"
             + "function API_ReloadDatapoolFinished(tab) Reloaded[#Reloaded + 1] = tab end\n"
             + "DataPoolManager = { GetData = function(store, tbl, id, key) return 'lua ' .. tbl .. id .. key end }\n");
-        DataPoolMgr.Instance.Release();
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
         return LuaClient.Instance.Lua;
     }
 
@@ -151,9 +149,9 @@ public class DataPoolTests : IDisposable
     public void StartLoadsPoolsThatAnswerLuaAndReload()
     {
         string pools = Path.Combine(dir, "data", "DataPool");
-        FileTests.Write(Path.Combine(pools, "elementdata.dpc"), Pool);
-        FileTests.Write(Path.Combine(pools, "version.dpc"), "{\"v\":1}");
-        FileTests.Write(Path.Combine(pools, "gameui_eng.dpc"), "{\"ui\":{\"title\":\"T\"}}");
+        TestData.Write(Path.Combine(pools, "elementdata.dpc"), Pool);
+        TestData.Write(Path.Combine(pools, "version.dpc"), "{\"v\":1}");
+        TestData.Write(Path.Combine(pools, "gameui_eng.dpc"), "{\"ui\":{\"title\":\"T\"}}");
         LuaState lua = Start();
         var E = DataPoolMgr.EDataPoolStore.Element;
 
@@ -180,7 +178,7 @@ public class DataPoolTests : IDisposable
         DataPoolMgr.EnableLuaTbls(true);
         Assert.Equal("lua item5name", DataPoolMgr.GetDataStr(E, "item", 5, "name"));
 
-        FileTests.Write(Path.Combine(pools, "elementdata.dpc"), Pool.Replace("sword", "axe"));
+        TestData.Write(Path.Combine(pools, "elementdata.dpc"), Pool.Replace("sword", "axe"));
         DataPoolMgr.Instance.ReloadDPC("items", "elementdata");
         DataPoolMgr.Instance.ReloadDPC("other", "unknown");
         Assert.Equal("axe", ((LuaTable)DataPoolMgr.GetQueryTable(E, "items")[1])["name"]);
@@ -192,10 +190,10 @@ public class DataPoolTests : IDisposable
     [Fact]
     public void LoosePoolsTurnIntoLuaTablesWithProgress()
     {
-        FileTests.Write(Path.Combine(dir, "DataPool", "elementdata.dpc"), Pool);
-        FileTests.Write(Path.Combine(dir, "DataPool", "Lua", "elementdata+items.lua"), "return 1");
-        FileTests.Write(Path.Combine(dir, "DataPool", "Lua", "extra.dpc"), "{}");
-        FileTests.Write(Path.Combine(dir, "data", "DataPool", "Lua", "elementdata+items.lua"), "return 2");
+        TestData.Write(Path.Combine(dir, "DataPool", "elementdata.dpc"), Pool);
+        TestData.Write(Path.Combine(dir, "DataPool", "Lua", "elementdata+items.lua"), "return 1");
+        TestData.Write(Path.Combine(dir, "DataPool", "Lua", "extra.dpc"), "{}");
+        TestData.Write(Path.Combine(dir, "data", "DataPool", "Lua", "elementdata+items.lua"), "return 2");
         DataPoolMgr.Instance.isReadDPC = true;
         LuaState lua = Start();
 

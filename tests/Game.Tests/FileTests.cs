@@ -23,12 +23,6 @@ public class FileTests : IDisposable
         Directory.Delete(dir, true);
     }
 
-    internal static void Write(string path, string text)
-    {
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        File.WriteAllText(path, text);
-    }
-
     static byte[] B(string s)
     {
         return Encoding.ASCII.GetBytes(s);
@@ -37,10 +31,8 @@ public class FileTests : IDisposable
     [Fact]
     public void StartReadsFilesWithGbkNamesUnderTheDataFolder()
     {
-        Write(Path.Combine(dir, "配置", "表.txt"), "内容");
-        Write(Path.Combine(dir, "Lua", "Main.lua"), "function Main() end");
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.Write(Path.Combine(dir, "配置", "表.txt"), "内容");
+        TestData.StartGame(dir, "function Main() end");
         GC.Collect();
         GC.WaitForPendingFinalizers();
 
@@ -95,9 +87,9 @@ public class FileTests : IDisposable
         AFileWrapper.exp_af_Initialize();
         AFileWrapper.exp_af_SetBaseDir(dir);
         ANativeRuntime.Init();
-        Write(Path.Combine(dir, "res.pck", "ui", "a.txt"), "in package");
-        Write(Path.Combine(dir, "res", "ui", "a.txt"), "loose");
-        Write(Path.Combine(dir, "res", "ui", "b.txt"), "loose b");
+        TestData.Write(Path.Combine(dir, "res.pck", "ui", "a.txt"), "in package");
+        TestData.Write(Path.Combine(dir, "res", "ui", "a.txt"), "loose");
+        TestData.Write(Path.Combine(dir, "res", "ui", "b.txt"), "loose b");
         Assert.True(AFileWrapper.exp_af_OpenFilePackage(B("res.pck"), 7, B("res\\"), 4));
 
         Assert.Equal("in package", UIText("res\\ui\\a.txt"));
@@ -129,7 +121,7 @@ public class FileTests : IDisposable
     public void IniFileReadsWritesAndSavesWithComments()
     {
         AFileWrapper.exp_af_SetBaseDir(dir);
-        Write(Path.Combine(dir, "cfg", "video.ini"), "orphan=1\n" + Ini);
+        TestData.Write(Path.Combine(dir, "cfg", "video.ini"), "orphan=1\n" + Ini);
         var ini = new AIniFile();
         Assert.True(ini.Open(B("cfg\\video.ini")));
 

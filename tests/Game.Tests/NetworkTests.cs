@@ -36,11 +36,7 @@ function ReloadScene() Note('ReloadScene') end
         server = new GameServer.Server(IPAddress.Loopback, 0, new Dictionary<string, string> { { "alice", "secret" } });
         server.Start();
         string dir = Path.Combine(Path.GetTempPath(), "nettests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), Script.Replace("PORT", server.Port.ToString()) + lua);
-        Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.StartGame(dir, Script.Replace("PORT", server.Port.ToString()) + lua);
         Assert.True(Frames(() => CGame.Instance.GameSession.IsConnected()));
         return LuaClient.Instance.Lua;
     }

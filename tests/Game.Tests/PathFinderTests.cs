@@ -12,8 +12,7 @@ public class PathFinderTests
     static bool LoadMap(string text = Map)
     {
         string dir = Path.Combine(Path.GetTempPath(), "pathfinder-tests");
-        Directory.CreateDirectory(Path.Combine(dir, "maps"));
-        File.WriteAllText(Path.Combine(dir, "maps", "1.txt"), text);
+        TestData.Write(Path.Combine(dir, "maps", "1.txt"), text);
         AFileWrapper.exp_af_SetBaseDir(dir);
         Assert.True(CGamePathFinder.InitMapDataPool());
         return CGamePathFinder.LoadMapData(1);
@@ -174,13 +173,8 @@ end
     {
         CGamePathFinder.Release();
         string dir = Path.Combine(Path.GetTempPath(), "pathfinder-lua");
-        Directory.CreateDirectory(Path.Combine(dir, "maps"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "maps", "1.txt"), Map);
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), Script);
-        Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.Write(Path.Combine(dir, "maps", "1.txt"), Map);
+        TestData.StartGame(dir, Script);
         LuaInterface.LuaTable r = LuaClient.Instance.Lua.GetTable("Result");
         Assert.Equal("True 5 21 True 5.5 false 2.0 2.0 False", string.Join(" ", r["loaded"], r["n"], r["cell"], r["none"], r["v3"], r["reach"], r["skill"]));
         Assert.Equal("False True 8 True 49 False", string.Join(" ", r["closed"], r["open"], r["red"], r["inside"], r["size"], r["bad"]));

@@ -164,13 +164,13 @@ public class PoolsTimersTests
         Application.logMessageReceived += onLog;
         try
         {
-            FileTests.Write(Path.Combine(dir, "DataPool", "animset.dpc"), "{\"animset\":["
+            TestData.Write(Path.Combine(dir, "DataPool", "animset.dpc"), "{\"animset\":["
                 + "{\"name\":\"hit\",\"anim_name\":\"attack01\",\"anim\":["
                 + "{\"func\":\"PlayGfx\",\"time\":0.5,\"param\":\"PATH=Fx/Hit TIME=1.5 LINK=1 HH=Bip01#Head\"},"
                 + "{\"func\":\"Shake\",\"time\":0.1,\"param\":\"X=1\"},"
                 + "{\"func\":\"PlaySound\",\"time\":0.25,\"param\":\"PATH=Snd/Hit FOLLOW=1\"}]},"
                 + "{\"name\":\"bad\",\"anim_name\":\"idle\",\"anim\":[{\"func\":\"PlayGfx\",\"time\":0.5,\"param\":\"PATH=a  TIME=1\"}]}]}");
-            FileTests.Write(Path.Combine(dir, "data", "DataPool", "animset.dpc"),
+            TestData.Write(Path.Combine(dir, "data", "DataPool", "animset.dpc"),
                 "{\"animset\":[{\"name\":\"run\",\"anim_name\":\"run01\",\"anim\":[]}]}");
             AnimSetMgr mgr = AnimSetMgr.Instance;
             mgr.Release();
