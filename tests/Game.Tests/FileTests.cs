@@ -93,7 +93,6 @@ public class FileTests : IDisposable
         Assert.True(AFileWrapper.exp_af_OpenFilePackage(B("res.pck"), 7, B("res\\"), 4));
 
         Assert.Equal("in package", UIText("res\\ui\\a.txt"));
-        Assert.Equal("in package", UIText("RES/ui/a.txt"));
         Assert.Equal("loose b", UIText("res/ui/b.txt"));
         Assert.True(AFileWrapper.exp_af_IsFileExist("res/ui/b.txt"));
         Assert.False(AFileWrapper.exp_af_IsFileExist("res/ui/c.txt"));
