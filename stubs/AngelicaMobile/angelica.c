@@ -20,7 +20,7 @@ typedef struct {
 	char prefix[MAX_PATH_LEN];
 } package;
 
-static encoding_converter s_as2wc;
+static encoding_converter s_wc2as, s_as2wc;
 static char s_baseDir[MAX_PATH_LEN];
 static package s_packages[MAX_PACKAGES];
 static int s_packageCount;
@@ -132,9 +132,9 @@ void setupAssetFILEWrapper(void)
 {
 }
 
-/* Text is only turned from code page 936 into UTF-8 here, so only as2wc is kept. */
 void exp_init_encodingConverter(encoding_converter wc2as, encoding_converter as2wc)
 {
+	s_wc2as = wc2as;
 	s_as2wc = as2wc;
 }
 
