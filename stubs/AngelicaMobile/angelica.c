@@ -1,5 +1,5 @@
 /* Stand-in for the engine's native library AngelicaMobile: the file system and the text-encoding
- * entry points that the game calls through ANativeRuntime.cs, AFileWrapper.cs and GameUpdateManager.cs.
+ * entry points that ANativeRuntime.cs, AFileWrapper.cs and GameUpdateManager.cs import.
  * Files are read under the base folder (exp_af_SetBaseDir); backslashes are folder separators.
  * A "package" is a folder mounted under a path prefix. Byte-array paths are code page 936 text,
  * turned into the file system's UTF-8 through the converter that exp_init_encodingConverter keeps.
@@ -18,12 +18,14 @@ typedef int (*encoding_converter)(int codePage, const void *in, int inLen, void 
 typedef struct {
 	char folder[MAX_PATH_LEN];
 	char prefix[MAX_PATH_LEN];
+	int backup;
 } package;
 
 static encoding_converter s_wc2as, s_as2wc;
-static char s_baseDir[MAX_PATH_LEN];
+static char s_baseDir[MAX_PATH_LEN], s_backupBaseDir[MAX_PATH_LEN];
 static package s_packages[MAX_PACKAGES];
 static int s_packageCount;
+static int s_readOnly, s_copyBackup;
 
 static void to_slashes(char *s)
 {
@@ -90,25 +92,54 @@ static int resolve(const char *name, char *out)
 	return is_file(out) ? 0 : -1;
 }
 
-/* Reads a whole file into a malloc'ed buffer. */
+static void make_parent_dirs(char *path)
+{
+	char *p;
+	for (p = path + 1; *p; p++) {
+		if (*p != '/') continue;
+		*p = 0;
+		mkdir(path, 0777);
+		*p = '/';
+	}
+}
+
+static int write_file(char *path, const unsigned char *data, int length)
+{
+	FILE *f;
+	make_parent_dirs(path);
+	f = fopen(path, "wb");
+	if (!f) return 0;
+	fwrite(data, 1, length, f);
+	fclose(f);
+	return 1;
+}
+
+/* Reads a whole file into a malloc'ed buffer; the copy-backup setting copies a file found in a
+ * backup package out under the base folder. */
 static int read_all(const char *name, unsigned char **data, int *length)
 {
-	char full[MAX_PATH_LEN];
+	char full[MAX_PATH_LEN], copy[MAX_PATH_LEN];
 	FILE *f;
 	long size;
+	int where = resolve(name, full);
 	*data = NULL;
 	*length = 0;
-	if (resolve(name, full) < 0 || !(f = fopen(full, "rb"))) return 0;
+	if (where < 0 || !(f = fopen(full, "rb"))) return 0;
 	fseek(f, 0, SEEK_END);
 	size = ftell(f);
 	fseek(f, 0, SEEK_SET);
 	*data = malloc(size + 1);
 	*length = (int)fread(*data, 1, size, f);
 	fclose(f);
+	if (where > 0 && s_packages[where - 1].backup && s_copyBackup) {
+		join(copy, s_baseDir, name);
+		to_slashes(copy);
+		write_file(copy, *data, *length);
+	}
 	return 1;
 }
 
-int exp_af_OpenFilePackage(const unsigned char *pck, int pckLen, const unsigned char *folder, int folderLen)
+static int open_package(const unsigned char *pck, int pckLen, const unsigned char *folder, int folderLen, int backup)
 {
 	char name[MAX_PATH_LEN];
 	package *p;
@@ -117,11 +148,12 @@ int exp_af_OpenFilePackage(const unsigned char *pck, int pckLen, const unsigned 
 	p = &s_packages[s_packageCount];
 	path_from_bytes(pck, pckLen, name, sizeof(name));
 	to_slashes(name);
-	join(p->folder, s_baseDir, name);
+	join(p->folder, backup ? s_backupBaseDir : s_baseDir, name);
 	path_from_bytes(folder, folderLen, p->prefix, sizeof(p->prefix));
 	to_slashes(p->prefix);
 	n = strlen(p->prefix);
 	if (n && p->prefix[n - 1] == '/') p->prefix[n - 1] = 0;
+	p->backup = backup;
 	s_packageCount++;
 	return 1;
 }
@@ -144,6 +176,12 @@ int exp_af_Initialize(void)
 	return 1;
 }
 
+int exp_af_Finalize(void)
+{
+	s_packageCount = 0;
+	return 1;
+}
+
 int exp_af_SetBaseDir(const char *dir)
 {
 	snprintf(s_baseDir, sizeof(s_baseDir), "%s", dir);
@@ -151,14 +189,11 @@ int exp_af_SetBaseDir(const char *dir)
 	return 1;
 }
 
-/* No backup packages are opened here, so their folder and the copy setting change nothing. */
 int exp_af_SetBackupBaseDir(const char *dir)
 {
+	snprintf(s_backupBaseDir, sizeof(s_backupBaseDir), "%s", dir);
+	to_slashes(s_backupBaseDir);
 	return 1;
-}
-
-void exp_af_SetCopyBackupFilePackage(int isCopy)
-{
 }
 
 int exp_af_ReadFileAllBytes(const unsigned char *path, int pathLen, unsigned char **data, int *length)
@@ -168,9 +203,69 @@ int exp_af_ReadFileAllBytes(const unsigned char *path, int pathLen, unsigned cha
 	return read_all(name, data, length);
 }
 
+/* 0: read and written; 1: no such file; 2: the disk copy could not be written (or the file
+ * system is read-only). The data is handed back either way once it was read. */
+int exp_af_ReadAndWriteToDisk(const unsigned char *path, int pathLen, unsigned char **data, int *length,
+	const unsigned char *specPath, int specPathLen)
+{
+	char name[MAX_PATH_LEN], target[MAX_PATH_LEN];
+	path_from_bytes(path, pathLen, name, sizeof(name));
+	if (!read_all(name, data, length)) return 1;
+	if (s_readOnly) return 2;
+	path_from_bytes(specPath, specPathLen, target, sizeof(target));
+	to_slashes(target);
+	return write_file(target, *data, *length) ? 0 : 2;
+}
+
 void exp_af_ReleaseFileBuffer(void *buf)
 {
 	free(buf);
+}
+
+/* A package here is a folder, so every file starts at offset 0 of its own disk file, whose path
+ * goes to pck. Returns -1 when the file is nowhere. */
+int exp_af_GetFileOffset(const char *file, char *pck, int len, int *isInner)
+{
+	char full[MAX_PATH_LEN];
+	int where = resolve(file, full);
+	*isInner = where > 0;
+	if (where < 0) return -1;
+	snprintf(pck, len, "%s", full);
+	return 0;
+}
+
+void exp_af_SetReadOnly(int b)
+{
+	s_readOnly = b;
+}
+
+/* Paths are always kept as given, and folder packages are neither encrypted nor compressed,
+ * so these three settings change nothing here. */
+void exp_af_SetKeepFullPath(int b)
+{
+}
+
+void exp_af_SetAlgorithmID(int id)
+{
+}
+
+void exp_af_SetUnity3dLZMA(int value)
+{
+}
+
+void exp_af_SetCopyBackupFilePackage(int isCopy)
+{
+	s_copyBackup = isCopy;
+}
+
+int exp_af_OpenFilePackage(const unsigned char *pck, int pckLen, const unsigned char *folder, int folderLen)
+{
+	return open_package(pck, pckLen, folder, folderLen, 0);
+}
+
+int exp_af_OpenBackupFilePackage(const unsigned char *pck, int pckLen, const unsigned char *folder, int folderLen)
+{
+	return open_package(pck, pckLen, folder, folderLen, 1);
 }
 
 void exp_af_CloseAllFilePackages(void)
@@ -182,4 +277,10 @@ int exp_af_IsFileExist(const char *file)
 {
 	char full[MAX_PATH_LEN];
 	return resolve(file, full) >= 0;
+}
+
+/* The response cipher is not part of this stand-in: it encrypts nothing and answers failure. */
+int encrypt_Response(const unsigned char *src, int srcLen, unsigned char *dest, int outLen)
+{
+	return 0;
 }

@@ -98,6 +98,12 @@ public class FileTests : IDisposable
         Assert.False(AFileWrapper.exp_af_IsFileExist("res/ui/c.txt"));
         Assert.False(new AFileImage().Open(B("res\\ui\\c.txt"), true));
 
+        int inner;
+        var pck = new StringBuilder(1024);
+        Assert.Equal(0, AFileWrapper.exp_af_GetFileOffset("res\\ui\\a.txt", pck, 1024, out inner));
+        Assert.Equal(1, inner);
+        Assert.Equal(dir + "/res.pck/ui/a.txt", pck.ToString());
+
         AFileWrapper.exp_af_CloseAllFilePackages();
         Assert.Equal("loose", UIText("res\\ui\\a.txt"));
     }
