@@ -50,6 +50,8 @@ namespace GameServer
                 while (true)
                 {
                     HttpListenerContext c = listener.GetContext();
+                    // One request a connection, so no client waits on a connection a stopped server left open.
+                    c.Response.KeepAlive = false;
                     string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(c.Request.Url.AbsolutePath).TrimStart('/')));
                     if (file.StartsWith(root) && File.Exists(file))
                     {

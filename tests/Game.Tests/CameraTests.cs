@@ -39,10 +39,8 @@ public class CameraTests : IDisposable
     {
         NewDataFolder("function Main() end");
         new GameObject("GameEntry").AddComponent<GameEntry>();
-        CMainCamera main = Create<CMainCamera>("other/MainCamera");
-        main.Init();
-        CMiniMapCamera mini = Create<CMiniMapCamera>("other/MiniMapCamera");
-        mini.Init();
+        CMainCamera main = GameEngine.Instance.mainCamera;      // the start made both cameras
+        CMiniMapCamera mini = GameEngine.Instance.miniMapCamera;
         Assert.Same(main, CMainCamera.instance);
         Assert.Same(mini, CMiniMapCamera.instance);
 

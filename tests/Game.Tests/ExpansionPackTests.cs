@@ -26,16 +26,14 @@ public class ExpansionPackTests
     static ECExpansionPackNotify Start(string config, int updatePort = 0)
     {
         dir = Path.Combine(Path.GetTempPath(), "packtests-" + Guid.NewGuid().ToString("N"));
-        FileTests.Write(Path.Combine(dir, "Lua", "Main.lua"), "function Main() end");
         if (config != null)
-            FileTests.Write(Path.Combine(dir, "Configs", "expansion_pack_config.xml"), config);
-        FileTests.Write(Path.Combine(dir, "Configs", "update_server.txt"), "http://127.0.0.1:" + updatePort + "/");
-        Application.dataPath = dir;
+            TestData.Write(Path.Combine(dir, "Configs", "expansion_pack_config.xml"), config);
+        TestData.Write(Path.Combine(dir, "Configs", "update_server.txt"), "http://127.0.0.1:" + updatePort + "/");
         // The start reads the config afresh once the update flow is over.
         ExpansionPackInfo before, info;
         CGame.Instance.ExpansionPackMgr.FindPackInfo("base", out before);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        Frames(() => config == null || (CGame.Instance.ExpansionPackMgr.FindPackInfo("base", out info) && info != before));
+        TestData.StartGame(dir, "function Main() end");
+        Assert.True(Frames(() => config == null || (CGame.Instance.ExpansionPackMgr.FindPackInfo("base", out info) && info != before)));
         return ECExpansionPackNotify.instance;
     }
 
@@ -107,10 +105,10 @@ public class ExpansionPackTests
         string root = Path.Combine(Path.GetTempPath(), "packserver-" + Guid.NewGuid().ToString("N"));
         byte[] map = Encoding.UTF8.GetBytes("map data");
         string md5 = Convert.ToHexString(MD5.HashData(map));
-        FileTests.Write(Path.Combine(root, "expansion", "east", "maps", "m2.txt"), "map data");
-        FileTests.Write(Path.Combine(root, "expansion", "east.txt"), md5 + " maps/m2.txt\n");
-        FileTests.Write(Path.Combine(root, "expansion", "west", "a.txt"), "changed");
-        FileTests.Write(Path.Combine(root, "expansion", "west.txt"), md5 + " a.txt\n");
+        TestData.Write(Path.Combine(root, "expansion", "east", "maps", "m2.txt"), "map data");
+        TestData.Write(Path.Combine(root, "expansion", "east.txt"), md5 + " maps/m2.txt\n");
+        TestData.Write(Path.Combine(root, "expansion", "west", "a.txt"), "changed");
+        TestData.Write(Path.Combine(root, "expansion", "west.txt"), md5 + " a.txt\n");
         GameServer.UpdateServer server = new GameServer.UpdateServer(root, 0);
         server.Start();
         try
@@ -134,7 +132,7 @@ public class ExpansionPackTests
             Assert.False(Directory.Exists(Path.Combine(dir, "download", "west.part")));
 
             // A pack the server does not have fails on the network.
-            FileTests.Write(Path.Combine(dir, "Configs", "expansion_pack_config.xml"), Config.Replace("'west'", "'north'"));
+            TestData.Write(Path.Combine(dir, "Configs", "expansion_pack_config.xml"), Config.Replace("'west'", "'north'"));
             mgr.Init();
             GameEntry.Instance.StartCoroutine(mgr.Download("north").GetEnumerator());
             Assert.True(Frames(() => ends.Count == 3));

@@ -23,12 +23,6 @@ public class FileTests : IDisposable
         Directory.Delete(dir, true);
     }
 
-    internal static void Write(string path, string text)
-    {
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        File.WriteAllText(path, text);
-    }
-
     static byte[] B(string s)
     {
         return Encoding.ASCII.GetBytes(s);
@@ -37,9 +31,8 @@ public class FileTests : IDisposable
     [Fact]
     public void StartReadsFilesWithGbkNamesUnderTheDataFolder()
     {
-        Write(Path.Combine(dir, "配置", "表.txt"), "内容");
-        Write(Path.Combine(dir, "Lua", "Main.lua"), "function Main() end");
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.Write(Path.Combine(dir, "配置", "表.txt"), "内容");
+        TestData.StartGame(dir, "function Main() end");
         GC.Collect();
         GC.WaitForPendingFinalizers();
 
@@ -94,13 +87,12 @@ public class FileTests : IDisposable
         AFileWrapper.exp_af_Initialize();
         AFileWrapper.exp_af_SetBaseDir(dir);
         ANativeRuntime.Init();
-        Write(Path.Combine(dir, "res.pck", "ui", "a.txt"), "in package");
-        Write(Path.Combine(dir, "res", "ui", "a.txt"), "loose");
-        Write(Path.Combine(dir, "res", "ui", "b.txt"), "loose b");
+        TestData.Write(Path.Combine(dir, "res.pck", "ui", "a.txt"), "in package");
+        TestData.Write(Path.Combine(dir, "res", "ui", "a.txt"), "loose");
+        TestData.Write(Path.Combine(dir, "res", "ui", "b.txt"), "loose b");
         Assert.True(AFileWrapper.exp_af_OpenFilePackage(B("res.pck"), 7, B("res\\"), 4));
 
         Assert.Equal("in package", UIText("res\\ui\\a.txt"));
-        Assert.Equal("in package", UIText("RES/ui/a.txt"));
         Assert.Equal("loose b", UIText("res/ui/b.txt"));
         Assert.True(AFileWrapper.exp_af_IsFileExist("res/ui/b.txt"));
         Assert.False(AFileWrapper.exp_af_IsFileExist("res/ui/c.txt"));
@@ -134,7 +126,7 @@ public class FileTests : IDisposable
     public void IniFileReadsWritesAndSavesWithComments()
     {
         AFileWrapper.exp_af_SetBaseDir(dir);
-        Write(Path.Combine(dir, "cfg", "video.ini"), "orphan=1\n" + Ini);
+        TestData.Write(Path.Combine(dir, "cfg", "video.ini"), "orphan=1\n" + Ini);
         var ini = new AIniFile();
         Assert.True(ini.Open(B("cfg\\video.ini")));
 

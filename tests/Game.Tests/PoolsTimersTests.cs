@@ -8,14 +8,84 @@ using Xunit;
 // Pools and ids, game timers, frame-delayed tasks, the async wait queue and the anim sets (issue 5).
 public class PoolsTimersTests
 {
-    // One frame with the ticks that GameEntry runs.
+    // Frames with the ticks that CGame runs.
     static void Frames(int n)
     {
         for (int i = 0; i < n; ++i)
         {
             PlayerLoop.RunFrame(0.125f);
             DelayTaskManager.instance.OnUpdate();
+            AsyncObjectQueue.instance.UpdateWaitResources();
+            CGame_TimerMgr.Instance.Tick(Time.deltaTime);
+            CGame_TimerMgr.Instance.EndLateTick(Time.deltaTime);
         }
+    }
+
+    class Ev : TimerEvent
+    {
+        List<string> m_log;
+        string m_name;
+
+        public Ev(List<string> log, string name, float time) : base(time)
+        {
+            m_log = log;
+            m_name = name;
+        }
+
+        public override void OnTime() { m_log.Add(m_name); }
+        public override void Release() { m_log.Add(m_name + "~"); }
+    }
+
+    [Fact]
+    public void GameTimer_OrderedScaledPausedLooped_EndsDeferredAndIsReused()
+    {
+        CGame_TimerMgr mgr = CGame_TimerMgr.Instance;
+        mgr.Release();
+        List<string> log = new List<string>();
+        int id = mgr.AddNewTimer(1f, new TimerEvent[] { new Ev(log, "b", 0.75f), new Ev(log, "a", 0.25f) }, 2f, 2);
+        mgr.AddTimerEvt(id, new Ev(log, "c", 0.5f));
+        CGame_Timer timer = mgr.t_Query[id];
+        timer.AfterEndEvent = () => log.Add("end, still listed: " + mgr.t_Query.ContainsKey(id));
+        Frames(4);
+        Assert.Equal(new[] { "a", "c", "b" }, log);
+        mgr.StopTimer(id);
+        Frames(2);
+        mgr.ReStartTimer(id);
+        mgr.SetTimerVelocity(id, 4f);
+        // Second loop at 0.5 a frame: one event per tick, so "b" is cut off when the time is up.
+        Frames(2);
+        Assert.Equal(new[] { "a", "c", "b", "a", "c", "end, still listed: True", "a~", "c~", "b~" }, log);
+        Assert.False(mgr.t_Query.ContainsKey(id));
+        Assert.Equal(id, mgr.AddNewTimer(1f, null));
+        Assert.Same(timer, mgr.t_Query[id]);
+    }
+
+    [Fact]
+    public void GameTimer_EndlessWithEqualTimes_RemovedTwiceIsRecycledOnce()
+    {
+        CGame_TimerMgr mgr = CGame_TimerMgr.Instance;
+        mgr.Release();
+        List<string> log = new List<string>();
+        int id = mgr.AddNewTimer(-1f, null);
+        mgr.AddTimerEvt(id, new Ev(log, "e1", 0f));
+        mgr.AddTimerEvt(id, new Ev(log, "e2", 0f));
+        mgr.AddTimerEvt(id, new Ev(log, "e0", -1f));
+        for (int i = 0; i < 50; ++i)
+        {
+            mgr.Tick(1f);
+            mgr.EndLateTick(1f);
+        }
+        Assert.Equal(new[] { "e0", "e1", "e2" }, log);
+        mgr.RemoveTimer(id);
+        mgr.RemoveTimer(id);
+        Assert.True(mgr.t_Query.ContainsKey(id));
+        mgr.EndLateTick(0f);
+        int a = mgr.AddNewTimer(1f, null);
+        int b = mgr.AddNewTimer(1f, null);
+        Assert.NotEqual(a, b);
+        Assert.NotSame(mgr.t_Query[a], mgr.t_Query[b]);
+        mgr.Tick(1f);
+        Assert.Equal(new[] { "e0", "e1", "e2", "e0~", "e1~", "e2~" }, log);
     }
 
     [Fact]
@@ -37,6 +107,52 @@ public class PoolsTimersTests
         Assert.Equal(new[] { "b" + (start + 1), "d" + (start + 1), "a" + (start + 2) }, log);
     }
 
+    class Waiter : IAsyncObject
+    {
+        public List<string> log = new List<string>();
+
+        protected override void updateForItem(AsyncLoadInfo loadInfo) { log.Add("ok " + loadInfo.m_path); }
+        protected override void updateForBadResource(AsyncLoadInfo loadInfo) { log.Add("bad " + loadInfo.m_path); }
+    }
+
+    static AsyncLoadInfo Load(Waiter w, string path, LoadPriority p)
+    {
+        AsyncLoadInfo info = new AsyncResourcesLoadInfo { m_path = path, m_loadPriority = p, m_state = LoadState.e_loading };
+        w.WaitforResource(AsyncObjectQueue.instance, info);
+        return info;
+    }
+
+    [Fact]
+    public void AsyncObject_GetsLoadsByPriority_FailedOnesApart_LeavesQueueWhenNoneLeft()
+    {
+        Waiter w = new Waiter();
+        AsyncLoadInfo l = Load(w, "l", LoadPriority.eLow);
+        AsyncLoadInfo n1 = Load(w, "n1", LoadPriority.eNormal);
+        AsyncLoadInfo h = Load(w, "h", LoadPriority.eHigh);
+        AsyncLoadInfo n2 = Load(w, "n2", LoadPriority.eNormal);
+        Frames(1);
+        Assert.Empty(w.log);
+        n1.m_state = LoadState.e_invalid;
+        n2.m_state = h.m_state = LoadState.e_loaded;
+        Frames(1);
+        Assert.Equal(new[] { "ok h", "ok n2", "bad n1" }, w.log);
+        Assert.False(w.isProcessing);
+        Assert.Same(AsyncObjectQueue.instance, w.m_queue);
+        w.CancelWaitResources(l);
+        l.m_state = LoadState.e_loaded;
+        Frames(1);
+        Assert.Null(w.m_queue);
+        Assert.Equal(3, w.log.Count);
+
+        Waiter w2 = new Waiter();
+        Load(w2, "x", LoadPriority.eLow);
+        Load(w2, "y", LoadPriority.eLow);
+        w2.CancelAllWaitResources();
+        Frames(1);
+        Assert.Null(w2.m_queue);
+        Assert.Empty(w2.log);
+    }
+
     [Fact]
     public void AnimSets_LoadFromLooseFileOrPackage_WithParsedGfxAndSoundParams()
     {
@@ -48,15 +164,16 @@ public class PoolsTimersTests
         Application.logMessageReceived += onLog;
         try
         {
-            FileTests.Write(Path.Combine(dir, "DataPool", "animset.dpc"), "{\"animset\":["
+            TestData.Write(Path.Combine(dir, "DataPool", "animset.dpc"), "{\"animset\":["
                 + "{\"name\":\"hit\",\"anim_name\":\"attack01\",\"anim\":["
                 + "{\"func\":\"PlayGfx\",\"time\":0.5,\"param\":\"PATH=Fx/Hit TIME=1.5 LINK=1 HH=Bip01#Head\"},"
                 + "{\"func\":\"Shake\",\"time\":0.1,\"param\":\"X=1\"},"
                 + "{\"func\":\"PlaySound\",\"time\":0.25,\"param\":\"PATH=Snd/Hit FOLLOW=1\"}]},"
                 + "{\"name\":\"bad\",\"anim_name\":\"idle\",\"anim\":[{\"func\":\"PlayGfx\",\"time\":0.5,\"param\":\"PATH=a  TIME=1\"}]}]}");
-            FileTests.Write(Path.Combine(dir, "data", "DataPool", "animset.dpc"),
+            TestData.Write(Path.Combine(dir, "data", "DataPool", "animset.dpc"),
                 "{\"animset\":[{\"name\":\"run\",\"anim_name\":\"run01\",\"anim\":[]}]}");
             AnimSetMgr mgr = AnimSetMgr.Instance;
+            mgr.Release();
 
             DataPoolMgr.Instance.isReadDPC = true;
             Assert.True(mgr.Init());

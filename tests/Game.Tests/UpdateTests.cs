@@ -17,10 +17,8 @@ public class UpdateTests : IDisposable
     {
         server = new GameServer.UpdateServer(root, 0);
         server.Start();
-        FileTests.Write(Path.Combine(dir, "Lua", "Main.lua"), "function Main() end");
-        FileTests.Write(Path.Combine(dir, "Configs", "update_server.txt"), "http://127.0.0.1:" + server.Port);
-        FileTests.Write(Path.Combine(dir, "version.txt"), "1.0.0");
-        Application.dataPath = dir;
+        TestData.Write(Path.Combine(dir, "Configs", "update_server.txt"), "http://127.0.0.1:" + server.Port);
+        TestData.Write(Path.Combine(dir, "version.txt"), "1.0.0");
     }
 
     public void Dispose()
@@ -34,12 +32,12 @@ public class UpdateTests : IDisposable
     // Puts a file of the given resource version on the server and sets the server's versions.
     void Serve(string program, string resource, string path = null, string text = null)
     {
-        FileTests.Write(Path.Combine(root, "version.txt"), "program=" + program + "\nresource=" + resource + "\n");
+        TestData.Write(Path.Combine(root, "version.txt"), "program=" + program + "\nresource=" + resource + "\n");
         if (path != null)
         {
-            FileTests.Write(Path.Combine(root, "resource", path), text);
+            TestData.Write(Path.Combine(root, "resource", path), text);
             manifest += resource + " " + Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text))) + " " + path + "\n";
-            FileTests.Write(Path.Combine(root, "resource.txt"), manifest);
+            TestData.Write(Path.Combine(root, "resource.txt"), manifest);
         }
     }
 
@@ -60,7 +58,7 @@ public class UpdateTests : IDisposable
     {
         Serve("1.0.0", "1.0.0", "Lua/old.lua", "old");
         Serve("1.0.0", "1.0.1", "Lua/new.lua", "new");
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.StartGame(dir, "function Main() end");
         PlayerLoop.RunFrame();
         Assert.True(Updating());
         Assert.True(ExpansionPackTests.Frames(() => !Updating()));
@@ -97,7 +95,7 @@ public class UpdateTests : IDisposable
     {
         Serve("1.0.0", "1.0.1", "Lua/a.lua", "a");
         File.WriteAllText(Path.Combine(root, "resource", "Lua", "a.lua"), "tampered");
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.StartGame(dir, "function Main() end");
         PlayerLoop.RunFrame();
         Assert.True(ExpansionPackTests.Frames(() => !Updating()));
         Assert.False(File.Exists(Path.Combine(dir, "Lua", "a.lua")));
@@ -119,7 +117,7 @@ public class UpdateTests : IDisposable
         {
             Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
             Serve("1.0.0", "1.0.1", "Lua/a.lua", "a");
-            new GameObject("GameEntry").AddComponent<GameEntry>();
+            TestData.StartGame(dir, "function Main() end");
             Assert.True(ExpansionPackTests.Frames(() => asked != null));
             Assert.StartsWith(GameUpdateManager.instance.stringTable["confirm download via wireless network"] ?? "", asked);
             Input.SetKey(KeyCode.N, true);
