@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using FenreVio;
 using FenreVio.AnimTimer;
 using LuaInterface;
@@ -12,17 +11,6 @@ public class EntitiesTests : IDisposable
 {
     LuaState m_lua;
     C3DObjectManager om = C3DObjectManager.Instance;
-
-    static readonly string[] Assets =
-    {
-        "models/hero.prefab", "Body/weapon:",
-        "models/house.prefab", "",
-        "models/defaultmodel/default_obj.prefab", "",
-        "models/defaultmodel/default_com.prefab", "",
-        "fx/spark.prefab", "FenreVio.FxSetting\nFlame: ParticleSystem",
-        "sound/hit.ogg", "0.5",
-        "sound/bgm.ogg", "100",
-    };
 
     const string MainLua = @"
 R = {}
@@ -55,33 +43,29 @@ function MiniMap(e)
 end
 ";
 
+    static readonly string[] Assets =
+    {
+        "Resources/models/hero.prefab", "Body/weapon:",
+        "Resources/models/house.prefab", "",
+        "Resources/models/defaultmodel/default_obj.prefab", "",
+        "Resources/models/defaultmodel/default_com.prefab", "",
+        "Resources/fx/spark.prefab", "FenreVio.FxSetting\nFlame: ParticleSystem",
+        "Resources/sound/hit.ogg", "0.5",
+        "Resources/sound/bgm.ogg", "100",
+        "Lua/Main.lua", MainLua,
+    };
+
     public EntitiesTests()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "ent-" + Guid.NewGuid().ToString("N"));
-        for (int i = 0; i < Assets.Length; i += 2)
-        {
-            string file = Path.Combine(dir, "Resources", Assets[i]);
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, Assets[i + 1]);
-        }
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), MainLua);
-        Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.Folder(Assets);
+        TestData.Start();
         m_lua = LuaClient.Instance.Lua;
-        C3DSceneGrid.instance.ActiveRadius = 10;
-        C3DSceneGrid.instance.OnSceneLoaded(100, 100);
-        C3DSceneGrid.instance.SetTargetPosition(Vector3.zero);
+        TestData.Grid();
     }
 
     public void Dispose()
     {
-        om.ClearAll();
-        GfxManager.Instance.ClearAll();
-        C3DSceneGrid.instance.Clear();
-        PlayerLoop.Quit();
-        GameObjectPool.Instance.ReleaseAll();
+        TestData.Stop();
     }
 
     static void Frames(int n, float dt = 1f / 30f)

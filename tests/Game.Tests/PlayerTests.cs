@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using FenreVio;
 using LuaInterface;
@@ -32,25 +31,16 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
 
     public PlayerTests()
     {
-        string dir = CameraTests.NewDataFolder(MainLua);
-        foreach (string m in new[] { "default_empty", "default_com", "default_char" })
-        {
-            string f = Path.Combine(dir, "Resources", "models", "defaultmodel", m + ".prefab");
-            Directory.CreateDirectory(Path.GetDirectoryName(f));
-            File.WriteAllText(f, "");
-        }
-        File.WriteAllText(Path.Combine(dir, "Resources", "hero.prefab"), "");
-        File.WriteAllText(Path.Combine(dir, "Resources", "amb.ogg"), "100");
-        Directory.CreateDirectory(Path.Combine(dir, "maps"));
-        File.WriteAllText(Path.Combine(dir, "maps", "1.txt"), "8 4\n....#...\n....#...\n....#...\n....#...\n");
-        Object.DontDestroyOnLoad(new GameObject("GameEntry").AddComponent<GameEntry>().gameObject);
+        TestData.Folder("Lua/Main.lua", MainLua,
+            "Resources/models/defaultmodel/default_empty.prefab", "",
+            "Resources/models/defaultmodel/default_com.prefab", "",
+            "Resources/models/defaultmodel/default_char.prefab", "",
+            "Resources/hero.prefab", "",
+            "Resources/amb.ogg", "100",
+            "maps/1.txt", "8 4\n....#...\n....#...\n....#...\n....#...\n");
+        TestData.Start();
         m_lua = LuaClient.Instance.Lua;
-        ResourcesManager.Instance.Init();                            // what the start does once it builds
-        AudioManager.Instance.Setup();
-        GameEngine.Instance.CreateMainCamera();
-        C3DSceneGrid.instance.ActiveRadius = 10;
-        C3DSceneGrid.instance.OnSceneLoaded(100, 100);
-        C3DSceneGrid.instance.SetTargetPosition(Vector3.zero);
+        TestData.Grid();
         // The controller keeps the Lua functions it first fetched, and each test has a Lua state of its own.
         foreach (string f in new[] { "_luaMovFunction", "_luaStopFunction" })
             typeof(MainPlayerController).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m_mpc, null);
@@ -62,12 +52,9 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
             Input.SetKey(k, false);
         Input.SetAxis("Mouse X", 0);
         Input.SetAxis("Mouse ScrollWheel", 0);
-        C3DObjectManager.Instance.ClearAll();
-        C3DSceneGrid.instance.Clear();
         m_mpc.Destory();
         m_mpc.GetChar().reset();                                   // the player is a process-wide singleton
-        PlayerLoop.Quit();
-        GameObjectPool.Instance.ReleaseAll();
+        TestData.Stop();
     }
 
     string Log()
@@ -271,8 +258,6 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
         Assert.Null(AudioManager.Instance.AMBName);
         for (int i = 0; i < 3; i++)
         {
-            ResourcesManager.Instance.OnUpdate();                   // the loads' ticks are not joined yet
-            Singleton<AsyncObjectQueue>.instance.UpdateWaitResources();
             PlayerLoop.RunFrame();
         }
         C3DCutsceneTargetObj target = C3DObjectManager.Instance.GetCutsceneTarget();

@@ -6,19 +6,23 @@ using UnityEngine;
 using Xunit;
 
 // Pools and ids, game timers, frame-delayed tasks, the async wait queue and the anim sets (issue 5).
-public class PoolsTimersTests
+public class PoolsTimersTests : IDisposable
 {
-    // Frames with the ticks that CGame runs.
+    public void Dispose()
+    {
+        PlayerLoop.Quit();
+    }
+
+    // Frames of the started game, whose CGame ticks the timers, the delayed tasks and the wait queue.
     static void Frames(int n)
     {
-        for (int i = 0; i < n; ++i)
+        if (GameEntry.Instance == null)
         {
-            PlayerLoop.RunFrame(0.125f);
-            DelayTaskManager.instance.OnUpdate();
-            AsyncObjectQueue.instance.UpdateWaitResources();
-            CGame_TimerMgr.Instance.Tick(Time.deltaTime);
-            CGame_TimerMgr.Instance.EndLateTick(Time.deltaTime);
+            TestData.Folder();
+            TestData.Start();
         }
+        for (int i = 0; i < n; ++i)
+            PlayerLoop.RunFrame(0.125f);
     }
 
     class Ev : TimerEvent

@@ -8,31 +8,25 @@ using FenreVio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // Loading, pooling and caching of assets and scene loading, on a data folder each test writes.
 public class ResourcesTests : IDisposable
 {
-    readonly string m_data = Path.Combine(Path.GetTempPath(), "res-" + Guid.NewGuid().ToString("N"));
     readonly List<string> m_errors = new List<string>();
 
     public ResourcesTests()
     {
-        Directory.CreateDirectory(m_data);
-        Application.dataPath = m_data;
+        TestData.Folder();
         Application.logMessageReceived += OnLog;
-        Write("Lua/Main.lua", "function Main() end");
     }
 
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
-        PlayerLoop.Quit();
-        GameObjectPool.Instance.ReleaseAll();
+        TestData.Stop();
         GameObjectPool.Instance.SetPoolSize(100);
         ResourcesManager.Instance.useABResources = false;
         UIResourcesManager.Instance.useABResources = false;
-        Directory.Delete(m_data, true);
     }
 
     void OnLog(string text, string stack, LogType type)
@@ -41,26 +35,11 @@ public class ResourcesTests : IDisposable
             m_errors.Add(text);
     }
 
-    void Write(string rel, string text)
-    {
-        string file = Path.Combine(m_data, rel);
-        Directory.CreateDirectory(Path.GetDirectoryName(file));
-        File.WriteAllText(file, text);
-    }
-
     // A bundle holds one asset and is named the way GameUpdateManager.TransPath names it.
     void WriteBundle(string assetPath, string text)
     {
         string hash = Convert.ToHexString(MD5.HashData(Encoding.Unicode.GetBytes(assetPath.ToLower()))).ToLower();
-        Write(Path.Combine("unpackedab", hash.Substring(0, 2), hash + ".unity3d"), text);
-    }
-
-    static GameEntry Start()
-    {
-        EngineTests.Cameras(Application.dataPath);
-        GameEntry entry = new GameObject("GameEntry").AddComponent<GameEntry>();
-        Object.DontDestroyOnLoad(entry.gameObject);
-        return entry;
+        TestData.Write(Path.Combine("unpackedab", hash.Substring(0, 2), hash + ".unity3d"), text);
     }
 
     static void Frames(int n)
@@ -72,9 +51,9 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void SyncLoadFromResourcesCachesByPathAndFallsBackToInner()
     {
-        Write("Resources/other/Cam.prefab", "MeshRenderer\nLens: Light\n");
-        Write("Resources/inner/models/box.prefab", "");
-        Start();
+        TestData.Write("Resources/other/Cam.prefab", "MeshRenderer\nLens: Light\n");
+        TestData.Write("Resources/inner/models/box.prefab", "");
+        TestData.Start();
         ResourcesManager rm = ResourcesManager.Instance;
         GameObject cam = rm.LoadGameObject("other/Cam");
         Assert.NotNull(cam.GetComponent<MeshRenderer>());
@@ -97,7 +76,7 @@ public class ResourcesTests : IDisposable
         WriteBundle("assets/resources/fx/Smoke.prefab", "");
         ResourcesManager.Instance.useABResources = true;
         UIResourcesManager.Instance.useABResources = true;
-        Start();
+        TestData.Start();
         ResourcesManager rm = ResourcesManager.Instance;
         GameObject tree = rm.LoadGameObject("models/Tree");
         Assert.NotNull(tree.GetComponent<MeshFilter>());
@@ -121,8 +100,8 @@ public class ResourcesTests : IDisposable
     public void AsyncLoadsRunByPriorityUnderTheCapAndShareOneHandlePerPath()
     {
         foreach (string n in new[] { "a", "b" })
-            Write("Resources/fx/" + n + ".prefab", "");
-        Start();
+            TestData.Write("Resources/fx/" + n + ".prefab", "");
+        TestData.Start();
         ResourcesManager rm = ResourcesManager.Instance;
         rm.SetMaxSyncLoadingCnt(1);
         AsyncLoadInfo low = rm.AsyncLoadGameObject("fx/a", LoadPriority.eLow);
@@ -152,9 +131,9 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void AsyncLoadReleasedWhileQueuedIsDroppedUnlessAskedForAgain()
     {
-        Write("Resources/fx/a.prefab", "");
-        Write("Resources/fx/b.prefab", "");
-        Start();
+        TestData.Write("Resources/fx/a.prefab", "");
+        TestData.Write("Resources/fx/b.prefab", "");
+        TestData.Start();
         ResourcesManager rm = ResourcesManager.Instance;
         AsyncLoadInfo a = rm.AsyncLoadGameObject("fx/a", LoadPriority.eNormal);
         AsyncLoadInfo b = rm.AsyncLoadGameObject("fx/b", LoadPriority.eNormal);
@@ -170,9 +149,9 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void UIAssetsLoadThroughTheirOwnLoader()
     {
-        Write("Resources/ui/icon.png", "");
-        Write("Resources/ui/bag.prefab", "");
-        Start();
+        TestData.Write("Resources/ui/icon.png", "");
+        TestData.Write("Resources/ui/bag.prefab", "");
+        TestData.Start();
         UIResourcesManager ui = UIResourcesManager.Instance;
         Assert.Equal("icon", ui.LoadUITexture("ui/icon").name);
         AsyncLoadInfo bag = ui.AsyncUILoadGameObject("ui/bag", LoadPriority.eNormal);
@@ -186,8 +165,8 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void GameObjectPoolReusesInstancesByPathOrSource()
     {
-        Write("Resources/fx/hit.prefab", "Child: MeshRenderer");
-        Start();
+        TestData.Write("Resources/fx/hit.prefab", "Child: MeshRenderer");
+        TestData.Start();
         GameObjectPool pool = GameObjectPool.Instance;
         Assert.Null(pool.Instantiate("fx/hit"));
         GameObject src = ResourcesManager.Instance.LoadGameObject("fx/hit");
@@ -212,8 +191,8 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void GameObjectPoolFlushesPastItsCapAndStartsEmptyAfterARelease()
     {
-        Write("Resources/fx/hit.prefab", "");
-        Start();
+        TestData.Write("Resources/fx/hit.prefab", "");
+        TestData.Start();
         GameObjectPool pool = GameObjectPool.Instance;
         GameObject src = ResourcesManager.Instance.LoadGameObject("fx/hit");
         pool.SetPoolSize(1);
@@ -237,8 +216,8 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void TUnityObjectPoolReusesCopiesAndStartsEmptyAfterARelease()
     {
-        Write("Resources/cfg/t.txt", "x");
-        Start();
+        TestData.Write("Resources/cfg/t.txt", "x");
+        TestData.Start();
         TUnityObjectPool<TextAsset> pool = TUnityObjectPool<TextAsset>.instance;
         TextAsset a = pool.InstantiateObject("cfg/t", ".txt");
         Assert.Equal("x", a.text);
@@ -260,9 +239,9 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void CacheHandlerCountsReferencesAndClearsUnheldEntries()
     {
-        Write("Resources/fx/a.prefab", "");
-        Write("Resources/fx/b.prefab", "");
-        Start();
+        TestData.Write("Resources/fx/a.prefab", "");
+        TestData.Write("Resources/fx/b.prefab", "");
+        TestData.Start();
         ResourcesCacheHandler h = ResourcesCacheHandler.instance;
         GameObject a = ResourcesManager.Instance.LoadGameObject("fx/a");
         GameObject b = ResourcesManager.Instance.LoadGameObject("fx/b");
@@ -285,12 +264,14 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void AnimationClipsLoadIntoTheSharedCacheAndCountTheirPlayers()
     {
-        Write("Resources/models/anim/run.anim", "0.8 Loop");
-        Write("Resources/models/anim/jump.anim", "1.2");
-        Start();
+        TestData.Write("Resources/models/anim/run.anim", "0.8 Loop");
+        TestData.Write("Resources/models/anim/jump.anim", "1.2");
+        TestData.Start();
         AnimationClipLoader loader = AnimationClipLoader.Instance;
         Assert.True(loader.SyncLoadAnim("models/anim/run", "run"));
         Assert.False(loader.SyncLoadAnim("models/anim/none", "none"));
+        loader.AsyncLoadAnim("models/anim/jump", "jump");
+        ResourcesWaiterHolder.Cancel();                             // a scene clear drops the wait; a new ask loads it
         loader.AsyncLoadAnim("models/anim/jump", "jump");
         Assert.False(AnimationClipCache.Contains("jump"));
         Frames(2);
@@ -329,7 +310,7 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void AsyncSceneLoadWaitsForActivationThenSetsTheLightAndBatchesArtroot()
     {
-        GameEntry entry = Start();
+        GameEntry entry = TestData.Start();
         GameEngine.Instance.Ep = entry;
         GameObject old = new GameObject("old");
         Light light = null;
@@ -377,7 +358,7 @@ public class ResourcesTests : IDisposable
         SceneManager.activeSceneChanged += seen;
         try
         {
-            GameEngine.Instance.Ep = Start();
+            GameEngine.Instance.Ep = TestData.Start();
             SceneLoader_LoadLevel loader = new SceneLoader_LoadLevel();
             Assert.True(loader.LoadScene("town"));
             Frames(1);
