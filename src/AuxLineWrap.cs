@@ -33,7 +33,7 @@ public class AuxLineWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			result = LuaDLL.toluaL_exception(L, e, null, null);
 		}
 		return result;
 	}
@@ -57,7 +57,7 @@ public class AuxLineWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			result = LuaDLL.toluaL_exception(L, e, null, null);
 		}
 		return result;
 	}

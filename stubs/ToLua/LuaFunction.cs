@@ -1,7 +1,5 @@
 // Stand-in for tolua#'s LuaFunction: every call runs protected, and a Lua error comes back as a
 // LuaException.
-using KeraLua;
-
 namespace LuaInterface
 {
     public class LuaFunction : LuaBaseRef

@@ -172,41 +172,6 @@ namespace LuaInterface
             l.RawSet(-3);
         }
 
-        public static void Push(IntPtr L, Vector3 v)
-        {
-            PushVector(Lua.FromIntPtr(L), v);
-        }
-
-        public static void Push(IntPtr L, Vector2 v)
-        {
-            PushVector(Lua.FromIntPtr(L), v);
-        }
-
-        public static void Push(IntPtr L, Enum e)
-        {
-            PushObject(L, e);
-        }
-
-        public static void Push(IntPtr L, Array array)
-        {
-            PushObject(L, array);
-        }
-
-        public static void Push(IntPtr L, Delegate d)
-        {
-            PushObject(L, d);
-        }
-
-        public static void Push(IntPtr L, EventObject ev)
-        {
-            PushObject(L, ev);
-        }
-
-        public static void Push(IntPtr L, UnityEngine.Object obj)
-        {
-            PushObject(L, obj == null ? null : obj);
-        }
-
         public static void Push(IntPtr L, object obj)
         {
             State(L).PushVariant(Lua.FromIntPtr(L), obj);
@@ -299,7 +264,7 @@ namespace LuaInterface
             return 1;
         }
 
-        // An array crossed as an object: arr[i] from 0, arr.Length and #arr.
+        // An array crossed as an object: arr[i] from 0 and arr.Length.
         internal static int op_ArrayIndex(IntPtr L)
         {
             Array array = (Array)CheckObject(L, 1, typeof(Array));
@@ -309,12 +274,6 @@ namespace LuaInterface
                 LuaDLL.lua_pushinteger(L, array.Length);
             else
                 LuaDLL.lua_pushstring(L, null);
-            return 1;
-        }
-
-        internal static int op_ArrayLength(IntPtr L)
-        {
-            LuaDLL.lua_pushinteger(L, ((Array)CheckObject(L, 1, typeof(Array))).Length);
             return 1;
         }
     }
