@@ -1,32 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
+using static LuaGame;
 
 public class SdkTests
 {
     // Starts the game on a Main.lua that defines the script's functions; R collects the results.
     static LuaState Start(string script)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "sdktests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), "R = {} function Main() end\n" + script);
-        Application.dataPath = dir;
         LocalNotification.scheduled.Clear();
         LocalNotification.channels.Clear();
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        return LuaClient.Instance.Lua;
-    }
-
-    static object R(LuaState lua, string key)
-    {
-        LuaTable r = lua.GetTable("R");
-        object o = r[key];
-        r.Dispose();
-        return o;
+        return LuaGame.Start("R = {} function Main() end\n" + script);
     }
 
     static string Shown(int id)

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using LuaInterface;
+using UnityEngine;
+using Xunit;
+
+// Shared by the Lua, UI, aim and SDK tests: the game started on a Main.lua that the test writes,
+// and the scene pieces the UI tests build.
+static class LuaGame
+{
+    // Writes Main.lua into a fresh data folder and starts the game on it.
+    public static LuaState Start(string mainLua)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "luagame-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
+        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), mainLua);
+        Application.dataPath = dir;
+        EngineTests.Cameras(Application.dataPath);
+        new GameObject("GameEntry").AddComponent<GameEntry>();
+        return LuaClient.Instance.Lua;
+    }
+
+    // The script's global table R, at key.
+    public static object R(LuaState lua, string key)
+    {
+        LuaTable r = lua.GetTable("R");
+        object o = r[key];
+        r.Dispose();
+        return o;
+    }
+
+    // A main camera at the origin looking down +z, and a UI camera at (100, 0, 0) looking the same way.
+    public static Camera Cameras()
+    {
+        GameObject main = new GameObject("MainCamera", typeof(Camera));
+        main.tag = "MainCamera";
+        GameObject ui = new GameObject("UICamera", typeof(Camera));
+        ui.transform.position = new Vector3(100, 0, 0);
+        ui.AddComponent<UICamera>();
+        return main.GetComponent<Camera>();
+    }
+
+    // Unity's tolerant vector equality.
+    public static void Near(Vector3 want, Vector3 got)
+    {
+        Assert.True(want == got, want + " != " + got.x + "," + got.y + "," + got.z);
+    }
+
+    public static GameObject WithChildren(string name, params string[] children)
+    {
+        GameObject go = new GameObject(name);
+        foreach (string c in children)
+            new GameObject(c).transform.SetParent(go.transform);
+        return go;
+    }
+}
