@@ -30,9 +30,6 @@ public class LuaClient : MonoBehaviour
         // The cached functions belong to this state, so they go before it closes.
         LuaCallBackHolder.Release();
         Lua.Dispose();
-        if (Instance == this)
-        {
-            Instance = null;
-        }
+        Instance = null;
     }
 }

@@ -20,8 +20,6 @@ namespace LuaInterface
 
         public static Delegate Create(LuaFunction func, LuaTable self)
         {
-            if (s_create == null)
-                throw new LuaException("no delegate factory for " + typeof(T).FullName);
             return s_create(func, self);
         }
     }
