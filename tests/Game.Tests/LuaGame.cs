@@ -8,15 +8,10 @@ using Xunit;
 // and the scene pieces the UI tests build.
 static class LuaGame
 {
-    // Writes Main.lua into a fresh data folder and starts the game on it.
+    // Starts the game on a fresh data folder with the given Main.lua.
     public static LuaState Start(string mainLua)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "luagame-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), mainLua);
-        Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.StartGame(Path.Combine(Path.GetTempPath(), "luagame-" + Guid.NewGuid().ToString("N")), mainLua);
         return LuaClient.Instance.Lua;
     }
 
