@@ -35,11 +35,16 @@ public class ResourcesTests : IDisposable
             m_errors.Add(text);
     }
 
+    static void Write(string rel, string text)
+    {
+        TestData.Write(Path.Combine(Application.dataPath, rel), text);
+    }
+
     // A bundle holds one asset and is named the way GameUpdateManager.TransPath names it.
     void WriteBundle(string assetPath, string text)
     {
         string hash = Convert.ToHexString(MD5.HashData(Encoding.Unicode.GetBytes(assetPath.ToLower()))).ToLower();
-        TestData.Write(Path.Combine("unpackedab", hash.Substring(0, 2), hash + ".unity3d"), text);
+        Write(Path.Combine("unpackedab", hash.Substring(0, 2), hash + ".unity3d"), text);
     }
 
     static void Frames(int n)
@@ -51,8 +56,8 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void SyncLoadFromResourcesCachesByPathAndFallsBackToInner()
     {
-        TestData.Write("Resources/other/Cam.prefab", "MeshRenderer\nLens: Light\n");
-        TestData.Write("Resources/inner/models/box.prefab", "");
+        Write("Resources/other/Cam.prefab", "MeshRenderer\nLens: Light\n");
+        Write("Resources/inner/models/box.prefab", "");
         TestData.Start();
         ResourcesManager rm = ResourcesManager.Instance;
         GameObject cam = rm.LoadGameObject("other/Cam");
@@ -100,7 +105,7 @@ public class ResourcesTests : IDisposable
     public void AsyncLoadsRunByPriorityUnderTheCapAndShareOneHandlePerPath()
     {
         foreach (string n in new[] { "a", "b" })
-            TestData.Write("Resources/fx/" + n + ".prefab", "");
+            Write("Resources/fx/" + n + ".prefab", "");
         TestData.Start();
         ResourcesManager rm = ResourcesManager.Instance;
         rm.SetMaxSyncLoadingCnt(1);
@@ -131,8 +136,8 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void AsyncLoadReleasedWhileQueuedIsDroppedUnlessAskedForAgain()
     {
-        TestData.Write("Resources/fx/a.prefab", "");
-        TestData.Write("Resources/fx/b.prefab", "");
+        Write("Resources/fx/a.prefab", "");
+        Write("Resources/fx/b.prefab", "");
         TestData.Start();
         ResourcesManager rm = ResourcesManager.Instance;
         AsyncLoadInfo a = rm.AsyncLoadGameObject("fx/a", LoadPriority.eNormal);
@@ -149,8 +154,8 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void UIAssetsLoadThroughTheirOwnLoader()
     {
-        TestData.Write("Resources/ui/icon.png", "");
-        TestData.Write("Resources/ui/bag.prefab", "");
+        Write("Resources/ui/icon.png", "");
+        Write("Resources/ui/bag.prefab", "");
         TestData.Start();
         UIResourcesManager ui = UIResourcesManager.Instance;
         Assert.Equal("icon", ui.LoadUITexture("ui/icon").name);
@@ -165,7 +170,7 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void GameObjectPoolReusesInstancesByPathOrSource()
     {
-        TestData.Write("Resources/fx/hit.prefab", "Child: MeshRenderer");
+        Write("Resources/fx/hit.prefab", "Child: MeshRenderer");
         TestData.Start();
         GameObjectPool pool = GameObjectPool.Instance;
         Assert.Null(pool.Instantiate("fx/hit"));
@@ -191,7 +196,7 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void GameObjectPoolFlushesPastItsCapAndStartsEmptyAfterARelease()
     {
-        TestData.Write("Resources/fx/hit.prefab", "");
+        Write("Resources/fx/hit.prefab", "");
         TestData.Start();
         GameObjectPool pool = GameObjectPool.Instance;
         GameObject src = ResourcesManager.Instance.LoadGameObject("fx/hit");
@@ -216,7 +221,7 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void TUnityObjectPoolReusesCopiesAndStartsEmptyAfterARelease()
     {
-        TestData.Write("Resources/cfg/t.txt", "x");
+        Write("Resources/cfg/t.txt", "x");
         TestData.Start();
         TUnityObjectPool<TextAsset> pool = TUnityObjectPool<TextAsset>.instance;
         TextAsset a = pool.InstantiateObject("cfg/t", ".txt");
@@ -239,8 +244,8 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void CacheHandlerCountsReferencesAndClearsUnheldEntries()
     {
-        TestData.Write("Resources/fx/a.prefab", "");
-        TestData.Write("Resources/fx/b.prefab", "");
+        Write("Resources/fx/a.prefab", "");
+        Write("Resources/fx/b.prefab", "");
         TestData.Start();
         ResourcesCacheHandler h = ResourcesCacheHandler.instance;
         GameObject a = ResourcesManager.Instance.LoadGameObject("fx/a");
@@ -264,8 +269,8 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void AnimationClipsLoadIntoTheSharedCacheAndCountTheirPlayers()
     {
-        TestData.Write("Resources/models/anim/run.anim", "0.8 Loop");
-        TestData.Write("Resources/models/anim/jump.anim", "1.2");
+        Write("Resources/models/anim/run.anim", "0.8 Loop");
+        Write("Resources/models/anim/jump.anim", "1.2");
         TestData.Start();
         AnimationClipLoader loader = AnimationClipLoader.Instance;
         Assert.True(loader.SyncLoadAnim("models/anim/run", "run"));
