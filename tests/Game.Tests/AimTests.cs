@@ -1,32 +1,10 @@
 using UnityEngine;
 using Xunit;
+using static TestData;
 
 // Issue 13: the aim reticle (AimController) on the NGUI stand-in. Builds once FenreVio.Entity does.
 public class AimTests
 {
-    // A main camera at the origin looking down +z, and a UI camera at (100, 0, 0) looking the same way.
-    static void Cameras()
-    {
-        GameObject main = new GameObject("MainCamera", typeof(Camera));
-        main.tag = "MainCamera";
-        GameObject ui = new GameObject("UICamera", typeof(Camera));
-        ui.transform.position = new Vector3(100, 0, 0);
-        ui.AddComponent<UICamera>();
-    }
-
-    static void Near(Vector3 want, Vector3 got)
-    {
-        Assert.True(want == got, want + " != " + got.x + "," + got.y + "," + got.z);
-    }
-
-    static GameObject WithChildren(string name, params string[] children)
-    {
-        GameObject go = new GameObject(name);
-        foreach (string c in children)
-            new GameObject(c).transform.SetParent(go.transform);
-        return go;
-    }
-
     // An entity standing for the aimed-at character: its object, or only a place.
     class AimTarget : FenreVio.Entity
     {

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using FenreVio;
 using FenreVio.AnimSet;
 using UnityEngine;
@@ -41,30 +40,16 @@ public class AnimationTests : IDisposable
 
     public AnimationTests()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "anim-" + Guid.NewGuid().ToString("N"));
-        for (int i = 0; i < Files.Length; i += 2)
-        {
-            string file = Path.Combine(dir, Files[i]);
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, Files[i + 1]);
-        }
-        Application.dataPath = dir;
-        EngineTests.Cameras(dir);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        C3DSceneGrid.instance.ActiveRadius = 10;
-        C3DSceneGrid.instance.OnSceneLoaded(100, 100);
-        C3DSceneGrid.instance.SetTargetPosition(Vector3.zero);
+        TestData.Folder(Files);
+        TestData.Start();
+        TestData.Grid();
     }
 
     public void Dispose()
     {
-        om.ClearAll();
-        GfxManager.Instance.ClearAll();
-        C3DSceneGrid.instance.Clear();
         AnimationClipCache.ClearCache(true);
         AnimSetMgr.Instance.Release();
-        PlayerLoop.Quit();
-        GameObjectPool.Instance.ReleaseAll();
+        TestData.Quit();
     }
 
     static void Frames(int n)

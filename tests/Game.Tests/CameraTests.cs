@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using FenreVio;
 using UnityEngine;
 using Xunit;
@@ -8,19 +7,6 @@ using Object = UnityEngine.Object;
 // Issue 10: the main and mini-map cameras from their placeholders, ticked by the game's late update.
 public class CameraTests : IDisposable
 {
-    internal static string NewDataFolder(string mainLua)
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "cam-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), mainLua);
-        Directory.CreateDirectory(Path.Combine(dir, "Resources", "other"));
-        string shipped = Path.Combine(AppContext.BaseDirectory, "../../../../../data/Resources/other");
-        foreach (string f in Directory.GetFiles(shipped))
-            File.Copy(f, Path.Combine(dir, "Resources", "other", Path.GetFileName(f)));
-        Application.dataPath = dir;
-        return dir;
-    }
-
     public void Dispose()
     {
         PlayerLoop.Quit();
@@ -37,8 +23,8 @@ public class CameraTests : IDisposable
     [Fact]
     public void CamerasFollowTheirTargetFromTheLateTick()
     {
-        NewDataFolder("function Main() end");
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.Folder("Lua/Main.lua", "function Main() end");
+        TestData.Start();
         CMainCamera main = GameEngine.Instance.mainCamera;      // the start made both cameras
         CMiniMapCamera mini = GameEngine.Instance.miniMapCamera;
         Assert.Same(main, CMainCamera.instance);
@@ -75,7 +61,7 @@ public class CameraTests : IDisposable
     [Fact]
     public void ShakeStaysWithinItsAmountAndDiesDown()
     {
-        NewDataFolder("function Main() end");
+        TestData.CameraPrefabs(TestData.Folder());
         CMainCamera main = Create<CMainCamera>("other/MainCamera");
         main.Init();
         GameObject player = new GameObject("player");

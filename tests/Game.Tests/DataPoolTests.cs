@@ -142,9 +142,7 @@ public class DataPoolTests : IDisposable
             + "function API_ReloadDatapoolFinished(tab) Reloaded[#Reloaded + 1] = tab end\n"
             + "DataPoolManager = { GetData = function(store, tbl, id, key) return 'lua ' .. tbl .. id .. key end }\n");
         DataPoolMgr.Instance.Release();
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        return LuaClient.Instance.Lua;
+        return TestData.Start();
     }
 
     [Fact]

@@ -1,26 +1,18 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
+using System.Reflection;
 using System.Threading;
 using FenreVio;
+using FenreVio.AnimTimer;
 using LuaInterface;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestData;
 
 public class EngineTests
 {
-    // The camera prefabs the start instantiates once the resources are up.
-    public static void Cameras(string dataDir)
-    {
-        string dir = Path.Combine(dataDir, "Resources", "other");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "MainCamera.prefab"), "Camera\nFenreVio.CMainCamera\n");
-        File.WriteAllText(Path.Combine(dir, "MiniMapCamera.prefab"), "Camera\nFenreVio.CMiniMapCamera\n");
-    }
-
     const string MainLua = @"
 Rec = { main = false, loaded = 0 }
 function Main() Rec.main = true end
@@ -30,42 +22,23 @@ function InitNetwork()
 end
 function DeserializeAndProcessCommand(_, data) end
 function OnSceneLoaded() Rec.loaded = Rec.loaded + 1 end
+MainPlayer = { MoveOffset = function(d, speed) Rec.speed = speed end }
+function ReloadScene() Rec.reload = true end
 ";
 
     GameServer.Server server;
 
     LuaState Start()
     {
-        server = new GameServer.Server(IPAddress.Loopback, 0, new Dictionary<string, string>());
-        server.Start();
-        string dir = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), MainLua.Replace("PORT", server.Port.ToString()));
-        Directory.CreateDirectory(Path.Combine(dir, "Resources", "models", "defaultmodel"));
-        File.WriteAllText(Path.Combine(dir, "Resources", "models", "defaultmodel", "default_empty.prefab"), "");
-        Application.dataPath = dir;
-        Cameras(dir);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        Assert.True(Frames(() => CGame.Instance.GameSession.IsConnected()));
+        server = StartOnline(MainLua, new Dictionary<string, string>(), "Resources/models/defaultmodel/default_empty.prefab", "",
+            "Resources/fx/spark.prefab", "FenreVio.FxSetting");
         return LuaClient.Instance.Lua;
     }
 
     void Stop()
     {
         MainPlayerController.Instance.GetChar().reset();
-        PlayerLoop.Quit();
-        server.Stop();
-        CGameSession.NewPrtcList.Clear();
-    }
-
-    static bool Frames(Func<bool> until)
-    {
-        for (int i = 0; i < 300 && !until(); i++)
-        {
-            Thread.Sleep(10);
-            PlayerLoop.RunFrame();
-        }
-        return until();
+        StopOnline(server);
     }
 
     [Fact]
@@ -78,11 +51,9 @@ function OnSceneLoaded() Rec.loaded = Rec.loaded + 1 end
         Assert.Same(GameEngine.Instance.mainCamera, CMainCamera.instance);
         Assert.Same(GameEntry.Instance, GameEngine.Instance.Ep);
         Assert.Equal(GameEntry.Instance.AOIActiveRadius, C3DSceneGrid.instance.ActiveRadius);
-        PlayerLoop.Quit();
+        StopOnline(server);
         Assert.False(CGame.Instance.GameSession.IsConnected());
         Assert.Null(NetwokManager.Instance.CallBack);
-        server.Stop();
-        CGameSession.NewPrtcList.Clear();
     }
 
     [Fact]
@@ -141,6 +112,48 @@ function OnSceneLoaded() Rec.loaded = Rec.loaded + 1 end
         Assert.Same(player.gameObject, CMainCamera.instance.target);
         Assert.True(GameEntry.Instance != null);    // the entry outlives the Single load
         GameSceneManager.instance.SetSceneQuality((int)QualitySettingLevel.High);
+        Stop();
+    }
+
+    [Fact]
+    public void EngineTicksReachInputTimersNetworkQueueCamerasAndEffects()
+    {
+        LuaState lua = Start();
+        GameEngine engine = GameEngine.Instance;
+        MainPlayerController mpc = MainPlayerController.Instance;
+        mpc.Init(900, Vector3.zero);
+        typeof(MainPlayerController).GetField("_luaMovFunction", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mpc, null);
+        GameObject player = mpc.GetChar().gameObject;
+        GameObject thumb = new GameObject("thumb");
+        Inputer.Instance.m_joyStick = thumb.AddComponent<JoyStickDragObject>();
+        thumb.transform.localPosition = new Vector3(0, 50, 0);
+        CGameTimerManager timers = CGameTimerManager.Instance;
+        int timer = timers.AllocTimer();
+        timers.InitTimer(timer, 1f, TimerEventPool.Instance.allocEvtList());
+        engine.miniMapCamera.LookAtImmidiate(player);
+        ResourcesManager.Instance.LoadGameObject("fx/spark", AssetBundleSystem.AssetBundleUnloadMode.Early, false);
+        engine.GfxMgr.PlayGfx("fx/spark", player.transform, Vector3.zero, Vector3.zero, 1f, -1f, true, false);
+        Transform fx = UnityEngine.Object.FindObjectOfType<FxSetting>().transform;
+        engine.Itc.AsyncRun(() => lua.GetTable("Rec")["itc"] = true);
+        engine.EndLateTick(0f);                                     // the new timer joins
+
+        player.transform.position = new Vector3(4, 0, 2);
+        engine.BeginTick(0.25f);
+        engine.EndTick(0.25f);
+        engine.EndLateTick(0.25f);
+        Assert.Equal(0.25, (double)lua.GetTable("Rec")["speed"], 3);
+        Assert.Equal(0.25f, timers.GlobalTimerDictionary[timer].CurFrame);
+        Assert.Equal(true, lua.GetTable("Rec")["itc"]);
+        Assert.Equal(new Vector3(4, 100, 2), engine.miniMapCamera.transform.position);
+        Assert.Equal(player.transform.position, fx.position);
+
+        Assert.True(server.Notify("reload"));
+        for (int i = 0; i < 300 && lua.GetTable("Rec")["reload"] == null; i++)
+        {
+            Thread.Sleep(10);
+            engine.BeginTick(0f);
+        }
+        Assert.Equal(true, lua.GetTable("Rec")["reload"]);
         Stop();
     }
 

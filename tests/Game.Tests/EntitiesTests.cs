@@ -57,31 +57,15 @@ end
 
     public EntitiesTests()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "ent-" + Guid.NewGuid().ToString("N"));
-        for (int i = 0; i < Assets.Length; i += 2)
-        {
-            string file = Path.Combine(dir, "Resources", Assets[i]);
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, Assets[i + 1]);
-        }
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), MainLua);
-        Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        m_lua = LuaClient.Instance.Lua;
-        C3DSceneGrid.instance.ActiveRadius = 10;
-        C3DSceneGrid.instance.OnSceneLoaded(100, 100);
-        C3DSceneGrid.instance.SetTargetPosition(Vector3.zero);
+        string dir = TestData.Folder("Lua/Main.lua", MainLua);
+        TestData.Write(Path.Combine(dir, "Resources"), Assets);
+        m_lua = TestData.Start();
+        TestData.Grid();
     }
 
     public void Dispose()
     {
-        om.ClearAll();
-        GfxManager.Instance.ClearAll();
-        C3DSceneGrid.instance.Clear();
-        PlayerLoop.Quit();
-        GameObjectPool.Instance.ReleaseAll();
+        TestData.Quit();
     }
 
     static void Frames(int n, float dt = 1f / 30f)

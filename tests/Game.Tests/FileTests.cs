@@ -39,8 +39,7 @@ public class FileTests : IDisposable
     {
         Write(Path.Combine(dir, "配置", "表.txt"), "内容");
         Write(Path.Combine(dir, "Lua", "Main.lua"), "function Main() end");
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.Start();
         GC.Collect();
         GC.WaitForPendingFinalizers();
 

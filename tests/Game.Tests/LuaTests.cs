@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
@@ -9,13 +8,8 @@ public class LuaTests
     // Writes Main.lua into a fresh data folder and starts the game on it.
     static LuaState Start(string mainLua)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "luatests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), mainLua);
-        Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        return LuaClient.Instance.Lua;
+        TestData.Folder("Lua/Main.lua", mainLua);
+        return TestData.Start();
     }
 
     [Fact]

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
 using System.Threading;
 using GNET.Common;
 using GNET.Common.Security;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
+using static TestData;
 
 public partial class NetworkTests
 {
@@ -30,37 +29,15 @@ function ReloadScene() Note('ReloadScene') end
 
     GameServer.Server server;
 
-    // Starts a server on a free loopback port and the game on a data folder whose Main.lua points at it.
     LuaState Start(string lua = "")
     {
-        server = new GameServer.Server(IPAddress.Loopback, 0, new Dictionary<string, string> { { "alice", "secret" } });
-        server.Start();
-        string dir = Path.Combine(Path.GetTempPath(), "nettests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), Script.Replace("PORT", server.Port.ToString()) + lua);
-        Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        Assert.True(Frames(() => CGame.Instance.GameSession.IsConnected()));
+        server = StartOnline(Script + lua, new Dictionary<string, string> { { "alice", "secret" } });
         return LuaClient.Instance.Lua;
     }
 
     void Stop()
     {
-        PlayerLoop.Quit();
-        server.Stop();
-        // Echoes that came after the last frame would otherwise reach the next test's Lua.
-        CGameSession.NewPrtcList.Clear();
-    }
-
-    static bool Frames(Func<bool> until)
-    {
-        for (int i = 0; i < 300 && !until(); i++)
-        {
-            Thread.Sleep(10);
-            PlayerLoop.RunFrame();
-        }
-        return until();
+        StopOnline(server);
     }
 
     static string Log(LuaState lua)

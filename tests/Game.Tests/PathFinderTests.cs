@@ -179,9 +179,7 @@ end
         File.WriteAllText(Path.Combine(dir, "maps", "1.txt"), Map);
         File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), Script);
         Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        LuaInterface.LuaTable r = LuaClient.Instance.Lua.GetTable("Result");
+        LuaInterface.LuaTable r = TestData.Start().GetTable("Result");
         Assert.Equal("True 5 21 True 5.5 false 2.0 2.0 False", string.Join(" ", r["loaded"], r["n"], r["cell"], r["none"], r["v3"], r["reach"], r["skill"]));
         Assert.Equal("False True 8 True 49 False", string.Join(" ", r["closed"], r["open"], r["red"], r["inside"], r["size"], r["bad"]));
         r.Dispose();

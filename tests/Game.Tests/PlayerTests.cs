@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using FenreVio;
 using LuaInterface;
@@ -32,25 +31,12 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
 
     public PlayerTests()
     {
-        string dir = CameraTests.NewDataFolder(MainLua);
-        foreach (string m in new[] { "default_empty", "default_com", "default_char" })
-        {
-            string f = Path.Combine(dir, "Resources", "models", "defaultmodel", m + ".prefab");
-            Directory.CreateDirectory(Path.GetDirectoryName(f));
-            File.WriteAllText(f, "");
-        }
-        File.WriteAllText(Path.Combine(dir, "Resources", "hero.prefab"), "");
-        File.WriteAllText(Path.Combine(dir, "Resources", "amb.ogg"), "100");
-        Directory.CreateDirectory(Path.Combine(dir, "maps"));
-        File.WriteAllText(Path.Combine(dir, "maps", "1.txt"), "8 4\n....#...\n....#...\n....#...\n....#...\n");
-        Object.DontDestroyOnLoad(new GameObject("GameEntry").AddComponent<GameEntry>().gameObject);
-        m_lua = LuaClient.Instance.Lua;
-        ResourcesManager.Instance.Init();                            // what the start does once it builds
-        AudioManager.Instance.Setup();
-        GameEngine.Instance.CreateMainCamera();
-        C3DSceneGrid.instance.ActiveRadius = 10;
-        C3DSceneGrid.instance.OnSceneLoaded(100, 100);
-        C3DSceneGrid.instance.SetTargetPosition(Vector3.zero);
+        string models = "Resources/models/defaultmodel/";
+        TestData.Folder("Lua/Main.lua", MainLua, models + "default_empty.prefab", "", models + "default_com.prefab", "",
+            models + "default_char.prefab", "", "Resources/hero.prefab", "", "Resources/amb.ogg", "100",
+            "maps/1.txt", "8 4\n....#...\n....#...\n....#...\n....#...\n");
+        m_lua = TestData.Start();
+        TestData.Grid();
         // The controller keeps the Lua functions it first fetched, and each test has a Lua state of its own.
         foreach (string f in new[] { "_luaMovFunction", "_luaStopFunction" })
             typeof(MainPlayerController).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m_mpc, null);

@@ -57,10 +57,8 @@ public class ResourcesTests : IDisposable
 
     static GameEntry Start()
     {
-        EngineTests.Cameras(Application.dataPath);
-        GameEntry entry = new GameObject("GameEntry").AddComponent<GameEntry>();
-        Object.DontDestroyOnLoad(entry.gameObject);
-        return entry;
+        TestData.Start();
+        return GameEntry.Instance;
     }
 
     static void Frames(int n)

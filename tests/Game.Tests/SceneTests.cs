@@ -141,7 +141,7 @@ public class SceneTests
     {
         string dir = Path.Combine(Path.GetTempPath(), "i2_start");
         Directory.CreateDirectory(dir);
-        EngineTests.Cameras(dir);
+        TestData.CameraPrefabs(dir);
         Program.Main(new[] { dir, "3" });
         Assert.Equal(Path.GetFullPath(dir), Application.dataPath);
         CRuntime rt = GameEntry.Instance.Runtime;
@@ -149,8 +149,8 @@ public class SceneTests
         Assert.Equal(rt.LaunchTime + 3 / 30f, rt.TickBeginTime, 3);
         Assert.True(GameEntry.Instance == null);     // the host ends the game after its frames
 
-        EngineTests.Cameras(Application.dataPath);
-        var entry = new GameObject("GameEntry").AddComponent<GameEntry>();
+        TestData.Start();
+        var entry = GameEntry.Instance;
         Assert.Same(entry, GameEntry.Instance);
         PlayerLoop.RunFrame();
         PlayerLoop.Pause(true);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
@@ -10,15 +9,10 @@ public class SdkTests
     // Starts the game on a Main.lua that defines the script's functions; R collects the results.
     static LuaState Start(string script)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "sdktests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), "R = {} function Main() end\n" + script);
-        Application.dataPath = dir;
+        TestData.Folder("Lua/Main.lua", "R = {} function Main() end\n" + script);
         LocalNotification.scheduled.Clear();
         LocalNotification.channels.Clear();
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        return LuaClient.Instance.Lua;
+        return TestData.Start();
     }
 
     static object R(LuaState lua, string key)

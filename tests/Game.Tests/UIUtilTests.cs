@@ -3,6 +3,7 @@ using System.Text;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
+using static TestData;
 
 // UIUtil through its wrap, from Lua.
 public partial class NetworkTests

@@ -1,8 +1,8 @@
 using System;
-using System.IO;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
+using static TestData;
 
 // Issue 13: the UI scripts on the NGUI stand-in and their Lua bindings.
 public class UiTests
@@ -18,43 +18,13 @@ function Try(f, ...) local ok, err = pcall(f, ...) return ok and 'ok' or err end
 
     static LuaState Start(string lua)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "uitests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "Main.lua"), Helpers + lua);
-        Application.dataPath = dir;
-        EngineTests.Cameras(Application.dataPath);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
-        return LuaClient.Instance.Lua;
+        TestData.Folder("Lua/Main.lua", Helpers + lua);
+        return TestData.Start();
     }
 
     static object R(LuaState lua, string key)
     {
         return lua.GetTable("R")[key];
-    }
-
-    // Unity's tolerant vector equality.
-    static void Near(Vector3 want, Vector3 got)
-    {
-        Assert.True(want == got, want + " != " + got.x + "," + got.y + "," + got.z);
-    }
-
-    static GameObject WithChildren(string name, params string[] children)
-    {
-        GameObject go = new GameObject(name);
-        foreach (string c in children)
-            new GameObject(c).transform.SetParent(go.transform);
-        return go;
-    }
-
-    // A main camera at the origin looking down +z, and a UI camera at (100, 0, 0) looking the same way.
-    static Camera Cameras()
-    {
-        GameObject main = new GameObject("MainCamera", typeof(Camera));
-        main.tag = "MainCamera";
-        GameObject ui = new GameObject("UICamera", typeof(Camera));
-        ui.transform.position = new Vector3(100, 0, 0);
-        ui.AddComponent<UICamera>();
-        return main.GetComponent<Camera>();
     }
 
     [Fact]
