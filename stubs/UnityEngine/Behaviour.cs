@@ -27,11 +27,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return m_isEnabledNow; }
-        }
-
         internal override void ResetClone()
         {
             m_awoken = false;
@@ -117,12 +112,6 @@ namespace UnityEngine
             m_coroutines.Add(co);
             co.Step();
             return co;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.Stop();
         }
 
         public void StopAllCoroutines()

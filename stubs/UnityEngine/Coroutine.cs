@@ -162,7 +162,6 @@ namespace UnityEngine
         float m_progress;
 
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         public bool isDone

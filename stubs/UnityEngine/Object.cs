@@ -26,11 +26,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID()
-        {
-            return m_id;
-        }
-
         static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.m_destroyed;
@@ -71,11 +66,6 @@ namespace UnityEngine
             return m_name + " (" + GetType().FullName + ")";
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return original.Clone(null);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)original.Clone(null);
@@ -104,12 +94,6 @@ namespace UnityEngine
         {
             if (!IsNull(obj))
                 PlayerLoop.DestroyAtEndOfFrame(obj);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-                obj.DestroyNow();
         }
 
         internal virtual void DestroyNow()
