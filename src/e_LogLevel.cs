@@ -1,6 +1,4 @@
 public enum e_LogLevel
 {
-    Info,
     Warning,
-    Error,
 }

@@ -104,7 +104,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
+        internal List<Coroutine> m_coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -123,7 +123,7 @@ namespace UnityEngine
         internal override Component CloneComponent()
         {
             MonoBehaviour c = (MonoBehaviour)base.CloneComponent();
-            typeof(MonoBehaviour).GetField("m_coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, new List<Coroutine>());
+            c.m_coroutines = new List<Coroutine>();
             return c;
         }
 

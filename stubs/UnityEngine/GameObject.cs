@@ -88,7 +88,6 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = this;
-            c.name = name;
             m_components.Add(c);
             Behaviour b = c as Behaviour;
             if (b != null)

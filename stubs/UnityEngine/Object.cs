@@ -2,7 +2,6 @@
 // A destroyed object compares equal to null, as in Unity; Destroy takes effect at the end of the frame.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -63,7 +62,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return m_name + " (" + GetType().FullName + ")";
+            return name + " (" + GetType().FullName + ")";
         }
 
         public static T Instantiate<T>(T original) where T : Object
