@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
-using static TestData;
+using static LuaGame;
 
-// Issue 13: the aim reticle (AimController) on the NGUI stand-in. Builds once FenreVio.Entity does.
+// Issue 13: the aim reticle (AimController) on the NGUI stand-in.
 public class AimTests
 {
     // An entity standing for the aimed-at character: its object, or only a place.

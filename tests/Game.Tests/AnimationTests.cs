@@ -25,7 +25,6 @@ public class AnimationTests : IDisposable
         "Resources/sound/hit.ogg", "100",
         "Resources/sound/hit_2.ogg", "100",
         "Resources/sound/step.ogg", "100",
-        "Lua/Main.lua", "function Main() end",
         "DataPool/animdb.dpc", @"{""animcluster"": [{""id"": 1, ""strategy"": [{""type"": 1, ""default"": ""hero_idle_1""}],
             ""anim"": [{""name"": ""hero_cast_1"", ""strategy"": 0}]}],
             ""initanimset"": [{""id"": 1, ""anim"": [""hero_idle_1""]}], ""additive"": [""hero_attack_u""]}",
@@ -47,9 +46,9 @@ public class AnimationTests : IDisposable
 
     public void Dispose()
     {
+        TestData.Stop();
         AnimationClipCache.ClearCache(true);
         AnimSetMgr.Instance.Release();
-        TestData.Quit();
     }
 
     static void Frames(int n)

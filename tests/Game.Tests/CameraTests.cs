@@ -23,7 +23,7 @@ public class CameraTests : IDisposable
     [Fact]
     public void CamerasFollowTheirTargetFromTheLateTick()
     {
-        TestData.Folder("Lua/Main.lua", "function Main() end");
+        TestData.Folder();
         TestData.Start();
         CMainCamera main = GameEngine.Instance.mainCamera;      // the start made both cameras
         CMiniMapCamera mini = GameEngine.Instance.miniMapCamera;
@@ -61,7 +61,7 @@ public class CameraTests : IDisposable
     [Fact]
     public void ShakeStaysWithinItsAmountAndDiesDown()
     {
-        TestData.CameraPrefabs(TestData.Folder());
+        TestData.Folder();
         CMainCamera main = Create<CMainCamera>("other/MainCamera");
         main.Init();
         GameObject player = new GameObject("player");

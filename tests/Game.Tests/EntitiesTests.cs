@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using FenreVio;
 using FenreVio.AnimTimer;
 using LuaInterface;
@@ -12,17 +11,6 @@ public class EntitiesTests : IDisposable
 {
     LuaState m_lua;
     C3DObjectManager om = C3DObjectManager.Instance;
-
-    static readonly string[] Assets =
-    {
-        "models/hero.prefab", "Body/weapon:",
-        "models/house.prefab", "",
-        "models/defaultmodel/default_obj.prefab", "",
-        "models/defaultmodel/default_com.prefab", "",
-        "fx/spark.prefab", "FenreVio.FxSetting\nFlame: ParticleSystem",
-        "sound/hit.ogg", "0.5",
-        "sound/bgm.ogg", "100",
-    };
 
     const string MainLua = @"
 R = {}
@@ -55,17 +43,29 @@ function MiniMap(e)
 end
 ";
 
+    static readonly string[] Assets =
+    {
+        "Resources/models/hero.prefab", "Body/weapon:",
+        "Resources/models/house.prefab", "",
+        "Resources/models/defaultmodel/default_obj.prefab", "",
+        "Resources/models/defaultmodel/default_com.prefab", "",
+        "Resources/fx/spark.prefab", "FenreVio.FxSetting\nFlame: ParticleSystem",
+        "Resources/sound/hit.ogg", "0.5",
+        "Resources/sound/bgm.ogg", "100",
+        "Lua/Main.lua", MainLua,
+    };
+
     public EntitiesTests()
     {
-        string dir = TestData.Folder("Lua/Main.lua", MainLua);
-        TestData.Write(Path.Combine(dir, "Resources"), Assets);
-        m_lua = TestData.Start();
+        TestData.Folder(Assets);
+        TestData.Start();
+        m_lua = LuaClient.Instance.Lua;
         TestData.Grid();
     }
 
     public void Dispose()
     {
-        TestData.Quit();
+        TestData.Stop();
     }
 
     static void Frames(int n, float dt = 1f / 30f)

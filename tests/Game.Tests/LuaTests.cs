@@ -1,17 +1,10 @@
-using System;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
+using static LuaGame;
 
 public class LuaTests
 {
-    // Writes Main.lua into a fresh data folder and starts the game on it.
-    static LuaState Start(string mainLua)
-    {
-        TestData.Folder("Lua/Main.lua", mainLua);
-        return TestData.Start();
-    }
-
     [Fact]
     public void LuaStartRunsMainWithBindings()
     {

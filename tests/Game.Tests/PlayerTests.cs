@@ -31,11 +31,15 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
 
     public PlayerTests()
     {
-        string models = "Resources/models/defaultmodel/";
-        TestData.Folder("Lua/Main.lua", MainLua, models + "default_empty.prefab", "", models + "default_com.prefab", "",
-            models + "default_char.prefab", "", "Resources/hero.prefab", "", "Resources/amb.ogg", "100",
+        TestData.Folder("Lua/Main.lua", MainLua,
+            "Resources/models/defaultmodel/default_empty.prefab", "",
+            "Resources/models/defaultmodel/default_com.prefab", "",
+            "Resources/models/defaultmodel/default_char.prefab", "",
+            "Resources/hero.prefab", "",
+            "Resources/amb.ogg", "100",
             "maps/1.txt", "8 4\n....#...\n....#...\n....#...\n....#...\n");
-        m_lua = TestData.Start();
+        TestData.Start();
+        m_lua = LuaClient.Instance.Lua;
         TestData.Grid();
         // The controller keeps the Lua functions it first fetched, and each test has a Lua state of its own.
         foreach (string f in new[] { "_luaMovFunction", "_luaStopFunction" })
@@ -48,12 +52,9 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
             Input.SetKey(k, false);
         Input.SetAxis("Mouse X", 0);
         Input.SetAxis("Mouse ScrollWheel", 0);
-        C3DObjectManager.Instance.ClearAll();
-        C3DSceneGrid.instance.Clear();
         m_mpc.Destory();
         m_mpc.GetChar().reset();                                   // the player is a process-wide singleton
-        PlayerLoop.Quit();
-        GameObjectPool.Instance.ReleaseAll();
+        TestData.Stop();
     }
 
     string Log()
@@ -257,8 +258,6 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
         Assert.Null(AudioManager.Instance.AMBName);
         for (int i = 0; i < 3; i++)
         {
-            ResourcesManager.Instance.OnUpdate();                   // the loads' ticks are not joined yet
-            Singleton<AsyncObjectQueue>.instance.UpdateWaitResources();
             PlayerLoop.RunFrame();
         }
         C3DCutsceneTargetObj target = C3DObjectManager.Instance.GetCutsceneTarget();

@@ -6,19 +6,23 @@ using UnityEngine;
 using Xunit;
 
 // Pools and ids, game timers, frame-delayed tasks, the async wait queue and the anim sets (issue 5).
-public class PoolsTimersTests
+public class PoolsTimersTests : IDisposable
 {
-    // Frames with the ticks that CGame runs.
+    public void Dispose()
+    {
+        PlayerLoop.Quit();
+    }
+
+    // Frames of the started game, whose CGame ticks the timers, the delayed tasks and the wait queue.
     static void Frames(int n)
     {
-        for (int i = 0; i < n; ++i)
+        if (GameEntry.Instance == null)
         {
-            PlayerLoop.RunFrame(0.125f);
-            DelayTaskManager.instance.OnUpdate();
-            AsyncObjectQueue.instance.UpdateWaitResources();
-            CGame_TimerMgr.Instance.Tick(Time.deltaTime);
-            CGame_TimerMgr.Instance.EndLateTick(Time.deltaTime);
+            TestData.Folder();
+            TestData.Start();
         }
+        for (int i = 0; i < n; ++i)
+            PlayerLoop.RunFrame(0.125f);
     }
 
     class Ev : TimerEvent
@@ -164,13 +168,13 @@ public class PoolsTimersTests
         Application.logMessageReceived += onLog;
         try
         {
-            FileTests.Write(Path.Combine(dir, "DataPool", "animset.dpc"), "{\"animset\":["
+            TestData.Write(Path.Combine(dir, "DataPool", "animset.dpc"), "{\"animset\":["
                 + "{\"name\":\"hit\",\"anim_name\":\"attack01\",\"anim\":["
                 + "{\"func\":\"PlayGfx\",\"time\":0.5,\"param\":\"PATH=Fx/Hit TIME=1.5 LINK=1 HH=Bip01#Head\"},"
                 + "{\"func\":\"Shake\",\"time\":0.1,\"param\":\"X=1\"},"
                 + "{\"func\":\"PlaySound\",\"time\":0.25,\"param\":\"PATH=Snd/Hit FOLLOW=1\"}]},"
                 + "{\"name\":\"bad\",\"anim_name\":\"idle\",\"anim\":[{\"func\":\"PlayGfx\",\"time\":0.5,\"param\":\"PATH=a  TIME=1\"}]}]}");
-            FileTests.Write(Path.Combine(dir, "data", "DataPool", "animset.dpc"),
+            TestData.Write(Path.Combine(dir, "data", "DataPool", "animset.dpc"),
                 "{\"animset\":[{\"name\":\"run\",\"anim_name\":\"run01\",\"anim\":[]}]}");
             AnimSetMgr mgr = AnimSetMgr.Instance;
             mgr.Release();

@@ -141,7 +141,7 @@ public class SceneTests
     {
         string dir = Path.Combine(Path.GetTempPath(), "i2_start");
         Directory.CreateDirectory(dir);
-        TestData.CameraPrefabs(dir);
+        TestData.Cameras(dir);
         Program.Main(new[] { dir, "3" });
         Assert.Equal(Path.GetFullPath(dir), Application.dataPath);
         CRuntime rt = GameEntry.Instance.Runtime;
@@ -149,8 +149,7 @@ public class SceneTests
         Assert.Equal(rt.LaunchTime + 3 / 30f, rt.TickBeginTime, 3);
         Assert.True(GameEntry.Instance == null);     // the host ends the game after its frames
 
-        TestData.Start();
-        var entry = GameEntry.Instance;
+        var entry = TestData.Start();
         Assert.Same(entry, GameEntry.Instance);
         PlayerLoop.RunFrame();
         PlayerLoop.Pause(true);

@@ -3,24 +3,16 @@ using System.Collections.Generic;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
+using static LuaGame;
 
 public class SdkTests
 {
     // Starts the game on a Main.lua that defines the script's functions; R collects the results.
     static LuaState Start(string script)
     {
-        TestData.Folder("Lua/Main.lua", "R = {} function Main() end\n" + script);
         LocalNotification.scheduled.Clear();
         LocalNotification.channels.Clear();
-        return TestData.Start();
-    }
-
-    static object R(LuaState lua, string key)
-    {
-        LuaTable r = lua.GetTable("R");
-        object o = r[key];
-        r.Dispose();
-        return o;
+        return LuaGame.Start("R = {} function Main() end\n" + script);
     }
 
     static string Shown(int id)

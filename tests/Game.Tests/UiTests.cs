@@ -2,7 +2,7 @@ using System;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
-using static TestData;
+using static LuaGame;
 
 // Issue 13: the UI scripts on the NGUI stand-in and their Lua bindings.
 public class UiTests
@@ -18,13 +18,7 @@ function Try(f, ...) local ok, err = pcall(f, ...) return ok and 'ok' or err end
 
     static LuaState Start(string lua)
     {
-        TestData.Folder("Lua/Main.lua", Helpers + lua);
-        return TestData.Start();
-    }
-
-    static object R(LuaState lua, string key)
-    {
-        return lua.GetTable("R")[key];
+        return LuaGame.Start(Helpers + lua);
     }
 
     [Fact]
