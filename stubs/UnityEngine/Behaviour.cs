@@ -27,11 +27,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return m_isEnabledNow; }
-        }
-
         internal override void ResetClone()
         {
             m_awoken = false;
@@ -109,7 +104,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
+        internal List<Coroutine> m_coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -117,12 +112,6 @@ namespace UnityEngine
             m_coroutines.Add(co);
             co.Step();
             return co;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.Stop();
         }
 
         public void StopAllCoroutines()
@@ -134,7 +123,7 @@ namespace UnityEngine
         internal override Component CloneComponent()
         {
             MonoBehaviour c = (MonoBehaviour)base.CloneComponent();
-            typeof(MonoBehaviour).GetField("m_coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, new List<Coroutine>());
+            c.m_coroutines = new List<Coroutine>();
             return c;
         }
 

@@ -2,7 +2,6 @@
 // A destroyed object compares equal to null, as in Unity; Destroy takes effect at the end of the frame.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -24,11 +23,6 @@ namespace UnityEngine
                 else
                     m_name = value;
             }
-        }
-
-        public int GetInstanceID()
-        {
-            return m_id;
         }
 
         static bool IsNull(Object o)
@@ -68,12 +62,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return m_name + " (" + GetType().FullName + ")";
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return original.Clone(null);
+            return name + " (" + GetType().FullName + ")";
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -104,12 +93,6 @@ namespace UnityEngine
         {
             if (!IsNull(obj))
                 PlayerLoop.DestroyAtEndOfFrame(obj);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-                obj.DestroyNow();
         }
 
         internal virtual void DestroyNow()

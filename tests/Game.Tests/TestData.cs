@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Threading;
 using FenreVio;
 using UnityEngine;
+using Xunit;
 
 // Test data and the start, shared by the file, data-pool, network, path-finder, pools/timers,
-// resources, entities, animation and player tests.
+// resources, entities, animation, player, engine, camera and scene tests.
 static class TestData
 {
     internal static void Write(string path, string text)
@@ -18,7 +22,7 @@ static class TestData
     {
         Write(Path.Combine(dataDir, "Lua", "Main.lua"), mainLua);
         Application.dataPath = dataDir;
-        EngineTests.Cameras(dataDir);
+        Cameras(dataDir);
         new GameObject("GameEntry").AddComponent<GameEntry>();
     }
 
@@ -28,10 +32,49 @@ static class TestData
     {
         Application.dataPath = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
         Write(Path.Combine(Application.dataPath, "Lua", "Main.lua"), "function Main() end");
-        EngineTests.Cameras(Application.dataPath);
+        Cameras(Application.dataPath);
         for (int i = 0; i < files.Length; i += 2)
             Write(Path.Combine(Application.dataPath, files[i]), files[i + 1]);
         return Application.dataPath;
+    }
+
+    // The camera prefabs the start instantiates once the resources are up.
+    internal static void Cameras(string dataDir)
+    {
+        Write(Path.Combine(dataDir, "Resources", "other", "MainCamera.prefab"), "Camera\nFenreVio.CMainCamera\n");
+        Write(Path.Combine(dataDir, "Resources", "other", "MiniMapCamera.prefab"), "Camera\nFenreVio.CMiniMapCamera\n");
+    }
+
+    // Starts a game server on a free loopback port, then the game on a new folder (with the given files)
+    // whose Main.lua, PORT standing for the server's port, logs in to it; waits for the session.
+    internal static GameServer.Server StartOnline(string mainLua, Dictionary<string, string> users, params string[] files)
+    {
+        GameServer.Server server = new GameServer.Server(IPAddress.Loopback, 0, users);
+        server.Start();
+        Folder(files);
+        Write(Path.Combine(Application.dataPath, "Lua", "Main.lua"), mainLua.Replace("PORT", server.Port.ToString()));
+        Start();
+        Assert.True(Frames(() => CGame.Instance.GameSession.IsConnected()));
+        return server;
+    }
+
+    internal static void StopOnline(GameServer.Server server)
+    {
+        PlayerLoop.Quit();
+        server.Stop();
+        // Echoes that came after the last frame would otherwise reach the next test's Lua.
+        CGameSession.NewPrtcList.Clear();
+    }
+
+    // Runs frames 10 ms apart until the condition holds (at most 300); tells whether it holds.
+    internal static bool Frames(Func<bool> until)
+    {
+        for (int i = 0; i < 300 && !until(); i++)
+        {
+            Thread.Sleep(10);
+            PlayerLoop.RunFrame();
+        }
+        return until();
     }
 
     // The entry object the game starts from.
