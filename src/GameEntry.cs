@@ -18,6 +18,10 @@ public class GameEntry : MonoBehaviour
     // The radius around the player within which scene nodes are active.
     public float AOIActiveRadius = 50f;
 
+    // Set once the game proper has started (after the update flow); the game ticks from then on.
+    public bool GameStarted;
+
+    // Only what the update flow needs: the engine, with its native file system, paths and network.
     void Awake()
     {
         Instance = this;
@@ -26,6 +30,18 @@ public class GameEntry : MonoBehaviour
         CThread.Init();
         Runtime.OnLaunch();
         StartCoroutine(GameEngine.Instance.Init(this).GetEnumerator());
+        // A Skip answer in the update flow closes the session, so it is there before the flow runs.
+        CGame.Instance.GameSession = new CGameSession();
+    }
+
+    // The update flow runs first; the game proper starts on the files it fetched, and the expansion
+    // packs are read once the files are up.
+    System.Collections.IEnumerator Start()
+    {
+        foreach (var _ in GameUpdateManager.instance.UpdateCoroutine()) yield return null;
+        // Only a Skip answer, which ends the game, leaves the flow's sleep flag set.
+        if (GameUpdateManager.instance.stopScreenSleepReason != StopScreenSleepReason.None)
+            yield break;
         ResourcesManager.Instance.Init();
         UIResourcesManager.Instance.Init();
         GameEngine.Instance.CreateMainCamera();
@@ -38,21 +54,18 @@ public class GameEntry : MonoBehaviour
             AnimSetMgr.Instance.Convet2StaticData();
         CGamePathFinder.InitMapDataPool();
         gameObject.AddComponent<LuaClient>();
-        CGame.Instance.GameSession = new CGameSession();
-        CGame.Instance.GameSession.Init();
-    }
-
-    // The update flow runs at the start; the expansion packs are read once the files are up.
-    System.Collections.IEnumerator Start()
-    {
-        foreach (var _ in GameUpdateManager.instance.UpdateCoroutine()) yield return null;
+        GameStarted = true;
         CGame.Instance.ExpansionPackMgr.Init();
         CGame.Instance.ExpansionPackNotify.Init();
+        // The session connects last, to the address that Lua's InitNetwork gives.
+        CGame.Instance.GameSession.Init();
     }
 
     void Update()
     {
         Runtime.OnTickBegin(Time.deltaTime);
+        if (!GameStarted)
+            return;
         GameEngine.Instance.BeginTick(Time.deltaTime);
         CGame.Instance.Tick(Time.deltaTime);
         GameEngine.Instance.EndTick(Time.deltaTime);
@@ -60,9 +73,12 @@ public class GameEntry : MonoBehaviour
 
     void LateUpdate()
     {
-        GameEngine.Instance.BeginLateTick(Time.deltaTime);
-        CGame.Instance.LateTick(Time.deltaTime);
-        GameEngine.Instance.EndLateTick(Time.deltaTime);
+        if (GameStarted)
+        {
+            GameEngine.Instance.BeginLateTick(Time.deltaTime);
+            CGame.Instance.LateTick(Time.deltaTime);
+            GameEngine.Instance.EndLateTick(Time.deltaTime);
+        }
         Runtime.OnTickEnd(Time.deltaTime);
     }
 

@@ -79,6 +79,8 @@ public class ResourcesTests : IDisposable
         WriteBundle("assets/resources/models/Tree.prefab", "MeshFilter");
         WriteBundle("assets/resources/ui/Panel.prefab", "");
         WriteBundle("assets/resources/fx/Smoke.prefab", "");
+        WriteBundle("assets/resources/other/MainCamera.prefab", "Camera\nFenreVio.CMainCamera\n");
+        WriteBundle("assets/resources/other/MiniMapCamera.prefab", "Camera\nFenreVio.CMiniMapCamera\n");
         ResourcesManager.Instance.useABResources = true;
         UIResourcesManager.Instance.useABResources = true;
         TestData.Start();

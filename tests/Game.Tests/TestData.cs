@@ -18,12 +18,12 @@ static class TestData
     }
 
     // Starts the game on dataDir with the given Main.lua.
-    internal static void StartGame(string dataDir, string mainLua)
+    internal static GameEntry StartGame(string dataDir, string mainLua, bool untilStarted = true)
     {
         Write(Path.Combine(dataDir, "Lua", "Main.lua"), mainLua);
         Application.dataPath = dataDir;
         Cameras(dataDir);
-        new GameObject("GameEntry").AddComponent<GameEntry>();
+        return Start(untilStarted);
     }
 
     // A new data folder with Main.lua, the camera prefabs and the given files (pairs of a path under
@@ -77,10 +77,13 @@ static class TestData
         return until();
     }
 
-    // The entry object the game starts from.
-    internal static GameEntry Start()
+    // The entry object the game starts from; unless told not to, runs frames until the update flow is
+    // over and the game proper has started.
+    internal static GameEntry Start(bool untilStarted = true)
     {
-        return new GameObject("GameEntry").AddComponent<GameEntry>();
+        GameEntry entry = new GameObject("GameEntry").AddComponent<GameEntry>();
+        Assert.True(!untilStarted || Frames(() => entry.GameStarted));
+        return entry;
     }
 
     // A 100 x 100 map whose active area is within 10 of the origin.

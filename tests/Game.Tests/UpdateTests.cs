@@ -56,13 +56,21 @@ public class UpdateTests : IDisposable
     [Fact]
     public void TheStartFetchesNewerResourcesAndQuitsOnANewerProgram()
     {
-        Serve("1.0.0", "1.0.0", "Lua/old.lua", "old");
-        Serve("1.0.0", "1.0.1", "Lua/new.lua", "new");
-        TestData.StartGame(dir, "function Main() end");
-        PlayerLoop.RunFrame();
+        // A newer program at the start is answered by Skip: the game ends before it starts, without
+        // updating resources.
+        Serve("1.1.0", "1.0.1", "Lua/new.lua", "return 'new'");
+        GameEntry entry = TestData.StartGame(dir, "R = {} function Main() R.new = require 'new' end", false);
+        Assert.True(ExpansionPackTests.Frames(() => PlayerLoop.quitRequested));
         Assert.True(Updating());
-        Assert.True(ExpansionPackTests.Frames(() => !Updating()));
-        Assert.Equal("new", File.ReadAllText(Path.Combine(dir, "Lua", "new.lua")));
+        Assert.False(entry.GameStarted);
+        Assert.False(File.Exists(Path.Combine(dir, "Lua", "new.lua")));
+        PlayerLoop.Quit();
+
+        // The newer file is fetched before the game proper starts, so this start's Lua runs on it.
+        Serve("1.0.0", "1.0.0", "Lua/old.lua", "old");
+        Serve("1.0.0", "1.0.1", "Lua/new.lua", "return 'new'");
+        TestData.Start();
+        Assert.Equal("new", LuaGame.R(LuaClient.Instance.Lua, "new"));
         Assert.False(File.Exists(Path.Combine(dir, "Lua", "old.lua")));
         Assert.Equal("1.0.1", File.ReadAllText(Path.Combine(dir, "version.txt")));
 
@@ -80,14 +88,6 @@ public class UpdateTests : IDisposable
         GameUpdateManager.instance.noResourceUpdate = false;
         Update();
         Assert.True(File.Exists(Path.Combine(dir, "Lua", "next.lua")));
-
-        // A newer program is answered by Skip: the game ends without updating resources.
-        GameUpdateManager.instance.noProgramUpdate = false;
-        Serve("1.1.0", "1.0.3", "Lua/last.lua", "last");
-        Update();
-        Assert.True(PlayerLoop.quitRequested);
-        Assert.True(Updating());
-        Assert.False(File.Exists(Path.Combine(dir, "Lua", "last.lua")));
     }
 
     [Fact]
@@ -96,8 +96,6 @@ public class UpdateTests : IDisposable
         Serve("1.0.0", "1.0.1", "Lua/a.lua", "a");
         File.WriteAllText(Path.Combine(root, "resource", "Lua", "a.lua"), "tampered");
         TestData.StartGame(dir, "function Main() end");
-        PlayerLoop.RunFrame();
-        Assert.True(ExpansionPackTests.Frames(() => !Updating()));
         Assert.False(File.Exists(Path.Combine(dir, "Lua", "a.lua")));
         Assert.Equal("1.0.0", File.ReadAllText(Path.Combine(dir, "version.txt")));
 
@@ -117,11 +115,11 @@ public class UpdateTests : IDisposable
         {
             Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
             Serve("1.0.0", "1.0.1", "Lua/a.lua", "a");
-            TestData.StartGame(dir, "function Main() end");
+            TestData.StartGame(dir, "function Main() end", false);
             Assert.True(ExpansionPackTests.Frames(() => asked != null));
             Assert.StartsWith(GameUpdateManager.instance.stringTable["confirm download via wireless network"] ?? "", asked);
             Input.SetKey(KeyCode.N, true);
-            Assert.True(ExpansionPackTests.Frames(() => !Updating()));
+            Assert.True(ExpansionPackTests.Frames(() => GameEntry.Instance.GameStarted));
             Input.SetKey(KeyCode.N, false);
             Assert.False(File.Exists(Path.Combine(dir, "Lua", "a.lua")));
 
