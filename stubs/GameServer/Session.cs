@@ -72,15 +72,20 @@ namespace GameServer
             }
             byte[] key = new byte[16];
             new Random().NextBytes(key);
-            Send(KEY, w =>
-            {
-                w.Write(ARCFOUR);
-                w.Write(key.Length);
-                w.Write(key);
-            });
-            input = new Rc4(key);
-            output = new Rc4(key);
+            // Listed before the key goes out, so a client that sees its session up is already reached by
+            // notices and forwards; no other send comes between the key and the stream's cipher.
             server.Add(this);
+            lock (this)
+            {
+                Send(KEY, w =>
+                {
+                    w.Write(ARCFOUR);
+                    w.Write(key.Length);
+                    w.Write(key);
+                });
+                input = new Rc4(key);
+                output = new Rc4(key);
+            }
         }
 
         public void Send(byte type, Action<BinaryWriter> body)
