@@ -9,6 +9,8 @@ public static class Program
     {
         Application.dataPath = System.IO.Path.GetFullPath(args.Length > 0 ? args[0] : "data");
         int frames = args.Length > 1 ? int.Parse(args[1]) : -1;
+        // Stopping the program (Ctrl+C) quits the game the way a device does, so the session closes.
+        Console.CancelKeyPress += (sender, e) => { e.Cancel = true; Application.Quit(); };
         new GameObject("GameEntry").AddComponent<GameEntry>();
         for (int i = 0; frames < 0 || i < frames; i++)
         {
