@@ -17,8 +17,8 @@ public static class Program
             PlayerLoop.RunFrame();
             if (PlayerLoop.quitRequested)
                 break;
-            if (frames < 0)
-                System.Threading.Thread.Sleep(33);
+            // Frames pass in real time (about 30 a second), as the start waits on the update server.
+            System.Threading.Thread.Sleep(33);
         }
         PlayerLoop.Quit();
     }
