@@ -1,9 +1,9 @@
 // Stand-in for the game server, run from the command line:
 //   dotnet run --project stubs/GameServer -- [--ip ADDRESS] [--port N] [--user NAME:PASSWORD]...
-//     [--update DIR [--update-port N]]
+//     [--update DIR]
 // It listens on loopback port 29000 unless told otherwise, then reads notices from standard input,
 // one a line (see Server.Notify); "quit" stops it. With --update it also serves the update files of
-// DIR over HTTP on loopback port 29100 unless told otherwise (see UpdateServer).
+// DIR over HTTP on loopback port 29100 (see UpdateServer).
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -19,7 +19,6 @@ namespace GameServer
             int port = 29000;
             Dictionary<string, string> users = new Dictionary<string, string>();
             string updateDir = null;
-            int updatePort = 29100;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--ip")
@@ -28,8 +27,6 @@ namespace GameServer
                     port = int.Parse(args[i + 1]);
                 else if (args[i] == "--update")
                     updateDir = args[i + 1];
-                else if (args[i] == "--update-port")
-                    updatePort = int.Parse(args[i + 1]);
                 else if (args[i] == "--user")
                 {
                     string[] u = args[i + 1].Split(new[] { ':' }, 2);
@@ -41,7 +38,7 @@ namespace GameServer
             Console.WriteLine("GameServer listening on " + address + ":" + server.Port);
             if (updateDir != null)
             {
-                UpdateServer update = new UpdateServer(updateDir, updatePort);
+                UpdateServer update = new UpdateServer(updateDir, 29100);
                 update.Start();
                 Console.WriteLine("Update server on http://127.0.0.1:" + update.Port + "/ serving " + updateDir);
             }
