@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -22,29 +21,16 @@ public class ExpansionPackTests
 
     static string dir;
 
-    // Starts the game on a fresh data folder holding the pack config (and the update server's address).
+    // Starts the game on a fresh data folder holding the pack config (and the update server's address);
+    // the start reads the config once the update flow is over.
     static ECExpansionPackNotify Start(string config, int updatePort = 0)
     {
         dir = Path.Combine(Path.GetTempPath(), "packtests-" + Guid.NewGuid().ToString("N"));
         if (config != null)
             TestData.Write(Path.Combine(dir, "Configs", "expansion_pack_config.xml"), config);
         TestData.Write(Path.Combine(dir, "Configs", "update_server.txt"), "http://127.0.0.1:" + updatePort + "/");
-        // The start reads the config afresh once the update flow is over.
-        ExpansionPackInfo before, info;
-        CGame.Instance.ExpansionPackMgr.FindPackInfo("base", out before);
         TestData.StartGame(dir, "function Main() end");
-        Assert.True(Frames(() => config == null || (CGame.Instance.ExpansionPackMgr.FindPackInfo("base", out info) && info != before)));
         return ECExpansionPackNotify.instance;
-    }
-
-    internal static bool Frames(Func<bool> until)
-    {
-        for (int i = 0; i < 500 && !until(); i++)
-        {
-            Thread.Sleep(10);
-            PlayerLoop.RunFrame();
-        }
-        return until();
     }
 
     [Fact]
@@ -91,8 +77,6 @@ public class ExpansionPackTests
     public void WithoutAConfigEveryMapCanBeEntered()
     {
         ECExpansionPackNotify notify = Start(null);
-        CGame.Instance.ExpansionPackMgr.Init();
-        notify.Init();
         Assert.Empty(notify.expPackDependList);
         Assert.True(notify.CanEnterMap(string.Empty));
         Assert.Equal(ExpansionPackStateType.Unknown, CGame.Instance.ExpansionPackMgr.GetPackStateType("east"));
@@ -120,7 +104,7 @@ public class ExpansionPackTests
             GameEntry.Instance.StartCoroutine(mgr.Download("east").GetEnumerator());
             GameEntry.Instance.StartCoroutine(mgr.Download("west").GetEnumerator());
             Assert.Equal(ExpansionPackStateType.Downloading, mgr.GetPackStateType("east"));
-            Assert.True(Frames(() => ends.Count == 2));
+            Assert.True(TestData.Frames(() => ends.Count == 2));
 
             ExpansionPackManager.DownloadEndEventArgs east = ends.Find(e => e.id == "east"), west = ends.Find(e => e.id == "west");
             Assert.True(east.bSucceeded);
@@ -135,7 +119,7 @@ public class ExpansionPackTests
             TestData.Write(Path.Combine(dir, "Configs", "expansion_pack_config.xml"), Config.Replace("'west'", "'north'"));
             mgr.Init();
             GameEntry.Instance.StartCoroutine(mgr.Download("north").GetEnumerator());
-            Assert.True(Frames(() => ends.Count == 3));
+            Assert.True(TestData.Frames(() => ends.Count == 3));
             Assert.Equal(Downloader.DownloadTaskErrorCode.NetworkError, ends[2].errorCode);
         }
         finally

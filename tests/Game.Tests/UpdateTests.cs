@@ -50,7 +50,7 @@ public class UpdateTests : IDisposable
     static void Update()
     {
         GameEntry.Instance.StartCoroutine(GameUpdateManager.instance.UpdateCoroutine().GetEnumerator());
-        Assert.True(ExpansionPackTests.Frames(() => !Updating() || PlayerLoop.quitRequested));
+        Assert.True(TestData.Frames(() => !Updating() || PlayerLoop.quitRequested));
     }
 
     [Fact]
@@ -60,7 +60,7 @@ public class UpdateTests : IDisposable
         // updating resources.
         Serve("1.1.0", "1.0.1", "Lua/new.lua", "return 'new'");
         GameEntry entry = TestData.StartGame(dir, "R = {} function Main() R.new = require 'new' end", false);
-        Assert.True(ExpansionPackTests.Frames(() => PlayerLoop.quitRequested));
+        Assert.True(TestData.Frames(() => PlayerLoop.quitRequested));
         Assert.True(Updating());
         Assert.False(entry.GameStarted);
         Assert.False(File.Exists(Path.Combine(dir, "Lua", "new.lua")));
@@ -116,10 +116,10 @@ public class UpdateTests : IDisposable
             Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
             Serve("1.0.0", "1.0.1", "Lua/a.lua", "a");
             TestData.StartGame(dir, "function Main() end", false);
-            Assert.True(ExpansionPackTests.Frames(() => asked != null));
+            Assert.True(TestData.Frames(() => asked != null));
             Assert.StartsWith(GameUpdateManager.instance.stringTable["confirm download via wireless network"] ?? "", asked);
             Input.SetKey(KeyCode.N, true);
-            Assert.True(ExpansionPackTests.Frames(() => GameEntry.Instance.GameStarted));
+            Assert.True(TestData.Frames(() => GameEntry.Instance.GameStarted));
             Input.SetKey(KeyCode.N, false);
             Assert.False(File.Exists(Path.Combine(dir, "Lua", "a.lua")));
 
