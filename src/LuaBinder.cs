@@ -30,8 +30,20 @@ public static class LuaBinder
         MainPlayerControllerWrap.Register(L);
         Singleton_FenreVio_C3DCutsceneManagerWrap.Register(L);
         CGamePathFinderWrap.Register(L);
+        CGameSessionWrap.Register(L);
+        Pos2DWrap.Register(L);
+        L.BeginModule("FenreVio");
+        FenreVio_C3DCutsceneManagerWrap.Register(L);
+        L.EndModule();
         L.BeginModule("UITweener");
         UITweener_StyleWrap.Register(L);
+        L.EndModule();
+        // The class tables registered above take their nested enums.
+        L.BeginModule("LocalNotification");
+        LocalNotification_ImportanceWrap.Register(L);
+        L.EndModule();
+        L.BeginModule("UIAnchor");
+        UIAnchor_SideWrap.Register(L);
         L.EndModule();
         L.EndModule();
         SysWarp.Bind(L);

@@ -14,6 +14,22 @@ public class LuaTests
         Assert.Null(LuaClient.Instance);
     }
 
+    [Fact]
+    public void TextCrossesAsUtf8BothWays()
+    {
+        LuaState lua = Start(@"R = {} function Main() end
+function Run()
+    UIUtil.RegisterGameEvent('cn', 'a', function(args) R.back = args[0] end)
+    UIUtil.SendGameEvent('cn', '中文')
+    R.file = UIUtil.ReadFileAllText('cn.txt') == '你好'
+end");
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.dataPath, "cn.txt"), "你好");
+        lua.GetFunction("Run").Call();
+        Assert.Equal("中文", R(lua, "back"));
+        Assert.Equal(true, R(lua, "file"));
+        PlayerLoop.Quit();
+    }
+
     const string BuildingScript = @"
 Log = {}
 function Main() end

@@ -55,19 +55,22 @@ function ReloadScene() Note('ReloadScene') end
     [Fact]
     public void SessionConnectsClosesAndReportsARefusedLogin()
     {
-        LuaState lua = Start();
+        LuaState lua = Start(@"
+function Close() local s = UIUtil.GetGameSession() s:Close() Rec.up = s:IsConnected() end
+function Login(pw) Rec.sent = UIUtil.GetGameSession():LoginServer('127.0.0.1', PORT, 'alice', pw, '127.0.0.1', 0) end");
         CGameSession session = CGame.Instance.GameSession;
         Assert.Equal("alice", session.UserName);
-        session.Close();
-        Assert.False(session.IsConnected());
+        lua.GetFunction("Close").Call();
+        Assert.Equal(false, lua.GetTable("Rec")["up"]);
 
-        session.LoginServer("127.0.0.1", (ushort)server.Port, "alice", "secret", "127.0.0.1", 0);
+        lua.GetFunction("Login").Call("secret");
+        Assert.Equal(true, lua.GetTable("Rec")["sent"]);
         Assert.True(Frames(() => session.IsConnected()));
         CGame.Instance.Exit();
         Assert.False(session.IsConnected());
         Assert.True(PlayerLoop.quitRequested);
 
-        session.LoginServer("127.0.0.1", (ushort)server.Port, "alice", "wrong", "127.0.0.1", 0);
+        lua.GetFunction("Login").Call("wrong");
         Assert.True(Frames(() => Log(lua) == "authFail;"));
         Assert.False(session.IsConnected());
         Stop();

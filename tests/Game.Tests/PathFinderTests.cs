@@ -146,7 +146,7 @@ function Main()
     local r, P = Result, CGamePathFinder
     r.loaded = P.LoadMapData(1)
     local path = P.FindPath({x = 0.5, z = 2.5}, {x = 5.5, z = 2.5}, false)
-    r.n = path.Length
+    r.n = path.Length .. ' ' .. path[4].x .. ' ' .. path[4].z
     r.cell = P.API_PathFinder_GetCellId(path[4])
     r.none = P.FindPath({x = 0.5, z = 2.5}, {x = 2.5, z = 1.5}, false) == nil
     r.v3 = P.FindPathV3({x = 0.5, y = 0, z = 2.5}, {x = 5.5, y = 0, z = 2.5}, true)[3].x
@@ -176,7 +176,7 @@ end
         TestData.Write(Path.Combine(dir, "maps", "1.txt"), Map);
         TestData.StartGame(dir, Script);
         LuaInterface.LuaTable r = LuaClient.Instance.Lua.GetTable("Result");
-        Assert.Equal("True 5 21 True 5.5 false 2.0 2.0 False", string.Join(" ", r["loaded"], r["n"], r["cell"], r["none"], r["v3"], r["reach"], r["skill"]));
+        Assert.Equal("True 5 5.5 2.5 21 True 5.5 false 2.0 2.0 False", string.Join(" ", r["loaded"], r["n"], r["cell"], r["none"], r["v3"], r["reach"], r["skill"]));
         Assert.Equal("False True 8 True 49 False", string.Join(" ", r["closed"], r["open"], r["red"], r["inside"], r["size"], r["bad"]));
         r.Dispose();
         CGamePathFinder.Release();

@@ -24,7 +24,13 @@ R = {}
 function CreateHero() R.p = MainPlayerController.Instance:CreateByLogic(9, 'hero', {x = 5, y = 0, z = 1}, 90, 2, 'idle') end
 function CameraFx() local m = MainPlayerController.Instance m:SetCameraShakeParam(1, 0.5, 2) m:ChangeCameraViewField(30, 100) end
 function NoConcentrate() MainPlayerController.Instance:ChangeCameraViewField(false) end
-function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
+function Cutscene(step)
+    local cm = Singleton_FenreVio_C3DCutsceneManager.instance
+    if step == 1 then cm:Play()
+    elseif step == 2 then cm:SetCutsceneCameraTarget() cm:CameraSmootMove({x = 0, y = 0, z = 0}, {x = 10, y = 0, z = 0}, 1) cm:CameraFov(40)
+    else cm:Stop() end
+    R.cm, R.playing = cm, cm.IsPlaying
+end
 ";
     readonly LuaState m_lua;
     readonly MainPlayerController m_mpc = MainPlayerController.Instance;
@@ -250,10 +256,10 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
         m_mpc.Init(1, new Vector3(3, 0, 3));
         AudioManager.Instance.PlayAmb("amb");
         C3DCutsceneManager cm = Singleton<C3DCutsceneManager>.instance;
-        Call("Cutscene");
+        LuaFunction cutscene = m_lua.GetFunction("Cutscene");
+        cutscene.Call(1);
         Assert.Same(cm, m_lua.GetTable("R")["cm"]);
-        cm.Play();
-        Assert.True(cm.IsPlaying);
+        Assert.Equal(true, m_lua.GetTable("R")["playing"]);
         Assert.False(CMainCamera.instance.cmr.enabled);
         Assert.Null(AudioManager.Instance.AMBName);
         for (int i = 0; i < 3; i++)
@@ -261,11 +267,9 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
             PlayerLoop.RunFrame();
         }
         C3DCutsceneTargetObj target = C3DObjectManager.Instance.GetCutsceneTarget();
-        cm.SetCutsceneCameraTarget();
+        cutscene.Call(2);
         Assert.True(target.SceneNode.isTarget);
         Assert.False(m_mpc.GetChar().SceneNode.isTarget);
-        cm.CameraSmootMove(new Vector3(0, 0, 0), new Vector3(10, 0, 0), 1f);
-        cm.CameraFov(40);
         for (int i = 0; i < 5; i++)
         {
             PlayerLoop.RunFrame(0.1f);
@@ -274,8 +278,8 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
         Assert.Equal(target.Position, Object.FindObjectOfType<AudioListener>().transform.position);
         Assert.Equal(40f, target.gameObject.GetComponent<Camera>().fieldOfView);
 
-        cm.Stop();
-        Assert.False(cm.IsPlaying);
+        cutscene.Call(3);
+        Assert.Equal(false, m_lua.GetTable("R")["playing"]);
         Assert.True(CMainCamera.instance.cmr.enabled);
         Assert.Equal("amb", AudioManager.Instance.AMBName);
         Assert.True(m_mpc.GetChar().SceneNode.isTarget);

@@ -29,7 +29,7 @@ public class SdkTests
         LuaState lua = Start(@"
 local c = { r = 255, g = 128, b = 0, a = 255 }
 local min, hour = { seconds = 60 }, { seconds = 3600 }
-function Run(act1, act2, importance)
+function Run(act1, act2)
     local N = LocalNotification
     R.a = N.SendNotification(min, 'T', 'M', c, false)
     R.b = N.SendNotification(5, min, 'T', 'M', c, true, false)
@@ -44,13 +44,13 @@ function Run(act1, act2, importance)
     R.k = N.SendRepeatingNotification(hour, min, 'T', 'M', c, true, true, true, '', nil, 'ch', act2)
     N.CancelNotification(5)
     N.CreateChannel('news', 'News', 'daily news', c)
-    N.CreateChannel('war', 'War', 'attacks', c, false, 'horn', importance, false, { 100, 200 })
+    N.CreateChannel('war', 'War', 'attacks', c, false, 'horn', N.Importance.High, false, { 100, 200 })
     R.err = select(2, pcall(N.SendNotification, 'soon', 'T', 'M', c, true))
     R.err2 = select(2, pcall(N.CreateChannel, 'x', 'X', 'x', c, true, 'horn', 3))
 end
 function Clear() LocalNotification.ClearNotifications() end");
         LocalNotification.Action act1 = new LocalNotification.Action(), act2 = new LocalNotification.Action();
-        LuaFramework.Util.CallLuaMethod("", "Run", act1, act2, LocalNotification.Importance.High);
+        LuaFramework.Util.CallLuaMethod("", "Run", act1, act2);
 
         int a = (int)(double)R(lua, "a");
         Assert.Equal(a + " 60 0 T|M|255,128,0,255|False,True,True,|nil|default", Shown(a));

@@ -112,7 +112,7 @@ function Use(m, a, b, cam, box)
     m.worldPos = {x = 0, y = 0, z = 10}
     m.flag = true m.scaleFlag = true m.needUpdateScale = true m.updateScale = false
     R.m = V(m.worldPos) .. tostring(m.flag) .. tostring(m.scaleFlag) .. tostring(m.needUpdateScale) .. tostring(m.updateScale)
-    a.uiCamera = cam a.container = box a.runOnlyOnce = false
+    a.uiCamera = cam a.container = box a.runOnlyOnce = false a.side = UIAnchor.Side.TopRight
     a.relativeOffset = {x = 0.25, y = 0} a.pixelOffset = {x = 0, y = 3}
     b.side = a.side
     R.a = tostring(a.uiCamera == cam) .. tostring(a.container == box) .. tostring(a.side) .. tostring(a.runOnlyOnce) .. V(a.relativeOffset) .. V(a.pixelOffset)
@@ -123,7 +123,6 @@ function Far(m) m.worldPos = {x = 0, y = 0, z = 20} m.updateScale = true end");
         UIAdjustMap m = new GameObject("overlay").AddComponent<UIAdjustMap>();
         UIAnchor a = new GameObject("a").AddComponent<UIAnchor>();
         UIAnchor b = new GameObject("b").AddComponent<UIAnchor>();
-        a.side = UIAnchor.Side.TopRight;
         GameObject box = new GameObject("box");
         LuaFramework.Util.CallLuaMethod("", "Use", m, a, b, cam, box);
         Assert.Equal("0,0,10truetruetruefalse", R(lua, "m"));
