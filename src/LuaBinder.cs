@@ -30,8 +30,18 @@ public static class LuaBinder
         MainPlayerControllerWrap.Register(L);
         Singleton_FenreVio_C3DCutsceneManagerWrap.Register(L);
         CGamePathFinderWrap.Register(L);
+        GameSceneManagerWrap.Register(L);
+        DataPoolMgrWrap.Register(L);
+        UIInputChangeEventWrap.Register(L);
+        UIInputSubmitEventWrap.Register(L);
         L.BeginModule("UITweener");
         UITweener_StyleWrap.Register(L);
+        L.EndModule();
+        L.BeginModule("DataPoolMgr");
+        DataPoolMgr_EDataPoolStoreWrap.Register(L);
+        L.EndModule();
+        L.BeginModule("FenreVio");
+        FenreVio_C3DObjectManagerWrap.Register(L);
         L.EndModule();
         L.EndModule();
         SysWarp.Bind(L);
