@@ -32,8 +32,13 @@ public static class LuaBinder
         CGamePathFinderWrap.Register(L);
         CGameSessionWrap.Register(L);
         Pos2DWrap.Register(L);
+        GameSceneManagerWrap.Register(L);
+        DataPoolMgrWrap.Register(L);
+        UIInputChangeEventWrap.Register(L);
+        UIInputSubmitEventWrap.Register(L);
         L.BeginModule("FenreVio");
         FenreVio_C3DCutsceneManagerWrap.Register(L);
+        FenreVio_C3DObjectManagerWrap.Register(L);
         L.EndModule();
         L.BeginModule("UITweener");
         UITweener_StyleWrap.Register(L);
@@ -44,6 +49,9 @@ public static class LuaBinder
         L.EndModule();
         L.BeginModule("UIAnchor");
         UIAnchor_SideWrap.Register(L);
+        L.EndModule();
+        L.BeginModule("DataPoolMgr");
+        DataPoolMgr_EDataPoolStoreWrap.Register(L);
         L.EndModule();
         L.EndModule();
         SysWarp.Bind(L);
