@@ -73,10 +73,10 @@ function Main()
     R.ver = DataPoolMgr.GetQueryTable(E, 'cfg').ver
     DataPoolMgr.EnableLuaTbls(true)
     R.lua = DataPoolMgr.GetDataStr(E, 'item', 5, 'name')
-end", "DataPool/elementdata.dpc", "{\"items\":[{\"id\":5,\"name\":\"sword\",\"w\":1.5}],\"cfg\":{\"ver\":3}}");
+end", "DataPool/elementdata.dpc", "{\"items\":[{\"id\":5,\"name\":\"宝剑\",\"w\":1.5}],\"cfg\":{\"ver\":3}}");
         var row = (LuaTable)R("row");
-        Assert.Equal(new object[] { "sword", 1.5, 5.0 }, new[] { row["name"], row["w"], row["id"] });
-        Assert.Equal("sword", R("name"));
+        Assert.Equal(new object[] { "宝剑", 1.5, 5.0 }, new[] { row["name"], row["w"], row["id"] });
+        Assert.Equal("宝剑", R("name"));
         Assert.Equal(3.0, R("ver"));
         Assert.Equal("trueitem5name", R("lua"));
         DataPoolMgr.Instance.Release();
