@@ -2,6 +2,7 @@
 // becomes an asset, by the extension of the asset's name:
 //   .prefab  a GameObject; each line names a component type of the root ("FenreVio.CMainCamera"), or of a
 //            child given by its path ("Body/Head: MeshRenderer"; "Body/Hand:" makes the child only);
+//            "tag=NAME" tags the object ("tag=MainCamera", "Body: tag=Player");
 //   .anim    an AnimationClip; the first line holds its length and, optionally, its wrap mode ("1.5 Loop");
 //   .ogg/.wav  an AudioClip whose text is its length in seconds;
 //   .png/.jpg/.tga  a blank Texture;   anything else  a TextAsset holding the text.
@@ -69,6 +70,11 @@ namespace UnityEngine
                 }
                 if (line.Length == 0)
                     continue;
+                if (line.StartsWith("tag="))
+                {
+                    go.tag = line.Substring(4).Trim();
+                    continue;
+                }
                 Type type = FindType(line);
                 if (type == null)
                 {

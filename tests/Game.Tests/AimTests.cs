@@ -18,6 +18,8 @@ public class AimTests
     [Fact]
     public void AimReticleFollowsSpreadsAndDances()
     {
+        TestData.Folder();
+        TestData.Start();
         Cameras();
         GameObject aim = new GameObject("aim");
         GameObject root = WithChildren("root", "1", "2", "3", "4", "5", "6", "7", "8");

@@ -29,6 +29,7 @@ public class CameraTests : IDisposable
         CMiniMapCamera mini = GameEngine.Instance.miniMapCamera;
         Assert.Same(main, CMainCamera.instance);
         Assert.Same(mini, CMiniMapCamera.instance);
+        Assert.Same(main.cmr, Camera.main);                     // its prefab tags it
 
         GameObject player = new GameObject("player");
         player.transform.position = new Vector3(10, 0, 10);

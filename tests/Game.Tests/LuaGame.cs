@@ -24,15 +24,16 @@ static class LuaGame
         return o;
     }
 
-    // A main camera at the origin looking down +z, and a UI camera at (100, 0, 0) looking the same way.
+    // The start's main camera put at the origin looking down +z, and a UI camera at (100, 0, 0) looking the same way.
     public static Camera Cameras()
     {
-        GameObject main = new GameObject("MainCamera", typeof(Camera));
-        main.tag = "MainCamera";
+        Camera main = Camera.main;
+        main.transform.position = Vector3.zero;
+        main.transform.rotation = Quaternion.identity;
         GameObject ui = new GameObject("UICamera", typeof(Camera));
         ui.transform.position = new Vector3(100, 0, 0);
         ui.AddComponent<UICamera>();
-        return main.GetComponent<Camera>();
+        return main;
     }
 
     // Unity's tolerant vector equality.

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using FenreVio;
 using LuaInterface;
@@ -21,7 +22,9 @@ MainPanel = {}
 function MainPanel.attackClick() add('attack') end
 function ClearLog() Log = {} end
 R = {}
+function InitPlayer() MainPlayerController.Instance:Init(7, {x = 2, y = 0, z = 3}) end
 function CreateHero() R.p = MainPlayerController.Instance:CreateByLogic(9, 'hero', {x = 5, y = 0, z = 1}, 90, 2, 'idle') end
+function CreateNone() MainPlayerController.Instance:CreateByLogic(3, 'models/none', {x = 0, y = 0, z = 0}, 0, 2, nil) end
 function CameraFx() local m = MainPlayerController.Instance m:SetCameraShakeParam(1, 0.5, 2) m:ChangeCameraViewField(30, 100) end
 function NoConcentrate() MainPlayerController.Instance:ChangeCameraViewField(false) end
 function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
@@ -32,12 +35,13 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
     public PlayerTests()
     {
         TestData.Folder("Lua/Main.lua", MainLua,
-            "Resources/models/defaultmodel/default_empty.prefab", "",
-            "Resources/models/defaultmodel/default_com.prefab", "",
-            "Resources/models/defaultmodel/default_char.prefab", "",
             "Resources/hero.prefab", "",
             "Resources/amb.ogg", "100",
             "maps/1.txt", "8 4\n....#...\n....#...\n....#...\n....#...\n");
+        // The default models are the shipped data's.
+        string models = Path.Combine(AppContext.BaseDirectory, "../../../../../data/Resources/models/defaultmodel");
+        foreach (string f in Directory.GetFiles(models))
+            TestData.Write(Path.Combine(Application.dataPath, "Resources/models/defaultmodel", Path.GetFileName(f)), File.ReadAllText(f));
         TestData.Start();
         m_lua = LuaClient.Instance.Lua;
         TestData.Grid();
@@ -81,11 +85,14 @@ function Cutscene() R.cm = Singleton_FenreVio_C3DCutsceneManager.instance end
     [Fact]
     public void MainPlayerIsCreatedKeptAcrossScenesTickedAndDestroyed()
     {
-        m_mpc.Init(7, new Vector3(2, 0, 3));
+        Call("InitPlayer");
         GameObject go = m_mpc.GetChar().gameObject;
+        Assert.Equal("default_empty(Clone)", go.name);
         Assert.Equal("Player", go.tag);
         Assert.Equal(new Vector3(2, 0, 3), go.transform.position);
         Assert.Same(go, CMainCamera.instance.target);
+        Call("CreateNone");                                        // a missing prefab gets its default
+        Assert.Equal("default_char(Clone)", m_mpc.GetChar().gameObject.name);
 
         Call("CreateHero");
         C3DCharacter c = m_mpc.GetChar();

@@ -41,7 +41,7 @@ static class TestData
     // The camera prefabs the start instantiates once the resources are up.
     internal static void Cameras(string dataDir)
     {
-        Write(Path.Combine(dataDir, "Resources", "other", "MainCamera.prefab"), "Camera\nFenreVio.CMainCamera\n");
+        Write(Path.Combine(dataDir, "Resources", "other", "MainCamera.prefab"), "Camera\nFenreVio.CMainCamera\ntag=MainCamera\n");
         Write(Path.Combine(dataDir, "Resources", "other", "MiniMapCamera.prefab"), "Camera\nFenreVio.CMiniMapCamera\n");
     }
 
