@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -21,6 +22,9 @@ public class GameEntry : MonoBehaviour
     // Set once the game proper has started (after the update flow); the game ticks from then on.
     public bool GameStarted;
 
+    // The OBB check, which its owner starts and updates.
+    public ObbPathUtility Obb = new ObbPathUtility();
+
     // Only what the update flow needs: the engine, with its native file system, paths and network.
     void Awake()
     {
@@ -34,14 +38,22 @@ public class GameEntry : MonoBehaviour
         CGame.Instance.GameSession = new CGameSession();
     }
 
-    // The update flow runs first; the game proper starts on the files it fetched, and the expansion
-    // packs are read once the files are up.
+    // The OBB check and the update flow run first; the game proper starts on the files the flow
+    // fetched, and the expansion packs are read once the files are up.
     System.Collections.IEnumerator Start()
     {
+        Obb.Start();
         foreach (var _ in GameUpdateManager.instance.UpdateCoroutine()) yield return null;
         // Only a Skip answer, which ends the game, leaves the flow's sleep flag set.
         if (GameUpdateManager.instance.stopScreenSleepReason != StopScreenSleepReason.None)
             yield break;
+        // The login reports the resource version that the flow installed.
+        string installed = Path.Combine(Application.dataPath, "version.txt");
+        if (File.Exists(installed))
+            resBase = File.ReadAllText(installed).Trim();
+        // A data folder that holds bundles is read from them.
+        if (Directory.Exists(Path.Combine(Application.dataPath, "unpackedab")))
+            ResourcesManager.Instance.useABResources = UIResourcesManager.Instance.useABResources = true;
         ResourcesManager.Instance.Init();
         UIResourcesManager.Instance.Init();
         GameEngine.Instance.CreateMainCamera();
@@ -64,6 +76,7 @@ public class GameEntry : MonoBehaviour
     void Update()
     {
         Runtime.OnTickBegin(Time.deltaTime);
+        Obb.Update();
         if (!GameStarted)
             return;
         GameEngine.Instance.BeginTick(Time.deltaTime);

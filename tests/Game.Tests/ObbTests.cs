@@ -57,6 +57,23 @@ public class ObbTests
     }
 
     [Fact]
+    public void TheStartChecksTheObbAndUpdatesItsBox()
+    {
+        WriteObb("start", new[] { "start/a.txt" });
+        TestData.Folder();
+        TestData.Start();
+        Assert.True(ObbPathUtility.isObbPathReady);
+        Assert.NotNull(ObbPathUtility.GetEntry("start/a.txt"));
+        PlayerLoop.Quit();
+
+        GameObject box = WriteObb("startbad", new[] { "a" }, lastTagByte: 0x56).ObbCheckFailedMsg;
+        TestData.Start(false).Obb.ObbCheckFailedMsg = box;
+        Assert.True(TestData.Frames(() => box.activeSelf));
+        Assert.False(ObbPathUtility.isObbPathReady);
+        PlayerLoop.Quit();
+    }
+
+    [Fact]
     public void BadObbShowsFailureBoxOnce()
     {
         foreach (var util in new[] {

@@ -81,9 +81,7 @@ public class ResourcesTests : IDisposable
         WriteBundle("assets/resources/fx/Smoke.prefab", "");
         WriteBundle("assets/resources/other/MainCamera.prefab", "Camera\nFenreVio.CMainCamera\n");
         WriteBundle("assets/resources/other/MiniMapCamera.prefab", "Camera\nFenreVio.CMiniMapCamera\n");
-        ResourcesManager.Instance.useABResources = true;
-        UIResourcesManager.Instance.useABResources = true;
-        TestData.Start();
+        TestData.Start();                                       // the bundles folder turns the bundles on
         ResourcesManager rm = ResourcesManager.Instance;
         GameObject tree = rm.LoadGameObject("models/Tree");
         Assert.NotNull(tree.GetComponent<MeshFilter>());
@@ -359,13 +357,13 @@ public class ResourcesTests : IDisposable
     [Fact]
     public void SceneLoadsSynchronouslyAndFromItsBundle()
     {
-        WriteBundle("assets/art/Scene/map/cave.unity", "");
         List<string> scenes = new List<string>();
         Action<Scene, Scene> seen = (prev, next) => scenes.Add(next.name);
         SceneManager.activeSceneChanged += seen;
         try
         {
             GameEngine.Instance.Ep = TestData.Start();
+            WriteBundle("assets/art/Scene/map/cave.unity", "");   // after the start, which would read only bundles
             SceneLoader_LoadLevel loader = new SceneLoader_LoadLevel();
             Assert.True(loader.LoadScene("town"));
             Frames(1);

@@ -73,6 +73,7 @@ public class UpdateTests : IDisposable
         Assert.Equal("new", LuaGame.R(LuaClient.Instance.Lua, "new"));
         Assert.False(File.Exists(Path.Combine(dir, "Lua", "old.lua")));
         Assert.Equal("1.0.1", File.ReadAllText(Path.Combine(dir, "version.txt")));
+        Assert.Equal("1.0.1", GameEntry.Instance.resBase);      // what the login reports
 
         // Nothing newer: nothing fetched.
         File.Delete(Path.Combine(dir, "Lua", "new.lua"));
