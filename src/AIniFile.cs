@@ -119,11 +119,11 @@ public class AIniFile
 		if (fileStream == null) return false;
 
 		fileStream.Close();
-		var writer = new StreamWriter(szFile, true, Encoding.ASCII);
+		var writer = new StreamWriter(szFile, true, AOTEncoding936.GetEncoding());
 
 		int i, j;
 		string line;
-		var encoding = Encoding.ASCII;
+		var encoding = AOTEncoding936.GetEncoding();
 		for (i = 0; i < _sects.Count; i++) {
 			s_SECTION sect = _sects[i];
 			if (sect.IsComment) {

@@ -61,7 +61,7 @@ namespace FenreVio
             }
             m_animIniter.OnAnimClipLoaded(ac, loadInfo.m_path);
             ResourcesManager.Instance.RecycleLoader(loadInfo);
-            if (m_animIniter.CheckReady())
+            if (isProcessing)
                 OnAnimReady();
         }
 

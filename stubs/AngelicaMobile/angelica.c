@@ -1,8 +1,9 @@
 /* Stand-in for the engine's native library AngelicaMobile: the file system and the text-encoding
  * entry points that ANativeRuntime.cs, AFileWrapper.cs and GameUpdateManager.cs import.
  * Files are read under the base folder (exp_af_SetBaseDir); backslashes are folder separators.
- * A "package" is a folder mounted under a path prefix. Byte-array paths are code page 936 text,
- * turned into the file system's UTF-8 through the converter that exp_init_encodingConverter keeps.
+ * A "package" is a folder mounted under a path prefix. A byte-array path that is valid UTF-8 is used
+ * as it is; any other is code page 936 text, turned into the file system's UTF-8 through the
+ * converter that exp_init_encodingConverter keeps.
  * A C# bool is a 4-byte int here. */
 #include <stdio.h>
 #include <stdlib.h>
@@ -33,13 +34,25 @@ static void to_slashes(char *s)
 		if (*s == '\\') *s = '/';
 }
 
-/* Code page 936 bytes to UTF-8, through the managed converter when the text is not plain ASCII. */
+/* Whether the bytes are well-formed UTF-8 (plain ASCII is). */
+static int is_utf8(const unsigned char *s, int len)
+{
+	int i = 0, k, n;
+	while (i < len) {
+		n = s[i] < 0x80 ? 0 : s[i] < 0xC2 ? -1 : s[i] < 0xE0 ? 1 : s[i] < 0xF0 ? 2 : s[i] < 0xF5 ? 3 : -1;
+		if (n < 0 || i + n >= len) return 0;
+		for (k = 1; k <= n; k++)
+			if ((s[i + k] & 0xC0) != 0x80) return 0;
+		i += n + 1;
+	}
+	return 1;
+}
+
+/* Path bytes to UTF-8: valid UTF-8 as it is, code page 936 through the managed converter. */
 static void path_from_bytes(const unsigned char *in, int len, char *out, int outSize)
 {
-	int i, n, o = 0, ascii = 1;
-	for (i = 0; i < len; i++)
-		if (in[i] >= 0x80) ascii = 0;
-	if (ascii || !s_as2wc) {
+	int i, n, o = 0;
+	if (is_utf8(in, len) || !s_as2wc) {
 		n = len < outSize - 1 ? len : outSize - 1;
 		memcpy(out, in, n);
 		out[n] = 0;

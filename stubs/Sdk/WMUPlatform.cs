@@ -1,6 +1,6 @@
 // Stand-in for the channel SDK (sign-in, billing, push). It signs nobody in and answers every
 // payment unpaid; only an explicit call to Answer (made by a test) sets another answer. Push topics
-// and the push token are kept as given; the country is the machine's region.
+// are kept as given, and push init makes a token that it keeps; the country is the machine's region.
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -69,6 +69,7 @@ public class WMUPlatform
     public static void PushInit()
     {
         pushInited = true;
+        pushToken = pushToken ?? System.Guid.NewGuid().ToString("N");
     }
 
     public static void SubscribeTopic(string topic)

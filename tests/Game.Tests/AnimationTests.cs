@@ -27,7 +27,7 @@ public class AnimationTests : IDisposable
         "Resources/sound/step.ogg", "100",
         "DataPool/animdb.dpc", @"{""animcluster"": [{""id"": 1, ""strategy"": [{""type"": 1, ""default"": ""hero_idle_1""}],
             ""anim"": [{""name"": ""hero_cast_1"", ""strategy"": 0}]}],
-            ""initanimset"": [{""id"": 1, ""anim"": [""hero_idle_1""]}], ""additive"": [""hero_attack_u""]}",
+            ""initanimset"": [{""id"": 1, ""anim"": [""hero_idle_1"", ""hero_none""]}], ""additive"": [""hero_attack_u""]}",
         "DataPool/anim.dpc", @"{""animevent"": [{
             ""hero_attack_u"": {""anim"": [{""func"": ""PlaySound"", ""param"": ""PATH=sound/hit GRP=1"", ""time"": 0.2},
                 {""func"": ""PlayGfx"", ""param"": ""PATH=fx/spark HH=weapon TIME=1"", ""time"": 0.1}]},
@@ -57,6 +57,7 @@ public class AnimationTests : IDisposable
             PlayerLoop.RunFrame(0.1f);
     }
 
+    // The preload list names a missing clip too: the character gets ready without it.
     C3DCharacter Spawn(string animSet = null)
     {
         C3DCharacter c = om.CreateCharacter(1, (int)ObjectType.e_Npc, "models/hero", Vector3.zero, 0, true, 1, animSet);

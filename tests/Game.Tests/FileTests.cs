@@ -40,6 +40,7 @@ public class FileTests : IDisposable
         Assert.True(file.Open(new AString("配置\\表.txt", true), true));
         Assert.Equal("内容", Encoding.UTF8.GetString(file.GetBuffer()));
         file.Close();
+        Assert.Equal("内容", UIUtil.LoadAFile("配置/表.txt"));   // Lua's path, in UTF-8
     }
 
     static int Convert(string name, int codePage, byte[] input, int inLen, byte[] output)
@@ -120,20 +121,22 @@ public class FileTests : IDisposable
         return Encoding.UTF8.GetString(buffer);
     }
 
-    const string Ini = "; settings\n[Video]\nwidth = 1024\nscale= 1.5\nname =  low , quality \nfull=1\nsize=3, 4,5\nrect=1 2 30 40\nempty=   \n[broken\n; tail\n";
+    const string Ini = "; 设置\n[Video]\nwidth = 1024\nscale= 1.5\nname =  低 , quality \nfull=1\nsize=3, 4,5\nrect=1 2 30 40\nempty=   \n[broken\n; tail\n";
 
     [Fact]
     public void IniFileReadsWritesAndSavesWithComments()
     {
         AFileWrapper.exp_af_SetBaseDir(dir);
-        TestData.Write(Path.Combine(dir, "cfg", "video.ini"), "orphan=1\n" + Ini);
+        Encoding gbk = AOTEncoding936.GetEncoding();
+        Directory.CreateDirectory(Path.Combine(dir, "cfg"));
+        File.WriteAllBytes(Path.Combine(dir, "cfg", "video.ini"), gbk.GetBytes("orphan=1\n" + Ini));
         var ini = new AIniFile();
         Assert.True(ini.Open(B("cfg\\video.ini")));
 
         Assert.Equal(1024, ini.GetValueAsInt(B("video"), B("WIDTH"), 0));
         Assert.Equal(7, ini.GetValueAsInt(B("video"), B("orphan"), 7));
         Assert.Equal(1.5f, ini.GetValueAsFloat(B("Video"), B("scale"), 0));
-        Assert.Equal("low , quality", ini.GetValueAsString(B("Video"), B("name")).ToString());
+        Assert.Equal("低 , quality", ini.GetValueAsString(B("Video"), B("name")).ToString());
         Assert.Equal("def", ini.GetValueAsString(B("Video"), B("empty"), B("def")).ToString());
         Assert.True(ini.GetValueAsBoolean(B("Video"), B("full"), false));
         Assert.True(ini.GetValueAsBoolean(B("Video"), B("missing"), true));
@@ -153,17 +156,17 @@ public class FileTests : IDisposable
         Assert.True(ini.WriteStringValue(B("Audio"), B("device"), B("default")));
         Assert.Equal(800, ini.GetValueAsInt(B("VIDEO"), B("width"), 0));
 
-        const string saved = "; settings\n[Video]\nwidth = 800\nscale = 1.5\nname = low , quality\nfull = 1\nsize = 3, 4,5\nrect = 1 2 30 40\n\n; tail\n[Audio]\nvolume = 0.5\ndevice = default\n\n";
+        const string saved = "; 设置\n[Video]\nwidth = 800\nscale = 1.5\nname = 低 , quality\nfull = 1\nsize = 3, 4,5\nrect = 1 2 30 40\n\n; tail\n[Audio]\nvolume = 0.5\ndevice = default\n\n";
         string path = Path.Combine(dir, "saved.ini");
         File.WriteAllText(path, "old text that is longer than the new one......................................................................................................");
         Assert.True(ini.Save(path));
-        Assert.Equal(saved, File.ReadAllText(path));
+        Assert.Equal(saved, File.ReadAllText(path, gbk));
 
         var file = new AFile();
         file.Open(Path.Combine(dir, "afile.ini"));
         Assert.True(ini.Save(file));
         file.Close();
-        Assert.Equal(saved, File.ReadAllText(Path.Combine(dir, "afile.ini")));
+        Assert.Equal(saved, File.ReadAllText(Path.Combine(dir, "afile.ini"), gbk));
 
         ini.Close();
         Assert.Equal(5, ini.GetValueAsInt(B("Video"), B("width"), 5));

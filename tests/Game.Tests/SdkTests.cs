@@ -110,7 +110,6 @@ end
 function Again() R.login2 = tostring(ChannelSdkManager.Login()) ChannelSdkManager.Pay('gem') end");
         WMUPlatform.Answer(WMUPlatform.RESULT.FAILED, WMUPlatform.RESULT.FAILED);
         WMUPlatform.payments.Clear();
-        WMUPlatform.pushToken = "token-1";
         List<string> log = new List<string>();
         Application.LogCallback onLog = (text, stack, type) => log.Add(text);
         Application.logMessageReceived += onLog;
@@ -127,7 +126,8 @@ function Again() R.login2 = tostring(ChannelSdkManager.Login()) ChannelSdkManage
         Assert.Equal(false, R(lua, "debug"));
         Assert.True(WMUPlatform.pushInited);
         Assert.Equal(new[] { "war" }, WMUPlatform.pushTopics);
-        Assert.Equal("token-1", R(lua, "token"));
+        Assert.NotNull(WMUPlatform.pushToken);                  // push init made it
+        Assert.Equal(WMUPlatform.pushToken, R(lua, "token"));
 
         Assert.Equal(new[] { 2, 4, 5, 6 }, LocalNotification.scheduled.Keys);
         LocalNotification.Notification b = LocalNotification.scheduled[2];
