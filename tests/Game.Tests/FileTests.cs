@@ -40,7 +40,6 @@ public class FileTests : IDisposable
         Assert.True(file.Open(new AString("配置\\表.txt", true), true));
         Assert.Equal("内容", Encoding.UTF8.GetString(file.GetBuffer()));
         file.Close();
-        Assert.Equal("内容", UIUtil.LoadAFile("配置/表.txt"));   // Lua's path, in UTF-8
     }
 
     static int Convert(string name, int codePage, byte[] input, int inLen, byte[] output)

@@ -21,9 +21,9 @@ public class LuaTests
 function Run()
     UIUtil.RegisterGameEvent('cn', 'a', function(args) R.back = args[0] end)
     UIUtil.SendGameEvent('cn', '中文')
-    R.file = UIUtil.ReadFileAllText('cn.txt') == '你好'
+    R.file = UIUtil.ReadFileAllText('中文.txt') == '你好'
 end");
-        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.dataPath, "cn.txt"), "你好");
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.dataPath, "中文.txt"), "你好");
         lua.GetFunction("Run").Call();
         Assert.Equal("中文", R(lua, "back"));
         Assert.Equal(true, R(lua, "file"));
