@@ -53,6 +53,8 @@ end", "Resources/models/defaultmodel/default_empty.prefab", "", "Resources/model
             var after = (Entity)R("after");
             Assert.True(TestData.Frames(() => before.gameObject != null && after.gameObject != null));
         }
+        MainPlayerController.Instance.Destory();
+        MainPlayerController.Instance.GetChar().reset();         // the player is a process-wide singleton
         TestData.Stop();
     }
 
