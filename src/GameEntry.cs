@@ -48,9 +48,8 @@ public class GameEntry : MonoBehaviour
         if (GameUpdateManager.instance.stopScreenSleepReason != StopScreenSleepReason.None)
             yield break;
         // The login reports the resource version that the flow installed.
-        string installed = Path.Combine(Application.dataPath, "version.txt");
-        if (File.Exists(installed))
-            resBase = File.ReadAllText(installed).Trim();
+        if (File.Exists(ResourceUpdate.VersionFile()))
+            resBase = File.ReadAllText(ResourceUpdate.VersionFile()).Trim();
         // A data folder that holds bundles is read from them.
         if (Directory.Exists(Path.Combine(Application.dataPath, "unpackedab")))
             ResourcesManager.Instance.useABResources = UIResourcesManager.Instance.useABResources = true;

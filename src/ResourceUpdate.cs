@@ -6,7 +6,7 @@ using System.Text;
 public static class ResourceUpdate
 {
 	///安装的资源版本记在数据目录的 version.txt 里
-	static string VersionFile()
+	public static string VersionFile()
 	{
 		return Path.Combine( UnityEngine.Application.dataPath, "version.txt" );
 	}
