@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.IO;
 using System.Text;
@@ -220,7 +221,7 @@ public class AIniFile
 		var pKey = GetKey(szSect, szKey);
 		if (pKey == null) return false;
 
-		pKey.Value = new AString(iValue.ToString(), true);
+		pKey.Value = new AString(iValue.ToString(CultureInfo.InvariantCulture), true);
 
 		return true;
 	}
@@ -240,7 +241,7 @@ public class AIniFile
 		var pKey = GetKey(szSect, szKey);
 		if (pKey == null) return false;
 
-		pKey.Value = new AString(fValue.ToString(), true);
+		pKey.Value = new AString(fValue.ToString(CultureInfo.InvariantCulture), true);
 
 		return true;
 	}

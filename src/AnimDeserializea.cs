@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public static class AnimDeserializea
@@ -96,9 +97,9 @@ public static class AnimDeserializea
                 if (pos.Length == 3)
                 {
                     float resultX, resultY, resultZ;
-                    if (float.TryParse(pos[0], out resultX) &&
-                        float.TryParse(pos[1], out resultY) &&
-                        float.TryParse(pos[2], out resultZ))
+                    if (float.TryParse(pos[0], NumberStyles.Float, CultureInfo.InvariantCulture, out resultX) &&
+                        float.TryParse(pos[1], NumberStyles.Float, CultureInfo.InvariantCulture, out resultY) &&
+                        float.TryParse(pos[2], NumberStyles.Float, CultureInfo.InvariantCulture, out resultZ))
                     {
                         param.vPos = new UnityEngine.Vector3(resultX, resultY, resultZ);
                     }
@@ -114,9 +115,9 @@ public static class AnimDeserializea
                 if (rot.Length == 3)
                 {
                     float resultX, resultY, resultZ;
-                    if (float.TryParse(rot[0], out resultX) &&
-                        float.TryParse(rot[1], out resultY) &&
-                        float.TryParse(rot[2], out resultZ))
+                    if (float.TryParse(rot[0], NumberStyles.Float, CultureInfo.InvariantCulture, out resultX) &&
+                        float.TryParse(rot[1], NumberStyles.Float, CultureInfo.InvariantCulture, out resultY) &&
+                        float.TryParse(rot[2], NumberStyles.Float, CultureInfo.InvariantCulture, out resultZ))
                     {
                         param.vRot = new UnityEngine.Vector3(resultX, resultY, resultZ);
                     }
@@ -129,7 +130,7 @@ public static class AnimDeserializea
                 break;
             case "TIME":
                 float resulttime;
-                if (float.TryParse(strValue, out resulttime))
+                if (float.TryParse(strValue, NumberStyles.Float, CultureInfo.InvariantCulture, out resulttime))
                 {
                     param.length = resulttime;
                 }
@@ -214,7 +215,7 @@ public static class AnimDeserializea
                 break;
             case "ENDTICK":
                 float resultTick;
-                if (float.TryParse(strValue, out resultTick))
+                if (float.TryParse(strValue, NumberStyles.Float, CultureInfo.InvariantCulture, out resultTick))
                 {
                     param.endTick = resultTick;
                 }
@@ -244,7 +245,7 @@ public static class AnimDeserializea
                 break;
             case "VOL":
                 float resultV;
-                if (float.TryParse(strValue, out resultV))
+                if (float.TryParse(strValue, NumberStyles.Float, CultureInfo.InvariantCulture, out resultV))
                 {
                     param.volume = resultV;
                 }
@@ -264,9 +265,9 @@ public static class AnimDeserializea
                 if (pos.Length == 3)
                 {
                     float resultX, resultY, resultZ;
-                    if (float.TryParse(pos[0], out resultX) && 
-                        float.TryParse(pos[1], out resultY) && 
-                        float.TryParse(pos[2], out resultZ))
+                    if (float.TryParse(pos[0], NumberStyles.Float, CultureInfo.InvariantCulture, out resultX) && 
+                        float.TryParse(pos[1], NumberStyles.Float, CultureInfo.InvariantCulture, out resultY) && 
+                        float.TryParse(pos[2], NumberStyles.Float, CultureInfo.InvariantCulture, out resultZ))
                     {
                         param.vPos = new UnityEngine.Vector3(resultX, resultY, resultZ);
                     }
@@ -279,7 +280,7 @@ public static class AnimDeserializea
                 break;
             case "ENDTICK":
                 float time;
-                if (float.TryParse(strValue, out time))
+                if (float.TryParse(strValue, NumberStyles.Float, CultureInfo.InvariantCulture, out time))
                 {
                     param.endTick = time;
                 }

@@ -107,9 +107,8 @@ public class AnimSetMgr
             gfxList.Clear();
             sfxList.Clear();
 
-            // Add throws on a duplicate set name, which stops the conversion of the remaining
-            // rows.
-            anim_name_Dic.Add(animSet.name, animSet);
+            // A later row with the same set name replaces the earlier one.
+            anim_name_Dic[animSet.name] = animSet;
         }
     }
 }

@@ -117,19 +117,19 @@ public class BuildingUpdateMgr
                 offset.y = 0;
                 float prevDist = building.distToRole;
                 building.distToRole = Vector3.Magnitude(offset);
+                // Written back before the events, whose handlers may delete or move buildings.
+                _buildings[i] = building;
                 // distToRole of -1 means not yet measured, so a building that starts inside the
                 // radius still raises onCloseToRole once.
                 if ((prevDist < 0 || prevDist >= _closeToRoleRadius) && building.distToRole < _closeToRoleRadius)
                 {
                     onCloseToRole(building.go);
                 }
-                else if (prevDist < _closeToRoleRadius && building.distToRole >= _closeToRoleRadius)
+                else if (prevDist >= 0 && prevDist < _closeToRoleRadius && building.distToRole >= _closeToRoleRadius)
                 {
                     onFarFromRole(building.go);
                 }
             }
-            // Disabled slots skip this write via continue; invalid entries are never updated.
-            _buildings[i] = building;
         }
     }
 

@@ -118,6 +118,7 @@ public static class CGamePathFinder
         CGamePathFinder.API_PathFinder_ClearMapData();
         CGamePathFinder.API_PathFinder_Release();
         s_isInited = false;
+        s_hasMapData = false;
     }
     public static bool LoadMapData(int sceneID)
     {

@@ -43,9 +43,8 @@ public sealed class CGame_Timer : INoKeyPoolObj
         // by 0.032.
         curTick += deltaTime * velocity;
 
-        // At most one event fires per Tick, so several events due in the same frame fire on later
-        // frames.
-        if (timerEvents.Count > eventIndex && timerEvents[eventIndex].frame <= curTick)
+        // Every event that is due fires in this Tick, before the timer ends or loops.
+        while (timerEvents.Count > eventIndex && timerEvents[eventIndex].frame <= curTick)
         {
             timerEvents[eventIndex].OnTime();
             ++eventIndex;
@@ -122,8 +121,8 @@ public sealed class CGame_Timer : INoKeyPoolObj
     void insetEvt(TimerEvent evt)
     {
         // Scanning from the end places a new event after others with the same frame, so events
-        // with equal frames keep the order they were added.
-        for (int k = timerEvents.Count - 1; k >= 0; --k)
+        // with equal frames keep the order they were added; it never goes before a fired event.
+        for (int k = timerEvents.Count - 1; k >= eventIndex; --k)
         {
             if (timerEvents[k].frame <= evt.frame)
             {
@@ -131,7 +130,7 @@ public sealed class CGame_Timer : INoKeyPoolObj
                 return;
             }
         }
-        timerEvents.Insert(0, evt);
+        timerEvents.Insert(eventIndex, evt);
     }
 
     void ReleaseEvent()

@@ -94,9 +94,9 @@ class CGame_TimerMgr
     public void Tick(float deltaTime)
     {
         CGame_Timer timer;
-        // Timers must not be removed from t_Query while this loop runs; RemoveTimer only queues
-        // them.
-        foreach (KeyValuePair<int, CGame_Timer> item in t_Query)
+        // The loop runs over a copy, since an event or end handler may add a timer; RemoveTimer
+        // only queues them.
+        foreach (KeyValuePair<int, CGame_Timer> item in new List<KeyValuePair<int, CGame_Timer>>(t_Query))
         {
             timer = item.Value;
             timer.Tick(deltaTime);

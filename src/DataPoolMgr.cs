@@ -427,7 +427,10 @@ public class DataPoolMgr
                 result[name] = TransVar2Table(luaState, var);
                 // A named table is unique, so stop at the first match.
                 if (!string.IsNullOrEmpty(tblName))
+                {
+                    var.Dispose();
                     break;
+                }
             }
             var.Dispose();
         }

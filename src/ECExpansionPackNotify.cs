@@ -196,6 +196,10 @@ public class ECExpansionPackNotify
 				MessageBoxNotifyAtOnce( notify );
 			}
 		}
+		else
+		{
+			m_messageBoxNotify.Enqueue( notify );
+		}
 	}
 
 	void MessageBoxNotifyAtOnce( ECExpPackNotify notify )

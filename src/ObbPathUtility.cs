@@ -209,8 +209,9 @@ public class ObbPathUtility
 				entry.path = strPath;
 				entry.offset = nFileOffset;
 				entry.len = nFileLength;
-				// Dictionary.Add throws ArgumentException if two entries normalize to the same
-				// path.
+				// Two entries that normalize to the same path fail the whole parse.
+				if( _pathToEntry.ContainsKey( entry.path ) )
+					return false;
 				_pathToEntry.Add( entry.path, entry );
 			}
 		}

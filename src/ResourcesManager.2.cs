@@ -182,6 +182,7 @@ class ABResourcesLoader : ResLoaderBase
         if (obj != null)
         {
             addObjToCache(obj, path, realPath, alwaysKeep);
+            m_syncPath.Add(realPath);
         }
 
         return obj;
@@ -332,9 +333,6 @@ class ABResourcesLoader : ResLoaderBase
             m_cacheData.Add(lowPath, obj);
             m_ObjToPath.Add(obj, lowPath);
             m_objToRealpath.Add(obj, realPath);
-            // Async-loaded assets reach here through addToCache too, so they are also recorded as
-            // sync paths.
-            m_syncPath.Add(realPath);
             if (alwaysKeep)
             {
                 m_AlwaysKeepData.Add(obj);

@@ -85,6 +85,11 @@ public class AsyncResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
     ResourceRequest m_request = null;
 
     /// <summary>
+    /// 是否已改用 inner/ 下的同名资源
+    /// </summary>
+    bool m_innerTried = false;
+
+    /// <summary>
     /// 资源类型
     /// </summary>
     public System.Type m_assetType = null;
@@ -133,6 +138,13 @@ public class AsyncResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
             if (m_request.isDone)
             {
                 m_asset = m_request.asset;
+                // A path with no asset is tried once more under the "inner/" prefix.
+                if (m_asset == null && !m_innerTried)
+                {
+                    m_innerTried = true;
+                    m_request = Resources.LoadAsync(string.Format("inner/{0}", m_path), m_assetType);
+                    return false;
+                }
                 // A finished request with no asset is marked invalid rather than loaded.
                 m_state = (LoadState)(m_asset == null ? LoadState.e_invalid : LoadState.e_loaded);
                 return true;
@@ -149,6 +161,7 @@ public class AsyncResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
         m_asset = null;
         m_request = null;
         m_assetType = null;
+        m_innerTried = false;
         base.reset();
     }
 

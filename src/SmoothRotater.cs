@@ -77,9 +77,8 @@ public class SmoothRotater
         // The Slerp fraction is speed times deltaTime capped at 1; e.g. 5 times 0.02 gives 0.1 of
         // the remaining turn.
         Quaternion delta = Quaternion.Slerp(ori, m_turnTo, Mathf.Min(1.0f, m_angleSpeed * deltaTime));
-        // Only yaw is compared and there is no 0/360 wrap, so 359 against 1 degree counts as 358
-        // apart.
-        if ((Mathf.Abs(ori.eulerAngles.y - m_turnTo.eulerAngles.y)) <= turnThreshold)
+        // Only yaw is compared, the short way round, so 359 against 1 degree counts as 2 apart.
+        if ((Mathf.Abs(Mathf.DeltaAngle(ori.eulerAngles.y, m_turnTo.eulerAngles.y))) <= turnThreshold)
         {
             // over 
             delta = m_turnTo;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,14 @@ public class CoreTests
         Application.logMessageReceived += cb;
         try { run(); } finally { Application.logMessageReceived -= cb; }
         return lines;
+    }
+
+    // Runs as on a device whose locale writes numbers another way.
+    internal static T InCulture<T>(string name, System.Func<T> run)
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(name);
+        try { return run(); } finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
@@ -135,13 +144,14 @@ public class CoreTests
     [Fact]
     public void GfxParamParsesEveryKey()
     {
-        var p = AnimDeserializea.GetGFXParamFromString(
-            "PATH=Gfx/Fire.GFX HH=HH#spine POS=1,2,3 ROT=0,90,0 TIME=1.5 LINK=0 TARGETPOS=1 EVENTTYPE=3 " +
-            "END=0 STATIC=1 TAG=9 INF=1 ENDTICK=2.5 ROTATE=0 UNKNOWN=7");
+        // The data's dot decimals read the same under a locale with comma decimals.
+        var p = InCulture("de-DE", () => AnimDeserializea.GetGFXParamFromString(
+            "PATH=Gfx/Fire.GFX HH=HH#spine POS=1,2,3 ROT=0,90.5,0 TIME=1.5 LINK=0 TARGETPOS=1 EVENTTYPE=3 " +
+            "END=0 STATIC=1 TAG=9 INF=1 ENDTICK=2.5 ROTATE=0 UNKNOWN=7"));
         Assert.Equal("gfx/fire.gfx", p.strFilePath);
         Assert.Equal("HH spine", p.parentName);
         Assert.Equal(new Vector3(1, 2, 3), p.vPos);
-        Assert.Equal(new Vector3(0, 90, 0), p.vRot);
+        Assert.Equal(new Vector3(0, 90.5f, 0), p.vRot);
         Assert.Equal(1.5f, p.length);
         Assert.True(p.isLink && p.bSkillTargetPos && p.isStatic && p.inf);
         Assert.Equal(3, p.eventType);
@@ -157,12 +167,12 @@ public class CoreTests
     [Fact]
     public void SoundParamParsesEveryKey()
     {
-        var s = AnimDeserializea.GetSoundParamFromString("PATH=Sound/Hit.WAV VOL=0.5 FOLLOW=1 POS=4,5,6 ENDTICK=3");
+        var s = InCulture("de-DE", () => AnimDeserializea.GetSoundParamFromString("PATH=Sound/Hit.WAV VOL=0.5 FOLLOW=1 POS=4.5,5,6 ENDTICK=3.5"));
         Assert.Equal("sound/hit.wav", s.strFilePath);
         Assert.Equal(0.5f, s.volume);
         Assert.True(s.isFollow && s.autoDestroy);
-        Assert.Equal(new Vector3(4, 5, 6), s.vPos);
-        Assert.Equal(3f, s.endTick);
+        Assert.Equal(new Vector3(4.5f, 5, 6), s.vPos);
+        Assert.Equal(3.5f, s.endTick);
         var d = AnimDeserializea.GetSoundParamFromString("VOL=x FOLLOW=2 ENDTICK=y POS=1,2");
         Assert.Equal(1f, d.volume);
         Assert.False(d.isFollow);

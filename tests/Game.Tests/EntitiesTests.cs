@@ -92,7 +92,7 @@ end
         C3DDynamicObject box = om.CreateDeadBox(6, "models/house", Vector3.zero, 0, true);
         C3DDynamicObject sub = om.CreateSubObject(7, "models/house", Vector3.zero, 0);
         Assert.Null(c.gameObject);
-        Frames(4);
+        Frames(5);
 
         Assert.Equal(new Vector3(1, 0, 2), c.gameObject.transform.position);
         Assert.Equal(90f, c.gameObject.transform.rotation.eulerAngles.y, 3);

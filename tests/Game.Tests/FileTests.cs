@@ -150,12 +150,13 @@ public class FileTests : IDisposable
         Assert.True(ini.GetValueAsIntRect(B("Video"), B("rect"), ref rect));
         Assert.Equal(new ARectI(1, 2, 30, 40), rect);
 
-        Assert.True(ini.WriteIntValue(B("Video"), B("width"), 800));
-        Assert.True(ini.WriteFloatValue(B("Audio"), B("volume"), 0.5f));
+        // Numbers are written the way the readers take them whatever the locale.
+        Assert.True(CoreTests.InCulture("sv-SE", () => ini.WriteIntValue(B("Video"), B("width"), -800)
+            && ini.WriteFloatValue(B("Audio"), B("volume"), 0.5f)));
         Assert.True(ini.WriteStringValue(B("Audio"), B("device"), B("default")));
-        Assert.Equal(800, ini.GetValueAsInt(B("VIDEO"), B("width"), 0));
+        Assert.Equal(-800, ini.GetValueAsInt(B("VIDEO"), B("width"), 0));
 
-        const string saved = "; 设置\n[Video]\nwidth = 800\nscale = 1.5\nname = 低 , quality\nfull = 1\nsize = 3, 4,5\nrect = 1 2 30 40\n\n; tail\n[Audio]\nvolume = 0.5\ndevice = default\n\n";
+        const string saved = "; 设置\n[Video]\nwidth = -800\nscale = 1.5\nname = 低 , quality\nfull = 1\nsize = 3, 4,5\nrect = 1 2 30 40\n\n; tail\n[Audio]\nvolume = 0.5\ndevice = default\n\n";
         string path = Path.Combine(dir, "saved.ini");
         File.WriteAllText(path, "old text that is longer than the new one......................................................................................................");
         Assert.True(ini.Save(path));

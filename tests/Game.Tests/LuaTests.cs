@@ -71,15 +71,15 @@ function Add(go) BuildingUpdateMgr.instance:AddBuilding(go) end
         c.transform.position = new Vector3(20, 0, 0);
         role.transform.position = new Vector3(1, 0, 0);
         LuaFramework.Util.CallLuaMethod("", "Setup", role, a, b, c);
-        // The first measure reports every building once, on whichever side it starts.
+        // The first measure reports a building that starts close; one that starts far was never close.
         PlayerLoop.RunFrame();
-        Assert.Equal("close a;far b;far c;", Log(lua));
+        Assert.Equal("close a;", Log(lua));
         // Height does not count: b is 10 units up the y axis but 0.5 away on the plane.
         role.transform.position = new Vector3(10.5f, -20, 0);
         PlayerLoop.RunFrame();
-        Assert.Equal("close a;far b;far c;far a;close b;", Log(lua));
+        Assert.Equal("close a;far a;close b;", Log(lua));
         PlayerLoop.RunFrame();
-        Assert.Equal("close a;far b;far c;far a;close b;", Log(lua));
+        Assert.Equal("close a;far a;close b;", Log(lua));
 
         // Two removals reach the threshold and compact the list; c and a re-added still work.
         LuaFramework.Util.CallLuaMethod("", "Del", a);
@@ -87,16 +87,28 @@ function Add(go) BuildingUpdateMgr.instance:AddBuilding(go) end
         LuaFramework.Util.CallLuaMethod("", "Add", a);
         role.transform.position = new Vector3(20, 0, 1);
         PlayerLoop.RunFrame();
-        Assert.Equal("close a;far b;far c;far a;close b;close c;far a;", Log(lua));
+        Assert.Equal("close a;far a;close b;close c;", Log(lua));
         LuaFramework.Util.CallLuaMethod("", "Del", c);
         LuaFramework.Util.CallLuaMethod("", "Remove");
         role.transform.position = new Vector3(0, 0, 0);
         PlayerLoop.RunFrame();
-        Assert.Equal("close a;far b;far c;far a;close b;close c;far a;", Log(lua));
+        Assert.Equal("close a;far a;close b;close c;", Log(lua));
         role.transform.position = new Vector3(30, 0, 0);
         PlayerLoop.RunFrame();
-        Assert.Equal("close a;far b;far c;far a;close b;close c;far a;far a;", Log(lua));
-        BuildingUpdateMgr.instance.ClearAllBuildings();
+        Assert.Equal("close a;far a;close b;close c;far a;", Log(lua));
+
+        // A building that its own handler deletes stays deleted.
+        BuildingUpdateMgr m = BuildingUpdateMgr.instance;
+        m.SetArrangeBuildingsThreshold(100);
+        BuildingUpdateMgr.OnCloseToRoleDelegate del = go => m.DelBuilding(go);
+        m.onCloseToRole += del;
+        role.transform.position = new Vector3(0, 0, 0);
+        PlayerLoop.RunFrame();
+        role.transform.position = new Vector3(30, 0, 0);
+        PlayerLoop.RunFrame();
+        Assert.Equal("close a;far a;close b;close c;far a;", Log(lua));
+        m.onCloseToRole -= del;
+        m.ClearAllBuildings();
         PlayerLoop.Quit();
     }
 

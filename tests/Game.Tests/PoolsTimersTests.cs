@@ -56,9 +56,9 @@ public class PoolsTimersTests : IDisposable
         Frames(2);
         mgr.ReStartTimer(id);
         mgr.SetTimerVelocity(id, 4f);
-        // Second loop at 0.5 a frame: one event per tick, so "b" is cut off when the time is up.
+        // Second loop at 0.5 a frame: every due event fires, so "b" still fires when the time is up.
         Frames(2);
-        Assert.Equal(new[] { "a", "c", "b", "a", "c", "end, still listed: True", "a~", "c~", "b~" }, log);
+        Assert.Equal(new[] { "a", "c", "b", "a", "c", "b", "end, still listed: True", "a~", "c~", "b~" }, log);
         Assert.False(mgr.t_Query.ContainsKey(id));
         Assert.Equal(id, mgr.AddNewTimer(1f, null));
         Assert.Same(timer, mgr.t_Query[id]);
@@ -80,6 +80,10 @@ public class PoolsTimersTests : IDisposable
             mgr.EndLateTick(1f);
         }
         Assert.Equal(new[] { "e0", "e1", "e2" }, log);
+        // An event earlier than the fired ones fires next, and none of those fires again.
+        mgr.AddTimerEvt(id, new Ev(log, "late", -0.5f));
+        mgr.Tick(1f);
+        Assert.Equal(new[] { "e0", "e1", "e2", "late" }, log);
         mgr.RemoveTimer(id);
         mgr.RemoveTimer(id);
         Assert.True(mgr.t_Query.ContainsKey(id));
@@ -88,8 +92,12 @@ public class PoolsTimersTests : IDisposable
         int b = mgr.AddNewTimer(1f, null);
         Assert.NotEqual(a, b);
         Assert.NotSame(mgr.t_Query[a], mgr.t_Query[b]);
+        // An end handler may start a timer while the manager ticks.
+        int started = -1;
+        mgr.t_Query[a].AfterEndEvent = () => started = mgr.AddNewTimer(1f, null);
         mgr.Tick(1f);
-        Assert.Equal(new[] { "e0", "e1", "e2", "e0~", "e1~", "e2~" }, log);
+        Assert.True(mgr.t_Query.ContainsKey(started));
+        Assert.Equal(new[] { "e0", "e1", "e2", "late", "e0~", "e1~", "e2~", "late~" }, log);
     }
 
     [Fact]

@@ -58,6 +58,7 @@ public class ResourcesTests : IDisposable
     {
         Write("Resources/other/Cam.prefab", "MeshRenderer\nLens: Light\n");
         Write("Resources/inner/models/box.prefab", "");
+        Write("Resources/inner/fx/spark.prefab", "");
         TestData.Start();
         ResourcesManager rm = ResourcesManager.Instance;
         GameObject cam = rm.LoadGameObject("other/Cam");
@@ -71,6 +72,10 @@ public class ResourcesTests : IDisposable
         rm.UnLoadResource(cam);
         Assert.Null(rm.GetCache("other/Cam"));
         Assert.Null(rm.LoadGameObject("other/none"));
+        // An async load falls back to inner/ too.
+        AsyncLoadInfo spark = rm.AsyncLoadGameObject("fx/spark", LoadPriority.eNormal);
+        Frames(3);
+        Assert.Equal("spark", spark.asset.name);
     }
 
     [Fact]
@@ -118,7 +123,7 @@ public class ResourcesTests : IDisposable
         Frames(2);
         Assert.Equal(LoadState.e_loaded, high.m_state);
         Assert.Equal(LoadState.e_waiting, bad.m_state);
-        Frames(2);
+        Frames(3);                                              // a missing asset is looked for under inner/ too
         Assert.Equal(LoadState.e_invalid, bad.m_state);
         Assert.Equal(LoadState.e_waiting, low.m_state);
         Frames(2);

@@ -41,6 +41,10 @@ public class SceneTests
 
         r.TurnTo(Quaternion.Euler(0, 45, 0), 100f);
         Assert.Equal(45f, r.OnUpdate(start, 0.1f).eulerAngles.y, 3);
+        // Within the threshold across 0/360 the turn is done.
+        r.TurnTo(0f, 1f);
+        Assert.Equal(Quaternion.Euler(0, 0, 0), r.OnUpdate(Quaternion.Euler(0, 359.5f, 0), 0.1f));
+        Assert.False(r.isRotating);
         Assert.Equal(Quaternion.Euler(0, 60, 0), r.TurnToImmidite(60f));
         Assert.False(r.isRotating);
         Assert.Equal(180f, r.LookAtImmidite(new Vector3(0, -3, -1)).eulerAngles.y, 2);
