@@ -376,12 +376,12 @@ namespace FenreVio
 				if (m_isRuning)
                 {
                     playSpeed = runAnimRate;
-                    // While running, a turn direction picks the turn clips whatever the stance is.
-                    if (m_turnDir == TURN_DIR.left)
+                    // While running mounted, a turn direction picks the riding turn clips.
+                    if (m_standState == CharStandState.e_ride && m_turnDir == TURN_DIR.left)
                     {
                         stateNames = StateAnimNames.rideTurnLeft;
                     }
-                    else if (m_turnDir == TURN_DIR.right)
+                    else if (m_standState == CharStandState.e_ride && m_turnDir == TURN_DIR.right)
                     {
                         stateNames = StateAnimNames.rideTurnRight;
                     }

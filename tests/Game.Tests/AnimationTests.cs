@@ -99,6 +99,9 @@ public class AnimationTests : IDisposable
 
         asm.TurnDir = TURN_DIR.left;
         asm.RefreshMoveAnim();
+        Assert.False(anim.IsPlaying("hero_rideTurnLeft_1"));
+        asm.StandState = CharStandState.e_ride;
+        asm.RefreshMoveAnim();
         Assert.True(anim.IsPlaying("hero_rideTurnLeft_1"));
         asm.TurnDir = TURN_DIR.none;
         asm.StandState = CharStandState.e_prone;
