@@ -21,6 +21,7 @@ namespace FenreVio
         Dictionary<int, DelayTaskBase> _queryDic = new Dictionary<int, DelayTaskBase>();
 
         IDAllocer_Int32 _id_alloc = new IDAllocer_Int32(1);
+        int _update_frame = -1;
 
         /// <summary>
         /// The task runs on the first OnUpdate where the frames elapsed since queueing reach
@@ -31,7 +32,8 @@ namespace FenreVio
         {
             NoParamDelayTask t = alloc<NoParamDelayTask>(TaskType.noparam);
             t.m_method = method;
-            t.m_delayFrame = delayFrame;
+            // A task queued during or after this frame's pass waits at least for the next frame's.
+            t.m_delayFrame = _update_frame == Time.frameCount ? Math.Max(delayFrame, 1) : delayFrame;
             t.m_addFrame = Time.frameCount;
             t.m_id = _id_alloc.AllocID();
             _tasks.AddLast(t);
@@ -57,20 +59,22 @@ namespace FenreVio
         public void OnUpdate()
         {
             int cur_frame = Time.frameCount;
+            _update_frame = cur_frame;
 
             LinkedListNode<DelayTaskBase> node = _tasks.First;
             LinkedListNode<DelayTaskBase> node_p = null;
             while (node != null)
             {
                 DelayTaskBase task = node.Value;
-                // Uses the frame count read once at the start of this pass, so a task queued by a
-                // callback with delay 0 can still run later in the same pass.
+                // Uses the frame count read once at the start of this pass; a task queued by a
+                // callback waits for the next pass (see DoItDelay).
                 if ((cur_frame - task.m_addFrame) >= task.m_delayFrame)
                 {
+                    _queryDic.Remove(task.m_id);
                     task.callDelayMethod();
 
                     // The node is unlinked only after the callback returns. If the callback
-                    // removes its own id, the task is unlinked and recycled before this line runs.
+                    // removes its own id, RemoveTask finds nothing, as the id went before the call.
                     _tasks.Remove(node);
 
                     // Resumes from the previous node's successor instead of node.Next, because the
@@ -81,7 +85,6 @@ namespace FenreVio
                     else
                         node = node_p.Next;
 
-                    _queryDic.Remove(task.m_id);
                     _taskPool.recycle(task);
                 }
                 else

@@ -93,22 +93,25 @@ public class PoolsTimersTests : IDisposable
     }
 
     [Fact]
-    public void DelayTasks_RunAfterTheirFrames_RemovedOnesNever_QueuedFromCallbackSamePass()
+    public void DelayTasks_RunAfterTheirFrames_RemovedOnesNever_QueuedFromCallbackNextPass()
     {
         DelayTaskManager.instance.Clear();
         List<string> log = new List<string>();
         DelayTaskManager.instance.DoItDelay(() => log.Add("a" + Time.frameCount), 2);
         int c = DelayTaskManager.instance.DoItDelay(() => log.Add("c"), 1);
-        DelayTaskManager.instance.DoItDelay(() =>
+        int b = 0;
+        b = DelayTaskManager.instance.DoItDelay(() =>
         {
             log.Add("b" + Time.frameCount);
+            DelayTaskManager.instance.RemoveTask(b);
             DelayTaskManager.instance.DoItDelay(() => log.Add("d" + Time.frameCount), 0);
         }, 0);
+        DelayTaskManager.instance.DoItDelay(() => log.Add("e" + Time.frameCount), 0);
         int start = Time.frameCount;
         DelayTaskManager.instance.RemoveTask(c);
         DelayTaskManager.instance.RemoveTask(c);
         Frames(3);
-        Assert.Equal(new[] { "b" + (start + 1), "d" + (start + 1), "a" + (start + 2) }, log);
+        Assert.Equal(new[] { "b" + (start + 1), "e" + (start + 1), "a" + (start + 2), "d" + (start + 2) }, log);
     }
 
     class Waiter : IAsyncObject
