@@ -213,4 +213,17 @@ public class PoolsTimersTests : IDisposable
             Directory.Delete(dir, true);
         }
     }
+
+    [Fact]
+    public void AnimTimer_EventAddedInItsFirstFrameFires()
+    {
+        Frames(1);
+        List<string> log = new List<string>();
+        FenreVio.AnimTimer.CGameTimerManager tm = FenreVio.AnimTimer.CGameTimerManager.Instance;
+        int id = tm.AllocTimer();
+        tm.InitTimer(id, 1f, null);
+        tm.AddTimerEvt(id, new Ev(log, "a", 0.25f));
+        Frames(4);
+        Assert.Equal(new[] { "a" }, log);
+    }
 }

@@ -52,6 +52,8 @@ namespace FenreVio.AnimSet
             catch (System.Exception e)
             {
                 UnityEngine.Debug.LogError(e.Message);
+                IsDirty = true;
+                OwnerHolder.ListDirty = true;
                 return -1;
             }
 
@@ -126,9 +128,9 @@ namespace FenreVio.AnimSet
             }
 
             CGameTimerManager.Instance.StopTimer(TimerId);
-            // Removal happens later in the holder's LateTick. The holder's ListDirty is not set
-            // here.
+            // Removal happens later in the holder's LateTick.
             IsDirty = true;
+            OwnerHolder.ListDirty = true;
         }
 
         /// <summary>

@@ -47,9 +47,8 @@ namespace FenreVio.AnimTimer
                 DelayAddDictionary.Remove(id);
                 return;
             }
-            // Stop does not set DictionaryDirty, so a stopped active timer stays in the dictionary
-            // until something else marks it dirty.
             GlobalTimerDictionary[id].Stop();
+            DictionaryDirty = true;
         }
 
         public int AllocTimer()
@@ -135,8 +134,13 @@ namespace FenreVio.AnimTimer
 
         public void AddTimerEvt(int id, TimerEvent evt)
         {
-            // Only active timers can take events; a timer allocated in this frame is skipped
-            // without any error.
+            // A timer allocated in this frame still waits in DelayAddDictionary and takes its
+            // events there.
+            if (DelayAddDictionary.ContainsKey(id))
+            {
+                DelayAddDictionary[id].AddEvent(evt);
+                return;
+            }
             if (!GlobalTimerDictionary.ContainsKey(id))
                 return;
             GlobalTimerDictionary[id].AddEvent(evt);
