@@ -587,8 +587,23 @@ namespace FenreVio
         }
 
         /// <summary>
-        /// Unregisters the entity by its own type and recycles it. Cutscene targets are recycled
-        /// but not unregistered, so mCutsceneTartObj still points at the recycled instance.
+        /// Drops a destroyed entity's deferred creation, so CreateCache does not build it.
+        /// </summary>
+        private void RemoveCache(Entity owner)
+        {
+            for (LinkedListNode<CreateCacheData> node = m_CacheData.First; node != null; node = node.Next)
+            {
+                if (node.Value.owner == owner)
+                {
+                    m_CacheData.Remove(node);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Unregisters the entity by its own type and recycles it. A recycled cutscene target is
+        /// no longer tracked.
         /// </summary>
         public void DestoryObj(Entity obj)
         {
@@ -596,6 +611,7 @@ namespace FenreVio
                 return;
 
             removeFromUpdateList(obj);
+            RemoveCache(obj);
 
             ObjectType objType = obj.m_objType;
             if (obj.isChar())
@@ -625,6 +641,8 @@ namespace FenreVio
             else if (objType == ObjectType.e_CutsceneTarget)
             {
                 //不用destory
+                if (obj == mCutsceneTartObj)
+                    mCutsceneTartObj = null;
             }
             else if (objType == ObjectType.e_SubObject)
             {
@@ -686,6 +704,7 @@ namespace FenreVio
                 return;
             data.Remove(id);
             removeFromUpdateList(obj);
+            RemoveCache(obj);
             s_ObjectPool.recycle(obj);
         }
 
@@ -703,6 +722,7 @@ namespace FenreVio
             }
 
             removeFromUpdateList(obj);
+            RemoveCache(obj);
             s_ObjectPool.recycle(obj);
         }
 
@@ -720,6 +740,7 @@ namespace FenreVio
             }
 
             removeFromUpdateList(obj);
+            RemoveCache(obj);
             s_ObjectPool.recycle(obj);
         }
 
@@ -737,11 +758,12 @@ namespace FenreVio
             }
 
             removeFromUpdateList(deadboxObj);
+            RemoveCache(deadboxObj);
             s_ObjectPool.recycle(deadboxObj);
         }
 
         /// <summary>
-        /// The field is not cleared, so a second call recycles the same instance again.
+        /// The field is cleared, so a second call does nothing.
         /// </summary>
         public void DestoryCutsceneObj()
         {
@@ -752,12 +774,13 @@ namespace FenreVio
 
             removeFromUpdateList(mCutsceneTartObj);
             s_ObjectPool.recycle(mCutsceneTartObj);
+            mCutsceneTartObj = null;
         }
 
         /// <summary>
         /// Update registrations and pending cache entries are dropped before objects go back to the
         /// pool. This stops a later CreateCache from creating pooled objects. mCutsceneTartObj is
-        /// recycled but still referenced.
+        /// recycled and cleared.
         /// </summary>
         public void ClearAll()
         {
@@ -793,6 +816,7 @@ namespace FenreVio
 
             if (mCutsceneTartObj != null)
                s_ObjectPool.recycle(mCutsceneTartObj);
+            mCutsceneTartObj = null;
 
             foreach (var val in m_subObjectData)
                 s_ObjectPool.recycle(val.Value);

@@ -336,4 +336,22 @@ end
         Assert.Equal(false, R("npc"));
         Assert.Equal(false, R("bad"));
     }
+
+    [Fact]
+    public void DestroyedEntitiesAreNotBuiltAfterTheLoadNorKeptAsTheCutsceneTarget()
+    {
+        GlobalEventDispatcher.Instance.dispatchEvent(GlobalEvents.e_LoadScene);
+        C3DDynamicObject d = om.CreateDynamicObject(1, (int)ObjectType.e_dynamicObj, "models/house", Vector3.zero, 0, true);
+        om.DestoryObj(1, (int)ObjectType.e_dynamicObj);
+        GlobalEventDispatcher.Instance.dispatchEvent(GlobalEvents.e_LoadSceneFinished);
+        Frames(4);
+        Assert.Null(d.gameObject);
+
+        om.CreateCutsceneTarget(0, Vector3.zero, 0, true, "CutsceneCamera");
+        om.DestoryCutsceneObj();
+        Assert.Null(om.GetCutsceneTarget());
+        om.CreateCutsceneTarget(0, Vector3.zero, 0, true, "CutsceneCamera");
+        om.ClearAll();
+        Assert.Null(om.GetCutsceneTarget());
+    }
 }
