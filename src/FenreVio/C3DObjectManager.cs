@@ -280,12 +280,14 @@ namespace FenreVio
         }
 
         /// <summary>
-        /// There is no duplicate check. A repeated ID makes Dictionary.Add throw after the object
-        /// has been allocated and its creation started.
+        /// If the ID already exists, the existing object is returned and nothing is created.
         /// </summary>
         public C3DDynamicObject CreatePickupObj(long logicID, string prefabPath, Vector3 pos, float angleY, bool isVisitable)
         {
-            C3DDynamicObject produceObj = CreateObject<C3DDynamicObject>(logicID, ObjectType.e_Pickup, prefabPath, pos, angleY, LoadPriority.eNormal, false, isVisitable);
+            C3DDynamicObject produceObj = null;
+            if (m_PickupData.TryGetValue(logicID, out produceObj))
+                return produceObj;
+            produceObj = CreateObject<C3DDynamicObject>(logicID, ObjectType.e_Pickup, prefabPath, pos, angleY, LoadPriority.eNormal, false, isVisitable);
             if (produceObj != null)
             {
                 m_PickupData.Add(produceObj.m_logicID, produceObj);
@@ -298,7 +300,10 @@ namespace FenreVio
         /// </summary>
         public C3DDynamicObject CreateDeadBox(long logicID, string prefabPath, Vector3 pos, float angleY, bool isVisitable)
         {
-            C3DDynamicObject deadboxObj = CreateObject<C3DDynamicObject>(logicID, ObjectType.e_DeadBox, prefabPath, pos, angleY, LoadPriority.eNormal, false, isVisitable);
+            C3DDynamicObject deadboxObj = null;
+            if (m_DeadBoxData.TryGetValue(logicID, out deadboxObj))
+                return deadboxObj;
+            deadboxObj = CreateObject<C3DDynamicObject>(logicID, ObjectType.e_DeadBox, prefabPath, pos, angleY, LoadPriority.eNormal, false, isVisitable);
             if (deadboxObj != null)
             {
                 m_DeadBoxData.Add(deadboxObj.m_logicID, deadboxObj);
@@ -307,11 +312,12 @@ namespace FenreVio
         }
 
         /// <summary>
-        /// Only one cutscene target is tracked. A new call replaces the reference without recycling
-        /// the previous one. It is always created at once, even while a scene is loading.
+        /// Only one cutscene target is tracked. A new call destroys and recycles the previous one
+        /// first. It is always created at once, even while a scene is loading.
         /// </summary>
         public C3DCutsceneTargetObj CreateCutsceneTarget(long logicID, Vector3 pos, float angleY, bool isVisitable, string name)
         {
+            DestoryCutsceneObj();
             mCutsceneTartObj = s_ObjectPool.alloc((int)ObjectType.e_CutsceneTarget) as C3DCutsceneTargetObj;
             if (null == mCutsceneTartObj)
                 mCutsceneTartObj = new C3DCutsceneTargetObj();
@@ -390,7 +396,7 @@ namespace FenreVio
             obj.Init(logicID, ot, prefabPath, pos, rot, isVisitable);
             if (m_needCache)
             {
-                AddCache(obj, needBreath);
+                AddCache(obj, needBreath, loadPriority);
             }
             else
             {
@@ -575,14 +581,15 @@ namespace FenreVio
         }
 
         /// <summary>
-        /// loadPriority is never set here, so it keeps the enum's default value. A deferred object
-        /// is later created with that default, not the priority the caller asked for.
+        /// A deferred object is later created with the priority given here; callers that pass none
+        /// create theirs at once with eHigh.
         /// </summary>
-        protected void AddCache(Entity owner, bool needBreath)
+        protected void AddCache(Entity owner, bool needBreath, LoadPriority loadPriority = LoadPriority.eHigh)
         {
             CreateCacheData data = new CreateCacheData();
             data.owner = owner;
             data.needBreath = needBreath;            
+            data.loadPriority = loadPriority;
             m_CacheData.AddLast(data);
         }
 
