@@ -66,11 +66,12 @@ namespace FenreVio
 
             for (int i = 0; i < removeLst.Count; ++i)
             {
+                AnimationClip clip = animPlayer.GetClip(removeLst[i]);
                 animPlayer.RemoveClip(removeLst[i]);
                 AnimationClipInfo acInfo = null;
-                // Only names present in the cache are decremented; clips that came from elsewhere
-                // are simply removed.
-                if (m_acInfoCache.TryGetValue(removeLst[i], out acInfo))
+                // Only the cached clips are decremented; clips that came from elsewhere, even under
+                // a cached name, are simply removed.
+                if (m_acInfoCache.TryGetValue(removeLst[i], out acInfo) && acInfo.ac == clip)
                 {
                     acInfo.refCount--;
                 }

@@ -32,9 +32,9 @@ namespace FenreVio
         protected override void updateForItem(AsyncLoadInfo loadInfo)
         {
             AnimationClip ac = loadInfo.asset as AnimationClip;
-            // The clip is cached under its asset name, whereas the sync path uses the name passed
-            // in.
-            AnimationClipCache.CacheAnimClip(ac.name, ac);
+            // The clip is cached under the name it was asked for, the last part of its path, as
+            // the sync path does.
+            AnimationClipCache.CacheAnimClip(loadInfo.m_path.Substring(loadInfo.m_path.LastIndexOf('/') + 1), ac);
             m_loadingAnimSet.Remove(loadInfo.m_path);
             ResourcesManager.Instance.RecycleLoader(loadInfo);
         }
