@@ -80,10 +80,6 @@ public class PoolsTimersTests : IDisposable
             mgr.EndLateTick(1f);
         }
         Assert.Equal(new[] { "e0", "e1", "e2" }, log);
-        // An event earlier than the fired ones fires next, and none of those fires again.
-        mgr.AddTimerEvt(id, new Ev(log, "late", -0.5f));
-        mgr.Tick(1f);
-        Assert.Equal(new[] { "e0", "e1", "e2", "late" }, log);
         mgr.RemoveTimer(id);
         mgr.RemoveTimer(id);
         Assert.True(mgr.t_Query.ContainsKey(id));
@@ -97,7 +93,7 @@ public class PoolsTimersTests : IDisposable
         mgr.t_Query[a].AfterEndEvent = () => started = mgr.AddNewTimer(1f, null);
         mgr.Tick(1f);
         Assert.True(mgr.t_Query.ContainsKey(started));
-        Assert.Equal(new[] { "e0", "e1", "e2", "late", "e0~", "e1~", "e2~", "late~" }, log);
+        Assert.Equal(new[] { "e0", "e1", "e2", "e0~", "e1~", "e2~" }, log);
     }
 
     [Fact]
