@@ -32,6 +32,7 @@ class CGame_TimerMgr
 
     public List<CGame_Timer> to_delete_List = new List<CGame_Timer>();
     public Dictionary<int, CGame_Timer> t_Query = new Dictionary<int, CGame_Timer>();
+    List<KeyValuePair<int, CGame_Timer>> tick_List = new List<KeyValuePair<int, CGame_Timer>>();
     public int AddNewTimer(float length, TimerEvent[] events, float velocity = 1.0f, uint loop = 1)
     {
         // Falls back to a new timer when the pool gives none.
@@ -96,7 +97,9 @@ class CGame_TimerMgr
         CGame_Timer timer;
         // The loop runs over a copy, since an event or end handler may add a timer; RemoveTimer
         // only queues them.
-        foreach (KeyValuePair<int, CGame_Timer> item in new List<KeyValuePair<int, CGame_Timer>>(t_Query))
+        tick_List.Clear();
+        tick_List.AddRange(t_Query);
+        foreach (KeyValuePair<int, CGame_Timer> item in tick_List)
         {
             timer = item.Value;
             timer.Tick(deltaTime);
