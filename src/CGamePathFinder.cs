@@ -181,7 +181,7 @@ public static class CGamePathFinder
         }
         catch (System.Exception e)
         {
-            Debug.LogError("copy path error!");
+            Debug.LogError("copy path error! " + e);
         }
         return null;
     }
@@ -225,7 +225,7 @@ public static class CGamePathFinder
         }
         catch (System.Exception e)
         {
-            Debug.LogError("copy path error!");
+            Debug.LogError("copy path error! " + e);
         }
         return null;
     }

@@ -328,7 +328,17 @@ public class DataPoolMgr
             return luaState.Invoke<EDataPoolStore, string, int, string, string>("DataPoolManager.GetData", dpType, tblAlias, id, key, true);
 
         DataPoolVariable var = FindByKey(dpType, tblAlias, id);
-        return var != null && var.IsValid() ? var.MemberOf(key).ToString() : string.Empty;
+        if (var == null)
+            return string.Empty;
+        string str = string.Empty;
+        if (var.IsValid())
+        {
+            DataPoolVariable member = var.MemberOf(key);
+            str = member.ToString();
+            member.Dispose();
+        }
+        var.Dispose();
+        return str;
     }
 
     public static string GetDataStr(EDataPoolStore dpType, string tblAlias, int id, string key)
