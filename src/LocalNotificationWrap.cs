@@ -43,8 +43,8 @@ public class LocalNotificationWrap
 		{
 			// lua_gettop is the number of arguments passed from Lua, because a C function's stack
 			// starts holding only its arguments.
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 0)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 0)
 			{
 				LocalNotification obj = new LocalNotification();
 				ToLua.PushObject(L, obj);
@@ -69,11 +69,11 @@ public class LocalNotificationWrap
 		int result;
 		try
 		{
-			int num = LuaDLL.lua_gettop(L);
+			int count = LuaDLL.lua_gettop(L);
 			// The shortest layout is (delay, title, message, color, checkPermission). Every
 			// omitted trailing argument gets a fixed default: true, true, empty string, null, and
 			// then "default".
-			if (num == 5 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool>(L, 1))
+			if (count == 5 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool>(L, 1))
 			{
 				TimeSpan fireIn = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				string text = ToLua.ToString(L, 2);
@@ -90,7 +90,7 @@ public class LocalNotificationWrap
 			// Two signatures have six arguments. This one starts with a TimeSpan and the next
 			// starts with an int, so the type check of the first argument is what tells them
 			// apart.
-			if (num == 6 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool>(L, 1))
+			if (count == 6 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool>(L, 1))
 			{
 				TimeSpan fireIn2 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				string text3 = ToLua.ToString(L, 2);
@@ -105,7 +105,7 @@ public class LocalNotificationWrap
 			// When the first argument is an int id, every later value shifts one stack slot to the
 			// right. The indexes in this branch are therefore one higher than in the
 			// TimeSpan-first branches.
-			if (num == 6 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool>(L, 1))
+			if (count == 6 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool>(L, 1))
 			{
 				// The id is read as a Lua number and truncated toward zero by the cast. For
 				// example, 3.9 becomes id 3.
@@ -123,7 +123,7 @@ public class LocalNotificationWrap
 			// TimeSpan branch only takes this call if its TimeSpan check also accepts a plain
 			// number. Keep the TimeSpan branch first so a real TimeSpan never reaches the long
 			// path.
-			if (num == 6 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool>(L, 1))
+			if (count == 6 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool>(L, 1))
 			{
 				int id2 = (int)LuaDLL.lua_tonumber(L, 1);
 				// tolua_toint64 accepts both a Lua number and a ToLua int64 userdata, which keeps
@@ -140,7 +140,7 @@ public class LocalNotificationWrap
 			// At seven arguments, the id+seconds form is tried before the id+TimeSpan and
 			// TimeSpan-first forms. Reordering these three could change which overload a numeric
 			// second argument selects.
-			if (num == 7 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool>(L, 1))
+			if (count == 7 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool>(L, 1))
 			{
 				int id3 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds2 = LuaDLL.tolua_toint64(L, 2);
@@ -153,7 +153,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret5);
 				return 1;
 			}
-			if (num == 7 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool>(L, 1))
+			if (count == 7 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool>(L, 1))
 			{
 				int id4 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn4 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -168,7 +168,7 @@ public class LocalNotificationWrap
 			}
 			// TimeSpan-first with seven arguments. The seventh argument fills the second trailing
 			// bool that shorter calls default to true.
-			if (num == 7 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool>(L, 1))
+			if (count == 7 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool>(L, 1))
 			{
 				TimeSpan fireIn5 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				string text13 = ToLua.ToString(L, 2);
@@ -183,7 +183,7 @@ public class LocalNotificationWrap
 			}
 			// The eighth argument is the first trailing string, which defaults to string.Empty in
 			// shorter calls rather than to null.
-			if (num == 8 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool, string>(L, 1))
+			if (count == 8 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool, string>(L, 1))
 			{
 				TimeSpan fireIn6 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				string text15 = ToLua.ToString(L, 2);
@@ -197,7 +197,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret8);
 				return 1;
 			}
-			if (num == 8 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool>(L, 1))
+			if (count == 8 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool>(L, 1))
 			{
 				int id5 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn7 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -211,7 +211,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret9);
 				return 1;
 			}
-			if (num == 8 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool>(L, 1))
+			if (count == 8 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool>(L, 1))
 			{
 				int id6 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds3 = LuaDLL.tolua_toint64(L, 2);
@@ -225,7 +225,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret10);
 				return 1;
 			}
-			if (num == 9 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool, string>(L, 1))
+			if (count == 9 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool, string>(L, 1))
 			{
 				int id7 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds4 = LuaDLL.tolua_toint64(L, 2);
@@ -242,7 +242,7 @@ public class LocalNotificationWrap
 			}
 			// The ninth argument fills the slot that shorter calls default to null. The final
 			// string still defaults to "default".
-			if (num == 9 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool, string, string>(L, 1))
+			if (count == 9 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool, string, string>(L, 1))
 			{
 				TimeSpan fireIn8 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				string text25 = ToLua.ToString(L, 2);
@@ -257,7 +257,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret12);
 				return 1;
 			}
-			if (num == 9 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool, string>(L, 1))
+			if (count == 9 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool, string>(L, 1))
 			{
 				int id8 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn9 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -272,7 +272,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret13);
 				return 1;
 			}
-			if (num == 10 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool, string, string>(L, 1))
+			if (count == 10 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool, string, string>(L, 1))
 			{
 				int id9 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds5 = LuaDLL.tolua_toint64(L, 2);
@@ -288,7 +288,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret14);
 				return 1;
 			}
-			if (num == 10 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool, string, string>(L, 1))
+			if (count == 10 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool, string, string>(L, 1))
 			{
 				int id10 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn10 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -306,7 +306,7 @@ public class LocalNotificationWrap
 			}
 			// Full TimeSpan-first form without actions. All ten values come from Lua and no
 			// literal defaults remain.
-			if (num == 10 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
+			if (count == 10 && TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
 			{
 				TimeSpan fireIn11 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				string text40 = ToLua.ToString(L, 2);
@@ -322,7 +322,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret16);
 				return 1;
 			}
-			if (num == 11 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
+			if (count == 11 && TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
 			{
 				int id11 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn12 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -339,7 +339,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret17);
 				return 1;
 			}
-			if (num == 11 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
+			if (count == 11 && TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
 			{
 				int id12 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds6 = LuaDLL.tolua_toint64(L, 2);
@@ -357,11 +357,11 @@ public class LocalNotificationWrap
 				return 1;
 			}
 			// Variadic form. Any arguments from slot 12 onward must all be
-			// LocalNotification.Action, and their count is num - 11. For example, 13 arguments
-			// give 2 actions. There is no num check, so this branch can also match exactly 11
+			// LocalNotification.Action, and their number is count - 11. For example, 13 arguments
+			// give 2 actions. There is no count check, so this branch can also match exactly 11
 			// arguments with zero actions, but the fixed-count branch above would already have
 			// taken that call.
-			if (TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 12, num - 11))
+			if (TypeChecker.CheckTypes<int, long, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 12, count - 11))
 			{
 				int id13 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds7 = LuaDLL.tolua_toint64(L, 2);
@@ -375,14 +375,14 @@ public class LocalNotificationWrap
 				string text58 = ToLua.ToString(L, 10);
 				string text59 = ToLua.ToString(L, 11);
 				// Collects the trailing Action arguments into a new array, in call order.
-				LocalNotification.Action[] array = ToLua.ToParamsObject<LocalNotification.Action>(L, 12, num - 11);
+				LocalNotification.Action[] array = ToLua.ToParamsObject<LocalNotification.Action>(L, 12, count - 11);
 				int ret19 = LocalNotification.SendNotification(id13, seconds7, text55, text56, color19, checkPermission19, flag28, flag29, text57, text58, text59, array);
 				LuaDLL.lua_pushinteger(L, ret19);
 				return 1;
 			}
 			// id+TimeSpan variadic form. It is only reached if the id+seconds variadic check above
 			// fails, for example when slot 2 holds a TimeSpan.
-			if (TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 12, num - 11))
+			if (TypeChecker.CheckTypes<int, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 12, count - 11))
 			{
 				int id14 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn13 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -395,13 +395,13 @@ public class LocalNotificationWrap
 				string text62 = ToLua.ToString(L, 9);
 				string text63 = ToLua.ToString(L, 10);
 				string text64 = ToLua.ToString(L, 11);
-				LocalNotification.Action[] array2 = ToLua.ToParamsObject<LocalNotification.Action>(L, 12, num - 11);
+				LocalNotification.Action[] array2 = ToLua.ToParamsObject<LocalNotification.Action>(L, 12, count - 11);
 				int ret20 = LocalNotification.SendNotification(id14, fireIn13, text60, text61, color20, checkPermission20, flag30, flag31, text62, text63, text64, array2);
 				LuaDLL.lua_pushinteger(L, ret20);
 				return 1;
 			}
-			// With no id, the actions start one slot earlier, at 11, and their count is num - 10.
-			if (TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 11, num - 10))
+			// With no id, the actions start one slot earlier, at 11, and their number is count - 10.
+			if (TypeChecker.CheckTypes<TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 11, count - 10))
 			{
 				TimeSpan fireIn14 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				string text65 = ToLua.ToString(L, 2);
@@ -413,7 +413,7 @@ public class LocalNotificationWrap
 				string text67 = ToLua.ToString(L, 8);
 				string text68 = ToLua.ToString(L, 9);
 				string text69 = ToLua.ToString(L, 10);
-				LocalNotification.Action[] array3 = ToLua.ToParamsObject<LocalNotification.Action>(L, 11, num - 10);
+				LocalNotification.Action[] array3 = ToLua.ToParamsObject<LocalNotification.Action>(L, 11, count - 10);
 				int ret21 = LocalNotification.SendNotification(fireIn14, text65, text66, color21, checkPermission21, flag32, flag33, text67, text68, text69, array3);
 				LuaDLL.lua_pushinteger(L, ret21);
 				return 1;
@@ -435,10 +435,10 @@ public class LocalNotificationWrap
 		int result;
 		try
 		{
-			int num = LuaDLL.lua_gettop(L);
+			int count = LuaDLL.lua_gettop(L);
 			// The shortest form is (delay, repeatDelay, title, message, color, checkPermission),
 			// with the same trailing defaults as SendNotification.
-			if (num == 6 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool>(L, 1))
+			if (count == 6 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool>(L, 1))
 			{
 				TimeSpan fireIn = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				TimeSpan repeatDelay = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -450,7 +450,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret);
 				return 1;
 			}
-			if (num == 7 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool>(L, 1))
+			if (count == 7 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool>(L, 1))
 			{
 				TimeSpan fireIn2 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				TimeSpan repeatDelay2 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -466,7 +466,7 @@ public class LocalNotificationWrap
 			// Three seven-argument signatures compete here. They are distinguished first by
 			// whether slot 1 is an int or a TimeSpan, then by whether slots 2 and 3 are TimeSpans
 			// or numbers.
-			if (num == 7 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool>(L, 1))
+			if (count == 7 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool>(L, 1))
 			{
 				int id = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn3 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -480,7 +480,7 @@ public class LocalNotificationWrap
 				return 1;
 			}
 			// Both the first delay and the repeat interval are read as int64 seconds in this form.
-			if (num == 7 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool>(L, 1))
+			if (count == 7 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool>(L, 1))
 			{
 				int id2 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds = LuaDLL.tolua_toint64(L, 2);
@@ -493,7 +493,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret4);
 				return 1;
 			}
-			if (num == 8 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool>(L, 1))
+			if (count == 8 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool>(L, 1))
 			{
 				int id3 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds2 = LuaDLL.tolua_toint64(L, 2);
@@ -507,7 +507,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret5);
 				return 1;
 			}
-			if (num == 8 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool>(L, 1))
+			if (count == 8 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool>(L, 1))
 			{
 				int id4 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn4 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -521,7 +521,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret6);
 				return 1;
 			}
-			if (num == 8 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool>(L, 1))
+			if (count == 8 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool>(L, 1))
 			{
 				TimeSpan fireIn5 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				TimeSpan repeatDelay7 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -535,7 +535,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret7);
 				return 1;
 			}
-			if (num == 9 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string>(L, 1))
+			if (count == 9 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string>(L, 1))
 			{
 				TimeSpan fireIn6 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				TimeSpan repeatDelay8 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -550,7 +550,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret8);
 				return 1;
 			}
-			if (num == 9 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool>(L, 1))
+			if (count == 9 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool>(L, 1))
 			{
 				int id5 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn7 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -565,7 +565,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret9);
 				return 1;
 			}
-			if (num == 9 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool>(L, 1))
+			if (count == 9 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool>(L, 1))
 			{
 				int id6 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds3 = LuaDLL.tolua_toint64(L, 2);
@@ -580,7 +580,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret10);
 				return 1;
 			}
-			if (num == 10 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool, string>(L, 1))
+			if (count == 10 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool, string>(L, 1))
 			{
 				int id7 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds4 = LuaDLL.tolua_toint64(L, 2);
@@ -596,7 +596,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret11);
 				return 1;
 			}
-			if (num == 10 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string>(L, 1))
+			if (count == 10 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string>(L, 1))
 			{
 				TimeSpan fireIn8 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				TimeSpan repeatDelay12 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -612,7 +612,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret12);
 				return 1;
 			}
-			if (num == 10 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string>(L, 1))
+			if (count == 10 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string>(L, 1))
 			{
 				int id8 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn9 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -628,7 +628,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret13);
 				return 1;
 			}
-			if (num == 11 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool, string, string>(L, 1))
+			if (count == 11 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool, string, string>(L, 1))
 			{
 				int id9 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds5 = LuaDLL.tolua_toint64(L, 2);
@@ -645,7 +645,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret14);
 				return 1;
 			}
-			if (num == 11 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string>(L, 1))
+			if (count == 11 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string>(L, 1))
 			{
 				int id10 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn10 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -662,7 +662,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret15);
 				return 1;
 			}
-			if (num == 11 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
+			if (count == 11 && TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
 			{
 				TimeSpan fireIn11 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				TimeSpan repeatDelay16 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -679,7 +679,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret16);
 				return 1;
 			}
-			if (num == 12 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
+			if (count == 12 && TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
 			{
 				int id11 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn12 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -697,7 +697,7 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret17);
 				return 1;
 			}
-			if (num == 12 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
+			if (count == 12 && TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool, string, string, string>(L, 1))
 			{
 				int id12 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds6 = LuaDLL.tolua_toint64(L, 2);
@@ -715,9 +715,9 @@ public class LocalNotificationWrap
 				LuaDLL.lua_pushinteger(L, ret18);
 				return 1;
 			}
-			// Variadic form with an id. Actions start at slot 13 and their count is num - 12. For
+			// Variadic form with an id. Actions start at slot 13 and their number is count - 12. For
 			// example, 14 arguments give 2 actions.
-			if (TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 13, num - 12))
+			if (TypeChecker.CheckTypes<int, long, long, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 13, count - 12))
 			{
 				int id13 = (int)LuaDLL.lua_tonumber(L, 1);
 				long seconds7 = LuaDLL.tolua_toint64(L, 2);
@@ -731,12 +731,12 @@ public class LocalNotificationWrap
 				string text57 = ToLua.ToString(L, 10);
 				string text58 = ToLua.ToString(L, 11);
 				string text59 = ToLua.ToString(L, 12);
-				LocalNotification.Action[] array = ToLua.ToParamsObject<LocalNotification.Action>(L, 13, num - 12);
+				LocalNotification.Action[] array = ToLua.ToParamsObject<LocalNotification.Action>(L, 13, count - 12);
 				int ret19 = LocalNotification.SendRepeatingNotification(id13, seconds7, repeatDelay19, text55, text56, color19, checkPermission19, flag28, flag29, text57, text58, text59, array);
 				LuaDLL.lua_pushinteger(L, ret19);
 				return 1;
 			}
-			if (TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 13, num - 12))
+			if (TypeChecker.CheckTypes<int, TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 13, count - 12))
 			{
 				int id14 = (int)LuaDLL.lua_tonumber(L, 1);
 				TimeSpan fireIn13 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -750,13 +750,13 @@ public class LocalNotificationWrap
 				string text62 = ToLua.ToString(L, 10);
 				string text63 = ToLua.ToString(L, 11);
 				string text64 = ToLua.ToString(L, 12);
-				LocalNotification.Action[] array2 = ToLua.ToParamsObject<LocalNotification.Action>(L, 13, num - 12);
+				LocalNotification.Action[] array2 = ToLua.ToParamsObject<LocalNotification.Action>(L, 13, count - 12);
 				int ret20 = LocalNotification.SendRepeatingNotification(id14, fireIn13, repeatDelay20, text60, text61, color20, checkPermission20, flag30, flag31, text62, text63, text64, array2);
 				LuaDLL.lua_pushinteger(L, ret20);
 				return 1;
 			}
-			// Variadic form without an id. Actions start at slot 12 and their count is num - 11.
-			if (TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 12, num - 11))
+			// Variadic form without an id. Actions start at slot 12 and their number is count - 11.
+			if (TypeChecker.CheckTypes<TimeSpan, TimeSpan, string, string, Color32, bool, bool, bool, string, string, string>(L, 1) && TypeChecker.CheckParamsType<LocalNotification.Action>(L, 12, count - 11))
 			{
 				TimeSpan fireIn14 = StackTraits<TimeSpan>.To.Invoke(L, 1);
 				TimeSpan repeatDelay21 = StackTraits<TimeSpan>.To.Invoke(L, 2);
@@ -769,7 +769,7 @@ public class LocalNotificationWrap
 				string text67 = ToLua.ToString(L, 9);
 				string text68 = ToLua.ToString(L, 10);
 				string text69 = ToLua.ToString(L, 11);
-				LocalNotification.Action[] array3 = ToLua.ToParamsObject<LocalNotification.Action>(L, 12, num - 11);
+				LocalNotification.Action[] array3 = ToLua.ToParamsObject<LocalNotification.Action>(L, 12, count - 11);
 				int ret21 = LocalNotification.SendRepeatingNotification(fireIn14, repeatDelay21, text65, text66, color21, checkPermission21, flag32, flag33, text67, text68, text69, array3);
 				LuaDLL.lua_pushinteger(L, ret21);
 				return 1;
@@ -829,10 +829,10 @@ public class LocalNotificationWrap
 		int result;
 		try
 		{
-			int num = LuaDLL.lua_gettop(L);
+			int count = LuaDLL.lua_gettop(L);
 			// With four arguments, the omitted trailing values default to true, null sound,
 			// Importance.Default, true, and null vibrate pattern.
-			if (num == 4)
+			if (count == 4)
 			{
 				// CheckString raises a Lua error when slot 1 is not a string.
 				string id = ToLua.CheckString(L, 1);
@@ -842,7 +842,7 @@ public class LocalNotificationWrap
 				LocalNotification.CreateChannel(id, name, description, color32Color, true, null, LocalNotification.Importance.Default, true, null);
 				return 0;
 			}
-			if (num == 5)
+			if (count == 5)
 			{
 				string id2 = ToLua.CheckString(L, 1);
 				string name2 = ToLua.CheckString(L, 2);
@@ -852,7 +852,7 @@ public class LocalNotificationWrap
 				LocalNotification.CreateChannel(id2, name2, description2, color32Color2, flag, null, LocalNotification.Importance.Default, true, null);
 				return 0;
 			}
-			if (num == 6)
+			if (count == 6)
 			{
 				string id3 = ToLua.CheckString(L, 1);
 				string name3 = ToLua.CheckString(L, 2);
@@ -863,7 +863,7 @@ public class LocalNotificationWrap
 				LocalNotification.CreateChannel(id3, name3, description3, color32Color3, flag2, soundName, LocalNotification.Importance.Default, true, null);
 				return 0;
 			}
-			if (num == 7)
+			if (count == 7)
 			{
 				string id4 = ToLua.CheckString(L, 1);
 				string name4 = ToLua.CheckString(L, 2);
@@ -877,7 +877,7 @@ public class LocalNotificationWrap
 				LocalNotification.CreateChannel(id4, name4, description4, color32Color4, flag3, soundName2, importance, true, null);
 				return 0;
 			}
-			if (num == 8)
+			if (count == 8)
 			{
 				string id5 = ToLua.CheckString(L, 1);
 				string name5 = ToLua.CheckString(L, 2);
@@ -890,7 +890,7 @@ public class LocalNotificationWrap
 				LocalNotification.CreateChannel(id5, name5, description5, color32Color5, flag4, soundName3, importance2, flag5, null);
 				return 0;
 			}
-			if (num == 9)
+			if (count == 9)
 			{
 				string id6 = ToLua.CheckString(L, 1);
 				string name6 = ToLua.CheckString(L, 2);
