@@ -38,7 +38,6 @@ public class LocalNotificationWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int _CreateLocalNotification(IntPtr L)
 	{
-		int result;
 		try
 		{
 			// lua_gettop is the number of arguments passed from Lua, because a C function's stack
@@ -58,15 +57,13 @@ public class LocalNotificationWrap
 		{
 			// Converts the managed exception into a Lua error, so the script sees a catchable
 			// error instead of the process crashing across the native call.
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SendNotification(IntPtr L)
 	{
-		int result;
 		try
 		{
 			int count = LuaDLL.lua_gettop(L);
@@ -424,15 +421,13 @@ public class LocalNotificationWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SendRepeatingNotification(IntPtr L)
 	{
-		int result;
 		try
 		{
 			int count = LuaDLL.lua_gettop(L);
@@ -780,15 +775,13 @@ public class LocalNotificationWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int CancelNotification(IntPtr L)
 	{
-		int result;
 		try
 		{
 			// Raises a Lua error when the argument count is not exactly 1, before any id is read.
@@ -801,15 +794,13 @@ public class LocalNotificationWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int ClearNotifications(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
@@ -818,15 +809,13 @@ public class LocalNotificationWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int CreateChannel(IntPtr L)
 	{
-		int result;
 		try
 		{
 			int count = LuaDLL.lua_gettop(L);
@@ -912,8 +901,7 @@ public class LocalNotificationWrap
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 }
