@@ -22,28 +22,26 @@ public class BuglyTestWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int _CreateBuglyTest(IntPtr L)
 	{
-		int result;
 		try
 		{
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 0)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 0)
 			{
 				BuglyTest buglyTest = new BuglyTest();
 				// PushObject hands Lua a reference that tolua tracks, so the object stays alive
 				// while Lua holds it.
 				ToLua.PushObject(L, buglyTest);
-				result = 1;
+				return 1;
 			}
 			else
 			{
-				result = LuaDLL.luaL_throw(L, "invalid arguments to ctor method: BuglyTest.New");
+				return LuaDLL.luaL_throw(L, "invalid arguments to ctor method: BuglyTest.New");
 			}
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -53,24 +51,21 @@ public class BuglyTestWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int InitBuglySDK(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			BuglyTest.InitBuglySDK();
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddExtraInfo(IntPtr L)
 	{
-		int result;
 		try
 		{
 			// A single string is required; as a static call there is no self, so the string is
@@ -78,12 +73,11 @@ public class BuglyTestWrap
 			ToLua.CheckArgsCount(L, 1);
 			string extraInfo = ToLua.CheckString(L, 1);
 			BuglyTest.AddExtraInfo(extraInfo);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 }
