@@ -19,7 +19,6 @@ public class AuxLineWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetCenterByIndex(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -29,13 +28,12 @@ public class AuxLineWrap
 			int index = (int)LuaDLL.luaL_checknumber(L, 2);
 			Vector3 centerByIndex = auxLine.GetCenterByIndex(index);
 			ToLua.Push(L, centerByIndex);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -45,7 +43,6 @@ public class AuxLineWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int op_Equality(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -53,12 +50,11 @@ public class AuxLineWrap
 			UnityEngine.Object y = (UnityEngine.Object)ToLua.ToObject(L, 2);
 			bool b = x == y;
 			LuaDLL.lua_pushboolean(L, b);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 }
