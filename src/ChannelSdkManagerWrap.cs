@@ -252,7 +252,7 @@ public class ChannelSdkManagerWrap
 				System.DateTime arg2 = StackTraits<System.DateTime>.Check(L, 3);
 				int arg3 = (int)LuaDLL.luaL_checknumber(L, 4);
 				// Slot 5 is read as a 64-bit integer so values beyond int range are not truncated.
-				long arg4 = (long)LuaDLL.tolua_checkint64(L, 5);
+				long arg4 = LuaDLL.tolua_checkint64(L, 5);
 				ChannelSdkManager.SendLocalNotification(arg0, arg1, arg2, arg3, arg4);
 				return 0;
 			}
@@ -262,7 +262,7 @@ public class ChannelSdkManagerWrap
 				string arg1 = ToLua.CheckString(L, 2);
 				System.DateTime arg2 = StackTraits<System.DateTime>.Check(L, 3);
 				int arg3 = (int)LuaDLL.luaL_checknumber(L, 4);
-				long arg4 = (long)LuaDLL.tolua_checkint64(L, 5);
+				long arg4 = LuaDLL.tolua_checkint64(L, 5);
 				int arg5 = (int)LuaDLL.luaL_checknumber(L, 6);
 				ChannelSdkManager.SendLocalNotification(arg0, arg1, arg2, arg3, arg4, arg5);
 				return 0;
@@ -273,7 +273,7 @@ public class ChannelSdkManagerWrap
 				string arg1 = ToLua.CheckString(L, 2);
 				System.DateTime arg2 = StackTraits<System.DateTime>.Check(L, 3);
 				int arg3 = (int)LuaDLL.luaL_checknumber(L, 4);
-				long arg4 = (long)LuaDLL.tolua_checkint64(L, 5);
+				long arg4 = LuaDLL.tolua_checkint64(L, 5);
 				int arg5 = (int)LuaDLL.luaL_checknumber(L, 6);
 				bool arg6 = LuaDLL.luaL_checkboolean(L, 7);
 				ChannelSdkManager.SendLocalNotification(arg0, arg1, arg2, arg3, arg4, arg5, arg6);
@@ -285,7 +285,7 @@ public class ChannelSdkManagerWrap
 				string arg1 = ToLua.CheckString(L, 2);
 				System.DateTime arg2 = StackTraits<System.DateTime>.Check(L, 3);
 				int arg3 = (int)LuaDLL.luaL_checknumber(L, 4);
-				long arg4 = (long)LuaDLL.tolua_checkint64(L, 5);
+				long arg4 = LuaDLL.tolua_checkint64(L, 5);
 				int arg5 = (int)LuaDLL.luaL_checknumber(L, 6);
 				bool arg6 = LuaDLL.luaL_checkboolean(L, 7);
 				bool arg7 = LuaDLL.luaL_checkboolean(L, 8);
@@ -298,7 +298,7 @@ public class ChannelSdkManagerWrap
 				string arg1 = ToLua.CheckString(L, 2);
 				System.DateTime arg2 = StackTraits<System.DateTime>.Check(L, 3);
 				int arg3 = (int)LuaDLL.luaL_checknumber(L, 4);
-				long arg4 = (long)LuaDLL.tolua_checkint64(L, 5);
+				long arg4 = LuaDLL.tolua_checkint64(L, 5);
 				int arg5 = (int)LuaDLL.luaL_checknumber(L, 6);
 				bool arg6 = LuaDLL.luaL_checkboolean(L, 7);
 				bool arg7 = LuaDLL.luaL_checkboolean(L, 8);
@@ -312,7 +312,7 @@ public class ChannelSdkManagerWrap
 				string arg1 = ToLua.CheckString(L, 2);
 				System.DateTime arg2 = StackTraits<System.DateTime>.Check(L, 3);
 				int arg3 = (int)LuaDLL.luaL_checknumber(L, 4);
-				long arg4 = (long)LuaDLL.tolua_checkint64(L, 5);
+				long arg4 = LuaDLL.tolua_checkint64(L, 5);
 				int arg5 = (int)LuaDLL.luaL_checknumber(L, 6);
 				bool arg6 = LuaDLL.luaL_checkboolean(L, 7);
 				bool arg7 = LuaDLL.luaL_checkboolean(L, 8);
