@@ -127,7 +127,7 @@ public class AsyncResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
 
         // A null request leaves the load invalid, and OnUpdate then reports it finished without an
         // asset.
-        m_state = (LoadState)(m_request != null ? LoadState.e_loading : LoadState.e_invalid);
+        m_state = m_request != null ? LoadState.e_loading : LoadState.e_invalid;
         return true;
     }
 
@@ -146,7 +146,7 @@ public class AsyncResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
                     return false;
                 }
                 // A finished request with no asset is marked invalid rather than loaded.
-                m_state = (LoadState)(m_asset == null ? LoadState.e_invalid : LoadState.e_loaded);
+                m_state = m_asset == null ? LoadState.e_invalid : LoadState.e_loaded;
                 return true;
             }
 
@@ -216,7 +216,7 @@ public class ASyncABResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
             if (m_result.isDone)
             {
                 m_asset = m_result.obj;
-                m_state = (LoadState)(m_asset == null ? LoadState.e_invalid : LoadState.e_loaded);
+                m_state = m_asset == null ? LoadState.e_invalid : LoadState.e_loaded;
                 return true;
             }
             return false;
