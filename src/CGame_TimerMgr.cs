@@ -94,15 +94,13 @@ class CGame_TimerMgr
 
     public void Tick(float deltaTime)
     {
-        CGame_Timer timer;
         // The loop runs over a copy, since an event or end handler may add a timer; RemoveTimer
         // only queues them.
         tick_List.Clear();
         tick_List.AddRange(t_Query);
         foreach (KeyValuePair<int, CGame_Timer> item in tick_List)
         {
-            timer = item.Value;
-            timer.Tick(deltaTime);
+            item.Value.Tick(deltaTime);
         }
     }
 

@@ -48,9 +48,8 @@ public class GameObjectPool
         m_pool = new Dictionary<GameObject, Queue<GameObject>>();
         m_oToMap = new Dictionary<GameObject, GameObject>();
 
-        HashSet<int> t = new HashSet<int>() { LayerMask.NameToLayer("Actor"), LayerMask.NameToLayer("UI"),
+        ignoreLayer = new HashSet<int>() { LayerMask.NameToLayer("Actor"), LayerMask.NameToLayer("UI"),
                 LayerMask.NameToLayer("VFX")};
-        ignoreLayer = t;
     }
 
     public static GameObjectPool Instance

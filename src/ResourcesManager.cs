@@ -121,8 +121,7 @@ public class AsyncResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
         m_request = Resources.LoadAsync(m_path, m_assetType);
         if (m_request == null)
         {
-            string str = string.Format("inner/{0}", m_path);
-            m_request = Resources.LoadAsync(str, m_assetType);
+            m_request = Resources.LoadAsync(string.Format("inner/{0}", m_path), m_assetType);
         }
 
         // A null request leaves the load invalid, and OnUpdate then reports it finished without an
