@@ -91,7 +91,7 @@ public class TimerEventPool
 
     public List<TimerEvent> allocEvtList()
     {
-        List<TimerEvent> ev = timerEvtListPool.alloc() as List<TimerEvent>;
+        List<TimerEvent> ev = timerEvtListPool.alloc();
         if (ev == null)
             ev = new List<TimerEvent>();
         return ev;
