@@ -58,14 +58,14 @@ public class TimerEventPool
 
     public LuaSkillTimerEvent GetLuaSkillTimerEvent( LuaInterface.LuaFunction ontime, LuaInterface.LuaFunction onkill, LuaInterface.LuaTable tab, float time)
     {
-        LuaSkillTimerEvent cte = luaSkill_Pool.alloc() as LuaSkillTimerEvent;
-        if (cte == null)
+        LuaSkillTimerEvent luaSkillTimerEvent = luaSkill_Pool.alloc() as LuaSkillTimerEvent;
+        if (luaSkillTimerEvent == null)
         {
-            cte = new LuaSkillTimerEvent();
+            luaSkillTimerEvent = new LuaSkillTimerEvent();
         }
-        cte.Init(ontime, onkill, tab,time);
-        cte.id = m_IDAllocer.AllocID();
-        return cte;
+        luaSkillTimerEvent.Init(ontime, onkill, tab,time);
+        luaSkillTimerEvent.id = m_IDAllocer.AllocID();
+        return luaSkillTimerEvent;
 
     }
 
