@@ -646,13 +646,13 @@ public class SceneLoader_LoadLevel
 
     public void PostLoadRes()
     {
-        GameObject m = GameObject.FindGameObjectWithTag("DirectionalLight");
-        if (m == null)
+        GameObject lightObject = GameObject.FindGameObjectWithTag("DirectionalLight");
+        if (lightObject == null)
         {
             return;
         }
 
-        mSceneLight = m.GetComponent<Light>();
+        mSceneLight = lightObject.GetComponent<Light>();
         SetSceneQuality((int)GameSceneManager.instance.Qualitylv);
     }
 
@@ -662,8 +662,8 @@ public class SceneLoader_LoadLevel
     /// </summary>
     void Combine(int maxVertexNum)
     {
-        GameObject m = GameObject.Find("artroot");
-        if (m == null)
+        GameObject artRoot = GameObject.Find("artroot");
+        if (artRoot == null)
         {
             return;
         }
@@ -674,7 +674,7 @@ public class SceneLoader_LoadLevel
             return;
         }
 
-        Transform artTF = m.transform;
+        Transform artTF = artRoot.transform;
         List<GameObject> listGO = new List<GameObject>();
 
         for (int i = 0; i < gameObjects.Length; i++)
@@ -712,7 +712,7 @@ public class SceneLoader_LoadLevel
         }
 
         gameObjects = listGO.ToArray();
-        StaticBatchingUtility.Combine(gameObjects, m);
+        StaticBatchingUtility.Combine(gameObjects, artRoot);
     }
 
     public void AllowSceneActive()
