@@ -121,13 +121,12 @@ public class AsyncResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
         m_request = Resources.LoadAsync(m_path, m_assetType);
         if (m_request == null)
         {
-            string str = string.Format("inner/{0}", m_path);
-            m_request = Resources.LoadAsync(str, m_assetType);
+            m_request = Resources.LoadAsync(string.Format("inner/{0}", m_path), m_assetType);
         }
 
         // A null request leaves the load invalid, and OnUpdate then reports it finished without an
         // asset.
-        m_state = (LoadState)(m_request != null ? LoadState.e_loading : LoadState.e_invalid);
+        m_state = m_request != null ? LoadState.e_loading : LoadState.e_invalid;
         return true;
     }
 
@@ -146,7 +145,7 @@ public class AsyncResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
                     return false;
                 }
                 // A finished request with no asset is marked invalid rather than loaded.
-                m_state = (LoadState)(m_asset == null ? LoadState.e_invalid : LoadState.e_loaded);
+                m_state = m_asset == null ? LoadState.e_invalid : LoadState.e_loaded;
                 return true;
             }
 
@@ -216,7 +215,7 @@ public class ASyncABResourcesLoadInfo : AsyncLoadInfo, INoKeyPoolObj
             if (m_result.isDone)
             {
                 m_asset = m_result.obj;
-                m_state = (LoadState)(m_asset == null ? LoadState.e_invalid : LoadState.e_loaded);
+                m_state = m_asset == null ? LoadState.e_invalid : LoadState.e_loaded;
                 return true;
             }
             return false;
