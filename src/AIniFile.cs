@@ -267,7 +267,7 @@ public class AIniFile
 			for (; cur < end && (value[cur] > ' ' && value[cur] != ','); cur++) {
 			}
 
-			var elem = new AString(value.AnsiStr, (int)begin, (int)cur - (int)begin);
+			var elem = new AString(value.AnsiStr, begin, cur - begin);
 			pBuf[i] = elem.ToInt();
 		}
 
@@ -290,7 +290,7 @@ public class AIniFile
 			var begin = cur;
 			for (; cur < end && (value[cur] > ' ' && value[cur] != ','); cur++) {
 			}
-			var elem = new AString(value.AnsiStr, (int)begin, (int)cur - (int)begin);
+			var elem = new AString(value.AnsiStr, begin, cur - begin);
 			pBuf[i] = elem.ToFloat();
 		}
 
