@@ -96,10 +96,10 @@ public class AIniFile
 
 	public void Close()
 	{
-		for (int i = 0; i < _sects.Select(a => a).Count(); i++) {
+		for (int i = 0; i < _sects.Count; i++) {
 			s_SECTION sect = _sects[i];
 
-			for (int j = 0; j < sect.Keys.Select(a => a).Count(); j++) {
+			for (int j = 0; j < sect.Keys.Count; j++) {
 				sect.Keys[j] = null;
 			}
 
