@@ -29,7 +29,7 @@ public struct ARectI
 
 	public override Boolean Equals(Object obj)
 	{
-		if (obj is ARectI) return ((ARectI)this) == ((ARectI)obj);
+		if (obj is ARectI) return this == ((ARectI)obj);
 		return false;
 	}
 
@@ -227,7 +227,7 @@ public struct ARectF
 
 	public override Boolean Equals(Object obj)
 	{
-		if (obj is ARectF) return ((ARectF)this) == ((ARectF)obj);
+		if (obj is ARectF) return this == ((ARectF)obj);
 		return false;
 	}
 
