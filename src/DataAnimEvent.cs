@@ -88,7 +88,7 @@ public class DataAnimEvent
         for (DataPoolIterator item = itBegin; item != itEnd; ++item)
         {
             DataPoolVariable v = item.ToVariable();
-            Debug.Log(v.GetTypeCategory() + " " + v.VariableName() + "=" + (object)v);
+            Debug.Log(v.GetTypeCategory() + " " + v.VariableName() + "=" + v);
         }
     }
 
