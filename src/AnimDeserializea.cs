@@ -251,10 +251,10 @@ public static class AnimDeserializea
                 }
                 break;
             case "FOLLOW":
-                int resultA;
-                if (int.TryParse(strValue, out resultA))
+                int resultFollow;
+                if (int.TryParse(strValue, out resultFollow))
                 {
-                    if (resultA == 1)
+                    if (resultFollow == 1)
                     {
                         param.isFollow = true;
                     }
