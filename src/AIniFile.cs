@@ -96,10 +96,10 @@ public class AIniFile
 
 	public void Close()
 	{
-		for (int i = 0; i < _sects.Select(a => a).Count(); i++) {
+		for (int i = 0; i < _sects.Count; i++) {
 			s_SECTION sect = _sects[i];
 
-			for (int j = 0; j < sect.Keys.Select(a => a).Count(); j++) {
+			for (int j = 0; j < sect.Keys.Count; j++) {
 				sect.Keys[j] = null;
 			}
 
@@ -267,7 +267,7 @@ public class AIniFile
 			for (; cur < end && (value[cur] > ' ' && value[cur] != ','); cur++) {
 			}
 
-			var elem = new AString(value.AnsiStr, (int)begin, (int)cur - (int)begin);
+			var elem = new AString(value.AnsiStr, begin, cur - begin);
 			pBuf[i] = elem.ToInt();
 		}
 
@@ -290,7 +290,7 @@ public class AIniFile
 			var begin = cur;
 			for (; cur < end && (value[cur] > ' ' && value[cur] != ','); cur++) {
 			}
-			var elem = new AString(value.AnsiStr, (int)begin, (int)cur - (int)begin);
+			var elem = new AString(value.AnsiStr, begin, cur - begin);
 			pBuf[i] = elem.ToFloat();
 		}
 
