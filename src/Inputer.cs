@@ -68,10 +68,10 @@ public class Inputer
         // Remembers last frame's moving flag so StopMove is sent once, on the frame the joystick
         // returns to zero, not every idle frame.
         bool lastMove = isMoving;
-        Vector3 LocalPosition = moveOffsetUpdate();
+        Vector3 offset = moveOffsetUpdate();
         if (isMoving)
         {
-            MainPlayerController.Instance.Move(LocalPosition);
+            MainPlayerController.Instance.Move(offset);
         }
         else if (lastMove)
         {
