@@ -143,10 +143,10 @@ public class CGameSession
         GNET.Common.LongVector campVector = new GNET.Common.LongVector();
         if (!System.String.IsNullOrEmpty(camp))
         {
-            string[] uu = camp.Split(':');
-            for (int i = 0; i < uu.Length; i++)
+            string[] campArray = camp.Split(':');
+            for (int i = 0; i < campArray.Length; i++)
             {
-                campVector.Add(long.Parse(uu[i]));
+                campVector.Add(long.Parse(campArray[i]));
             }
         }
         GNET.Connection.GetInstance().SendGameProtocol(oct, target, campVector);
@@ -182,10 +182,10 @@ public class CGameSession
         GNET.Common.LongVector campVector = new GNET.Common.LongVector();
         if (!System.String.IsNullOrEmpty(camp))
         {
-            string[] uu = camp.Split(':');
-            for (int i = 0; i < uu.Length; i++)
+            string[] campArray = camp.Split(':');
+            for (int i = 0; i < campArray.Length; i++)
             {
-                campVector.Add(long.Parse(uu[i]));
+                campVector.Add(long.Parse(campArray[i]));
             }
         }
         GNET.Connection.GetInstance().SendGameProtocol(octets, target, campVector);
