@@ -29,12 +29,12 @@ public class SysWarp
         try
         {
             ToLua.CheckArgsCount(L, 2);
-            int resLen = 0;
+            int len = 0;
             // The string's raw pointer is passed on, and the size comes from argument 2 rather
-            // than resLen.
-            System.IntPtr resPtr = LuaDLL.tolua_tolstring(L, 1, out resLen);
-            int resSize = (int)LuaDLL.luaL_checknumber(L, 2);
-            CGame.Instance.GameSession.SendGameProtocolByPtr(resPtr, resSize);
+            // than len.
+            System.IntPtr msg = LuaDLL.tolua_tolstring(L, 1, out len);
+            int size = (int)LuaDLL.luaL_checknumber(L, 2);
+            CGame.Instance.GameSession.SendGameProtocolByPtr(msg, size);
             return 0;
         }
         catch (Exception e)
@@ -51,12 +51,12 @@ public class SysWarp
         {
             // Expects bytes, size, a colon-separated role list and a colon-separated camp list.
             ToLua.CheckArgsCount(L, 4);
-            int resLen = 0;
-            System.IntPtr resPtr = LuaDLL.tolua_tolstring(L, 1, out resLen);
-            int resSize = (int)LuaDLL.luaL_checknumber(L, 2);
+            int len = 0;
+            System.IntPtr msg = LuaDLL.tolua_tolstring(L, 1, out len);
+            int size = (int)LuaDLL.luaL_checknumber(L, 2);
             string roles = ToLua.CheckString(L, 3);
             string camps = ToLua.CheckString(L, 4);
-            CGame.Instance.GameSession.SendGameProtocolByPtr2(resPtr, resSize, roles, camps);
+            CGame.Instance.GameSession.SendGameProtocolByPtr2(msg, size, roles, camps);
             return 0;
         }
         catch (Exception e)
