@@ -72,8 +72,7 @@ public static class ANativeRuntime
 		// is -1 if the output does not fit in outSize bytes, or else the number of bytes written.
 		// No terminator is added.
 		if (outBuffer == System.IntPtr.Zero) {
-			var outLength = encode.GetByteCount(inChars);
-			return outLength;
+			return encode.GetByteCount(inChars);
 		} else {
 			var outBytes = encode.GetBytes(inChars);
 			if (outBytes.Length > outSize) return -1;
@@ -99,8 +98,7 @@ public static class ANativeRuntime
 		}
 
 		if (outBuffer == System.IntPtr.Zero) {
-			var outLength = encode.GetCharCount(inBytes);
-			return outLength;
+			return encode.GetCharCount(inBytes);
 		} else {
 			var outChars = encode.GetChars(inBytes);
 			if (outChars.Length > outSize) return -1;
