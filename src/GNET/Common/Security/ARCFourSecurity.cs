@@ -11,9 +11,9 @@ namespace GNET.Common.Security
 
         public override object Clone()
         {
-            ARCFourSecurity des = new ARCFourSecurity();
-            System.Array.Copy(perm, 0, des.perm, 0, 256);
-            return des;
+            ARCFourSecurity copy = new ARCFourSecurity();
+            System.Array.Copy(perm, 0, copy.perm, 0, 256);
+            return copy;
         }
 
         public override void SetParameter(Octets o)
