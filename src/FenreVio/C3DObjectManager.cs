@@ -193,7 +193,7 @@ namespace FenreVio
         /// </summary>
         public C3DDynamicObject CreateDynamicObject(long logicID, int t, string prefabPath, Vector3 pos, float angleY, bool isVisitable, LuaInterface.LuaFunction afterCreate = null)
         {
-            ObjectType objType = (ObjectType)t; ;
+            ObjectType objType = (ObjectType)t;
 
             C3DDynamicObject dynObj = null;
             if (m_DynamicData.TryGetValue(logicID, out dynObj))
