@@ -10,7 +10,7 @@ namespace FenreVio
     /// </summary>
     public class AnimStateMachine
     {
-        internal delegate void OnAnimEvent( AnimEvent evt, string anum, float speed );
+        internal delegate void OnAnimEvent( AnimEvent evt, string anim, float speed );
 
         enum AnimType
         {
