@@ -12,20 +12,20 @@ namespace FenreVio
         public static string BuildRealPath(string path, int grp)
         {
             var real = path;
-            Dictionary<int, string> tmp = null;
+            Dictionary<int, string> groupPaths = null;
             // First sighting of a path creates its inner per-group map; later groups for the same
             // path reuse it. Example: ("fx/hit", 3) yields "fx/hit_3".
-            if(!s_cache.TryGetValue(path, out tmp))
+            if(!s_cache.TryGetValue(path, out groupPaths))
             {
                 real = string.Format("{0}_{1}", path, grp);
-                tmp = new Dictionary<int, string>();
-                tmp.Add(grp, real);
-                s_cache.Add(path, tmp);
+                groupPaths = new Dictionary<int, string>();
+                groupPaths.Add(grp, real);
+                s_cache.Add(path, groupPaths);
             }
-            else if(!tmp.TryGetValue(grp, out real))
+            else if(!groupPaths.TryGetValue(grp, out real))
             {
                 real = string.Format("{0}_{1}", path, grp);   
-                tmp.Add(grp, real);
+                groupPaths.Add(grp, real);
             }
             return real;
         }
