@@ -163,7 +163,7 @@ namespace FenreVio
         /// </summary>
         AnimEventExector AllocExe(string anim, float speed, List<IAnimEventStatic> stList)
         {
-            var e = s_pool.alloc() as AnimEventExector;
+            var e = m_pool.alloc() as AnimEventExector;
             if (e == null)
             {
                 e = new AnimEventExector();
@@ -219,7 +219,7 @@ namespace FenreVio
             m_exeBreathList.Remove(e);
 
             e.ShutDown();
-            s_pool.recycle(e);
+            m_pool.recycle(e);
         }
 
         public void OnAnimUpdate(float deltaTime)
@@ -235,7 +235,7 @@ namespace FenreVio
                     // exe.anim must be read before ShutDown, because reset() nulls it.
                     m_queryExe.Remove(exe.anim);
                     exe.ShutDown();
-                    s_pool.recycle(exe);
+                    m_pool.recycle(exe);
                 }
             }
         }
@@ -269,7 +269,7 @@ namespace FenreVio
 
         private Entity m_owner;
         private int m_curAreaGrp;
-        StackObjPool s_pool = new StackObjPool(100);
+        StackObjPool m_pool = new StackObjPool(100);
 
         Dictionary<string, AnimEventExector> m_queryExe =
             new Dictionary<string, AnimEventExector>();
