@@ -76,11 +76,11 @@ namespace FenreVio.AnimSet
 
         private static List<TimerEvent> CreateTimerEvent( global::AnimSet animSet, Entity owner, bool limitGfx)
         {
-            var timerEvListPool = TimerEventPool.Instance.allocEvtList();
+            var timerEvList = TimerEventPool.Instance.allocEvtList();
 
             for (int i = 0; i < animSet.gfx_list.Length; i++)
             {
-                timerEvListPool.Add(TimerEventPool.Instance.GetGfxTimerEvent(
+                timerEvList.Add(TimerEventPool.Instance.GetGfxTimerEvent(
                     animSet.gfx_list[i].param,
                     animSet.gfx_list[i].time,
                     limitGfx,
@@ -88,12 +88,12 @@ namespace FenreVio.AnimSet
             }
             for (int i = 0; i < animSet.sfx_list.Length; i++)
             {
-                timerEvListPool.Add(TimerEventPool.Instance.GetSfxTimerEvent(
+                timerEvList.Add(TimerEventPool.Instance.GetSfxTimerEvent(
                     animSet.sfx_list[i].param,
                     animSet.sfx_list[i].time,
                     owner));
             }
-            return timerEvListPool;
+            return timerEvList;
         }
 
         /// <summary>
