@@ -93,7 +93,6 @@ namespace FenreVio
             var etr = m_animPathToLoad.GetEnumerator();
             while ( etr.MoveNext() )
             {
-                var path = etr.Current;
                 var loadInfo = ResourcesManager.Instance.AsyncLoadResource<AnimationClip>(etr.Current,
                     AnimationConst.animExt,
                     LoadPriority.eHigh, AssetBundleSystem.AssetBundleUnloadMode.Early, false);
