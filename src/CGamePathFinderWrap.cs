@@ -61,7 +61,6 @@ public class CGamePathFinderWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_IsCellReachable(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// The exact count is enforced, so passing one argument too many raises a Lua error
@@ -72,40 +71,36 @@ public class CGamePathFinderWrap
 			int cellId = (int)LuaDLL.luaL_checknumber(L, 1);
 			bool result = CGamePathFinder.API_PathFinder_IsCellReachable(cellId);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
 			// Converts the managed exception into a Lua error. Without this, the exception would
 			// have to unwind through native Lua frames, which is not safe.
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_GetCellId(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			Pos2D position = StackTraits<Pos2D>.Check(L, 1);
 			int result = CGamePathFinder.API_PathFinder_GetCellId(position);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_PlaceWall(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -113,19 +108,17 @@ public class CGamePathFinderWrap
 			int wallTemplateId = (int)LuaDLL.luaL_checknumber(L, 2);
 			int result = CGamePathFinder.API_PathFinder_PlaceWall(wallPosition, wallTemplateId);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_RemoveWall(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
@@ -135,19 +128,17 @@ public class CGamePathFinderWrap
 			CGamePathFinder.API_PathFinder_RemoveWall(wallCouldId);
 			// Returning 0 means Lua receives no values, so script code that assigns the result
 			// gets nil.
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_PlaceDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -158,110 +149,98 @@ public class CGamePathFinderWrap
 			bool bOpen = LuaDLL.luaL_checkboolean(L, 3);
 			int result = CGamePathFinder.API_PathFinder_PlaceDoor(doorPosition, doorTemplateId, bOpen);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_RemoveDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int doorCouldId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.API_PathFinder_RemoveDoor(doorCouldId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_OpenDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
 			int couldId = (int)LuaDLL.luaL_checknumber(L, 1);
 			bool isOpen = LuaDLL.luaL_checkboolean(L, 2);
 			CGamePathFinder.API_PathFinder_OpenDoor(couldId, isOpen);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int InitMapDataPool(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			bool result = CGamePathFinder.InitMapDataPool();
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int Release(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			CGamePathFinder.Release();
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int LoadMapData(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int mapTemplateId = (int)LuaDLL.luaL_checknumber(L, 1);
 			bool result = CGamePathFinder.LoadMapData(mapTemplateId);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int FindPath(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -272,19 +251,17 @@ public class CGamePathFinderWrap
 			// The array is cast to Array so that the generic array push overload is chosen. The
 			// Lua side receives the C# array object, not a Lua table.
 			ToLua.Push(L, (Array)result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int FindPathV3(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -295,19 +272,17 @@ public class CGamePathFinderWrap
 			bool IsSkillReachable = LuaDLL.luaL_checkboolean(L, 3);
 			Vector3[] result = CGamePathFinder.FindPathV3(startPosition, endPosition, IsSkillReachable);
 			ToLua.Push(L, (Array)result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetReachablePos(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// The overload is picked by the raw argument count. Only the first two arguments are
@@ -324,8 +299,7 @@ public class CGamePathFinderWrap
 				ToLua.Push(L, reachablePosition);
 				// Two results: the success flag, and then the position the call produced. The
 				// position is pushed whether or not the flag is true.
-				luaResult = 2;
-				return luaResult;
+				return 2;
 			}
 			if (count == 5)
 			{
@@ -341,44 +315,38 @@ public class CGamePathFinderWrap
 				ToLua.Push(L, thirdPosition);
 				// Four results: the flag followed by three positions. For example, `ok, a, b, c =
 				// GetReachablePos(p, t, nil, nil, nil)`.
-				luaResult = 4;
-				return luaResult;
+				return 4;
 			}
 			// Any argument count other than 3 or 5 ends here with a Lua error, so 4 arguments are
 			// rejected rather than treated as the 3-argument form.
-			luaResult = LuaDLL.luaL_throw(L, "invalid arguments to method: CGamePathFinder.GetReachablePos");
-			return luaResult;
+			return LuaDLL.luaL_throw(L, "invalid arguments to method: CGamePathFinder.GetReachablePos");
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int isInObstacle(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			Vector3 position = ToLua.ToVector3(L, 1);
 			bool result = CGamePathFinder.isInObstacle(position);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int LinkCheck(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -386,19 +354,17 @@ public class CGamePathFinderWrap
 			Vector3 endPosition = ToLua.ToVector3(L, 2);
 			bool result = CGamePathFinder.LinkCheck(startPosition, endPosition);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SkillLinkCheck(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -409,19 +375,17 @@ public class CGamePathFinderWrap
 			float maxLength = (float)LuaDLL.luaL_checknumber(L, 3);
 			bool result = CGamePathFinder.SkillLinkCheck(startPosition, endPosition, maxLength);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SkillLinkCheckEx(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// Exactly 3 arguments are required, but only the first two are read. The third is
@@ -436,19 +400,17 @@ public class CGamePathFinderWrap
 			// The hit position is pushed even when the result is false, so Lua always receives two
 			// values from this call.
 			ToLua.Push(L, hitPosition);
-			luaResult = 2;
+			return 2;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddBuilding(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// Buildings, walls and mines all take integer grid coordinates x and z plus a template
@@ -459,37 +421,33 @@ public class CGamePathFinderWrap
 			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
 			int result = CGamePathFinder.AddBuilding(x, z, templateId);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveBuilding(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int buildingId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveBuilding(buildingId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddBoard(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// A board takes no template id; only its grid coordinates are passed.
@@ -498,37 +456,33 @@ public class CGamePathFinderWrap
 			int z = (int)LuaDLL.luaL_checknumber(L, 2);
 			int result = CGamePathFinder.AddBoard(x, z);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveBoardBuilding(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int boardId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveBoardBuilding(boardId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddWall(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -537,37 +491,33 @@ public class CGamePathFinderWrap
 			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
 			int result = CGamePathFinder.AddWall(x, z, templateId);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveWall(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int wallId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveWall(wallId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// Doors take a fourth argument, the initial open state, which must be a boolean.
@@ -578,73 +528,65 @@ public class CGamePathFinderWrap
 			bool bOpen = LuaDLL.luaL_checkboolean(L, 4);
 			int result = CGamePathFinder.AddDoor(x, z, templateId, bOpen);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int doorId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveDoor(doorId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetMapWidth(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			int result = CGamePathFinder.GetMapWidth();
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetMapHeight(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			int result = CGamePathFinder.GetMapHeight();
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddMine(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -653,90 +595,80 @@ public class CGamePathFinderWrap
 			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
 			int result = CGamePathFinder.AddMine(x, z, templateId);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveMine(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int mineId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveMine(mineId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetAllRedCells(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			int[] result = CGamePathFinder.GetAllRedCells();
 			ToLua.Push(L, (Array)result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetAllBlueAndRedCells(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			int[] result = CGamePathFinder.GetAllBlueAndRedCells();
 			ToLua.Push(L, (Array)result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int ReleasePtr(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			CGamePathFinder.ReleasePtr();
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetRegionID(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -746,30 +678,27 @@ public class CGamePathFinderWrap
 			float z = (float)LuaDLL.luaL_checknumber(L, 2);
 			int result = CGamePathFinder.GetRegionID(x, z);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_IMPORT_NAME(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// The getter pushes a fresh constant string on every read. It does not consult any C#
 			// field.
 			LuaDLL.lua_pushstring(L, "AngelicaMobile");
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 }
