@@ -124,8 +124,8 @@ public class CGamePathFinderWrap
 			ToLua.CheckArgsCount(L, 1);
 			// The same truncating cast is used for every id and grid coordinate in this class.
 			// Fractional values from script are cut toward zero without any warning.
-			int wallCouldId = (int)LuaDLL.luaL_checknumber(L, 1);
-			CGamePathFinder.API_PathFinder_RemoveWall(wallCouldId);
+			int wallId = (int)LuaDLL.luaL_checknumber(L, 1);
+			CGamePathFinder.API_PathFinder_RemoveWall(wallId);
 			// Returning 0 means Lua receives no values, so script code that assigns the result
 			// gets nil.
 			return 0;
@@ -163,8 +163,8 @@ public class CGamePathFinderWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
-			int doorCouldId = (int)LuaDLL.luaL_checknumber(L, 1);
-			CGamePathFinder.API_PathFinder_RemoveDoor(doorCouldId);
+			int doorId = (int)LuaDLL.luaL_checknumber(L, 1);
+			CGamePathFinder.API_PathFinder_RemoveDoor(doorId);
 			return 0;
 		}
 		catch (Exception e)
@@ -179,9 +179,9 @@ public class CGamePathFinderWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			int couldId = (int)LuaDLL.luaL_checknumber(L, 1);
+			int doorId = (int)LuaDLL.luaL_checknumber(L, 1);
 			bool isOpen = LuaDLL.luaL_checkboolean(L, 2);
-			CGamePathFinder.API_PathFinder_OpenDoor(couldId, isOpen);
+			CGamePathFinder.API_PathFinder_OpenDoor(doorId, isOpen);
 			return 0;
 		}
 		catch (Exception e)
@@ -246,8 +246,8 @@ public class CGamePathFinderWrap
 			ToLua.CheckArgsCount(L, 3);
 			Pos2D start = StackTraits<Pos2D>.Check(L, 1);
 			Pos2D end = StackTraits<Pos2D>.Check(L, 2);
-			bool IsSkillReachable = LuaDLL.luaL_checkboolean(L, 3);
-			Pos2D[] result = CGamePathFinder.FindPath(start, end, IsSkillReachable);
+			bool is4Owner = LuaDLL.luaL_checkboolean(L, 3);
+			Pos2D[] result = CGamePathFinder.FindPath(start, end, is4Owner);
 			// The array is cast to Array so that the generic array push overload is chosen. The
 			// Lua side receives the C# array object, not a Lua table.
 			ToLua.Push(L, (Array)result);
@@ -269,8 +269,8 @@ public class CGamePathFinderWrap
 			// non-vector argument raises an error or yields a default vector depends on tolua#.
 			Vector3 startPosition = ToLua.ToVector3(L, 1);
 			Vector3 endPosition = ToLua.ToVector3(L, 2);
-			bool IsSkillReachable = LuaDLL.luaL_checkboolean(L, 3);
-			Vector3[] result = CGamePathFinder.FindPathV3(startPosition, endPosition, IsSkillReachable);
+			bool is4Owner = LuaDLL.luaL_checkboolean(L, 3);
+			Vector3[] result = CGamePathFinder.FindPathV3(startPosition, endPosition, is4Owner);
 			ToLua.Push(L, (Array)result);
 			return 1;
 		}
@@ -306,13 +306,13 @@ public class CGamePathFinderWrap
 				Vector3 inputPosition = ToLua.ToVector3(L, 1);
 				Vector3 targetPosition = ToLua.ToVector3(L, 2);
 				Vector3 reachablePosition;
-				Vector3 secondPosition;
-				Vector3 thirdPosition;
-				bool result = CGamePathFinder.GetReachablePos(inputPosition, targetPosition, out reachablePosition, out secondPosition, out thirdPosition);
+				Vector3 stoplt;
+				Vector3 stoprb;
+				bool result = CGamePathFinder.GetReachablePos(inputPosition, targetPosition, out reachablePosition, out stoplt, out stoprb);
 				LuaDLL.lua_pushboolean(L, result);
 				ToLua.Push(L, reachablePosition);
-				ToLua.Push(L, secondPosition);
-				ToLua.Push(L, thirdPosition);
+				ToLua.Push(L, stoplt);
+				ToLua.Push(L, stoprb);
 				// Four results: the flag followed by three positions. For example, `ok, a, b, c =
 				// GetReachablePos(p, t, nil, nil, nil)`.
 				return 4;
