@@ -413,13 +413,14 @@ public class CGamePathFinderWrap
 	{
 		try
 		{
-			// Buildings, walls and mines all take integer grid coordinates x and z plus a template
-			// id. The integer returned is the id that the matching Remove call expects later.
+			// Buildings and mines take their left-top cell index, a template id and a direction;
+			// walls take the ids of the two cells they stand between and a template id. The integer
+			// returned is the id that the matching Remove call expects later.
 			ToLua.CheckArgsCount(L, 3);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
-			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
-			int result = CGamePathFinder.AddBuilding(x, z, templateId);
+			int leftTopIndex = (int)LuaDLL.luaL_checknumber(L, 1);
+			int templateId = (int)LuaDLL.luaL_checknumber(L, 2);
+			int dir = (int)LuaDLL.luaL_checknumber(L, 3);
+			int result = CGamePathFinder.AddBuilding(leftTopIndex, templateId, dir);
 			LuaDLL.lua_pushinteger(L, result);
 			return 1;
 		}
@@ -450,11 +451,11 @@ public class CGamePathFinderWrap
 	{
 		try
 		{
-			// A board takes no template id; only its grid coordinates are passed.
+			// A board takes no direction; only its left-top cell index and template id are passed.
 			ToLua.CheckArgsCount(L, 2);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
-			int result = CGamePathFinder.AddBoard(x, z);
+			int leftTopIndex = (int)LuaDLL.luaL_checknumber(L, 1);
+			int templateId = (int)LuaDLL.luaL_checknumber(L, 2);
+			int result = CGamePathFinder.AddBoard(leftTopIndex, templateId);
 			LuaDLL.lua_pushinteger(L, result);
 			return 1;
 		}
@@ -486,10 +487,10 @@ public class CGamePathFinderWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
+			int one = (int)LuaDLL.luaL_checknumber(L, 1);
+			int another = (int)LuaDLL.luaL_checknumber(L, 2);
 			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
-			int result = CGamePathFinder.AddWall(x, z, templateId);
+			int result = CGamePathFinder.AddWall(one, another, templateId);
 			LuaDLL.lua_pushinteger(L, result);
 			return 1;
 		}
@@ -522,11 +523,11 @@ public class CGamePathFinderWrap
 		{
 			// Doors take a fourth argument, the initial open state, which must be a boolean.
 			ToLua.CheckArgsCount(L, 4);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
+			int one = (int)LuaDLL.luaL_checknumber(L, 1);
+			int another = (int)LuaDLL.luaL_checknumber(L, 2);
 			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
 			bool bOpen = LuaDLL.luaL_checkboolean(L, 4);
-			int result = CGamePathFinder.AddDoor(x, z, templateId, bOpen);
+			int result = CGamePathFinder.AddDoor(one, another, templateId, bOpen);
 			LuaDLL.lua_pushinteger(L, result);
 			return 1;
 		}
@@ -590,10 +591,10 @@ public class CGamePathFinderWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
-			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
-			int result = CGamePathFinder.AddMine(x, z, templateId);
+			int leftTopCellId = (int)LuaDLL.luaL_checknumber(L, 1);
+			int templateId = (int)LuaDLL.luaL_checknumber(L, 2);
+			int dir = (int)LuaDLL.luaL_checknumber(L, 3);
+			int result = CGamePathFinder.AddMine(leftTopCellId, templateId, dir);
 			LuaDLL.lua_pushinteger(L, result);
 			return 1;
 		}
