@@ -165,17 +165,16 @@ public static class CGamePathFinder
             return null;
         }
 
-        bool isFind = false;
         try
         {
             way_points = null;
             if (is4Owner)
             {
-                isFind = API_PathFinder_FindPath4Owner(from, to, CopyData);
+                API_PathFinder_FindPath4Owner(from, to, CopyData);
             }
             else
             {
-                isFind = API_PathFinder_FindPath(from, to, CopyData);
+                API_PathFinder_FindPath(from, to, CopyData);
             }
             return way_points;
         }
@@ -194,7 +193,6 @@ public static class CGamePathFinder
             return null;
         }
 
-        bool isFind = false;
         try
         {
             // Reset first so a search that never invokes the callback, or invokes it with len 0,
@@ -202,11 +200,11 @@ public static class CGamePathFinder
             way_points = null;
             if (is4Owner)
             {
-                isFind = API_PathFinder_FindPath4Owner(new Pos2D(from.x, from.z), new Pos2D(to.x, to.z), CopyData);
+                API_PathFinder_FindPath4Owner(new Pos2D(from.x, from.z), new Pos2D(to.x, to.z), CopyData);
             }
             else
             {
-                isFind = API_PathFinder_FindPath(new Pos2D(from.x, from.z), new Pos2D(to.x, to.z), CopyData);
+                API_PathFinder_FindPath(new Pos2D(from.x, from.z), new Pos2D(to.x, to.z), CopyData);
             }
 
             if (way_points == null)
