@@ -400,25 +400,25 @@ public static class CGamePathFinder
     public static int[] GetAllRedCells()
     {
         int size = 0;
-        IntPtr vertArray = new IntPtr();
+        IntPtr cellPtr = new IntPtr();
         // Native code owns the buffer; pair with ReleasePtr after copying. A size of 0 yields an
         // empty array.
-        API_PathFinder_GetAllRedCell(out vertArray, out size);
-        int[] vert = new int[size];
-        Marshal.Copy(vertArray, vert, 0, size);
+        API_PathFinder_GetAllRedCell(out cellPtr, out size);
+        int[] cells = new int[size];
+        Marshal.Copy(cellPtr, cells, 0, size);
        
-        return vert;
+        return cells;
     }
 
     public static int[] GetAllBlueAndRedCells()
     {
         int size = 0;
-        IntPtr vertArray = new IntPtr();
-        API_PathFinder_GetAllBlueAndRedCell(out vertArray, out size);
-        int[] vert = new int[size];
-        Marshal.Copy(vertArray, vert, 0, size);
+        IntPtr cellPtr = new IntPtr();
+        API_PathFinder_GetAllBlueAndRedCell(out cellPtr, out size);
+        int[] cells = new int[size];
+        Marshal.Copy(cellPtr, cells, 0, size);
 
-        return vert;
+        return cells;
     }
 
     public static void ReleasePtr()
