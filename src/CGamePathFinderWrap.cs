@@ -61,7 +61,6 @@ public class CGamePathFinderWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_IsCellReachable(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// The exact count is enforced, so passing one argument too many raises a Lua error
@@ -72,40 +71,36 @@ public class CGamePathFinderWrap
 			int cellId = (int)LuaDLL.luaL_checknumber(L, 1);
 			bool result = CGamePathFinder.API_PathFinder_IsCellReachable(cellId);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
 			// Converts the managed exception into a Lua error. Without this, the exception would
 			// have to unwind through native Lua frames, which is not safe.
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_GetCellId(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			Pos2D position = StackTraits<Pos2D>.Check(L, 1);
 			int result = CGamePathFinder.API_PathFinder_GetCellId(position);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_PlaceWall(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -113,41 +108,37 @@ public class CGamePathFinderWrap
 			int wallTemplateId = (int)LuaDLL.luaL_checknumber(L, 2);
 			int result = CGamePathFinder.API_PathFinder_PlaceWall(wallPosition, wallTemplateId);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_RemoveWall(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			// The same truncating cast is used for every id and grid coordinate in this class.
 			// Fractional values from script are cut toward zero without any warning.
-			int wallCouldId = (int)LuaDLL.luaL_checknumber(L, 1);
-			CGamePathFinder.API_PathFinder_RemoveWall(wallCouldId);
+			int wallId = (int)LuaDLL.luaL_checknumber(L, 1);
+			CGamePathFinder.API_PathFinder_RemoveWall(wallId);
 			// Returning 0 means Lua receives no values, so script code that assigns the result
 			// gets nil.
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_PlaceDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -158,133 +149,119 @@ public class CGamePathFinderWrap
 			bool bOpen = LuaDLL.luaL_checkboolean(L, 3);
 			int result = CGamePathFinder.API_PathFinder_PlaceDoor(doorPosition, doorTemplateId, bOpen);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_RemoveDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
-			int doorCouldId = (int)LuaDLL.luaL_checknumber(L, 1);
-			CGamePathFinder.API_PathFinder_RemoveDoor(doorCouldId);
-			luaResult = 0;
+			int doorId = (int)LuaDLL.luaL_checknumber(L, 1);
+			CGamePathFinder.API_PathFinder_RemoveDoor(doorId);
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int API_PathFinder_OpenDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			int couldId = (int)LuaDLL.luaL_checknumber(L, 1);
+			int doorId = (int)LuaDLL.luaL_checknumber(L, 1);
 			bool isOpen = LuaDLL.luaL_checkboolean(L, 2);
-			CGamePathFinder.API_PathFinder_OpenDoor(couldId, isOpen);
-			luaResult = 0;
+			CGamePathFinder.API_PathFinder_OpenDoor(doorId, isOpen);
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int InitMapDataPool(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			bool result = CGamePathFinder.InitMapDataPool();
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int Release(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			CGamePathFinder.Release();
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int LoadMapData(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int mapTemplateId = (int)LuaDLL.luaL_checknumber(L, 1);
 			bool result = CGamePathFinder.LoadMapData(mapTemplateId);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int FindPath(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
 			Pos2D start = StackTraits<Pos2D>.Check(L, 1);
 			Pos2D end = StackTraits<Pos2D>.Check(L, 2);
-			bool IsSkillReachable = LuaDLL.luaL_checkboolean(L, 3);
-			Pos2D[] result = CGamePathFinder.FindPath(start, end, IsSkillReachable);
+			bool is4Owner = LuaDLL.luaL_checkboolean(L, 3);
+			Pos2D[] result = CGamePathFinder.FindPath(start, end, is4Owner);
 			// The array is cast to Array so that the generic array push overload is chosen. The
 			// Lua side receives the C# array object, not a Lua table.
 			ToLua.Push(L, (Array)result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int FindPathV3(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -292,22 +269,20 @@ public class CGamePathFinderWrap
 			// non-vector argument raises an error or yields a default vector depends on tolua#.
 			Vector3 startPosition = ToLua.ToVector3(L, 1);
 			Vector3 endPosition = ToLua.ToVector3(L, 2);
-			bool IsSkillReachable = LuaDLL.luaL_checkboolean(L, 3);
-			Vector3[] result = CGamePathFinder.FindPathV3(startPosition, endPosition, IsSkillReachable);
+			bool is4Owner = LuaDLL.luaL_checkboolean(L, 3);
+			Vector3[] result = CGamePathFinder.FindPathV3(startPosition, endPosition, is4Owner);
 			ToLua.Push(L, (Array)result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetReachablePos(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// The overload is picked by the raw argument count. Only the first two arguments are
@@ -324,61 +299,54 @@ public class CGamePathFinderWrap
 				ToLua.Push(L, reachablePosition);
 				// Two results: the success flag, and then the position the call produced. The
 				// position is pushed whether or not the flag is true.
-				luaResult = 2;
-				return luaResult;
+				return 2;
 			}
 			if (count == 5)
 			{
 				Vector3 inputPosition = ToLua.ToVector3(L, 1);
 				Vector3 targetPosition = ToLua.ToVector3(L, 2);
 				Vector3 reachablePosition;
-				Vector3 secondPosition;
-				Vector3 thirdPosition;
-				bool result = CGamePathFinder.GetReachablePos(inputPosition, targetPosition, out reachablePosition, out secondPosition, out thirdPosition);
+				Vector3 stoplt;
+				Vector3 stoprb;
+				bool result = CGamePathFinder.GetReachablePos(inputPosition, targetPosition, out reachablePosition, out stoplt, out stoprb);
 				LuaDLL.lua_pushboolean(L, result);
 				ToLua.Push(L, reachablePosition);
-				ToLua.Push(L, secondPosition);
-				ToLua.Push(L, thirdPosition);
+				ToLua.Push(L, stoplt);
+				ToLua.Push(L, stoprb);
 				// Four results: the flag followed by three positions. For example, `ok, a, b, c =
 				// GetReachablePos(p, t, nil, nil, nil)`.
-				luaResult = 4;
-				return luaResult;
+				return 4;
 			}
 			// Any argument count other than 3 or 5 ends here with a Lua error, so 4 arguments are
 			// rejected rather than treated as the 3-argument form.
-			luaResult = LuaDLL.luaL_throw(L, "invalid arguments to method: CGamePathFinder.GetReachablePos");
-			return luaResult;
+			return LuaDLL.luaL_throw(L, "invalid arguments to method: CGamePathFinder.GetReachablePos");
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int isInObstacle(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			Vector3 position = ToLua.ToVector3(L, 1);
 			bool result = CGamePathFinder.isInObstacle(position);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int LinkCheck(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -386,19 +354,17 @@ public class CGamePathFinderWrap
 			Vector3 endPosition = ToLua.ToVector3(L, 2);
 			bool result = CGamePathFinder.LinkCheck(startPosition, endPosition);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SkillLinkCheck(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
@@ -409,19 +375,17 @@ public class CGamePathFinderWrap
 			float maxLength = (float)LuaDLL.luaL_checknumber(L, 3);
 			bool result = CGamePathFinder.SkillLinkCheck(startPosition, endPosition, maxLength);
 			LuaDLL.lua_pushboolean(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SkillLinkCheckEx(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// Exactly 3 arguments are required, but only the first two are read. The third is
@@ -436,307 +400,276 @@ public class CGamePathFinderWrap
 			// The hit position is pushed even when the result is false, so Lua always receives two
 			// values from this call.
 			ToLua.Push(L, hitPosition);
-			luaResult = 2;
+			return 2;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddBuilding(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
-			// Buildings, walls and mines all take integer grid coordinates x and z plus a template
-			// id. The integer returned is the id that the matching Remove call expects later.
+			// Buildings and mines take their left-top cell index, a template id and a direction;
+			// walls take the ids of the two cells they stand between and a template id. The integer
+			// returned is the id that the matching Remove call expects later.
 			ToLua.CheckArgsCount(L, 3);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
-			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
-			int result = CGamePathFinder.AddBuilding(x, z, templateId);
+			int leftTopIndex = (int)LuaDLL.luaL_checknumber(L, 1);
+			int templateId = (int)LuaDLL.luaL_checknumber(L, 2);
+			int dir = (int)LuaDLL.luaL_checknumber(L, 3);
+			int result = CGamePathFinder.AddBuilding(leftTopIndex, templateId, dir);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveBuilding(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int buildingId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveBuilding(buildingId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddBoard(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
-			// A board takes no template id; only its grid coordinates are passed.
+			// A board takes no direction; only its left-top cell index and template id are passed.
 			ToLua.CheckArgsCount(L, 2);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
-			int result = CGamePathFinder.AddBoard(x, z);
+			int leftTopIndex = (int)LuaDLL.luaL_checknumber(L, 1);
+			int templateId = (int)LuaDLL.luaL_checknumber(L, 2);
+			int result = CGamePathFinder.AddBoard(leftTopIndex, templateId);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveBoardBuilding(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int boardId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveBoardBuilding(boardId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddWall(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
+			int one = (int)LuaDLL.luaL_checknumber(L, 1);
+			int another = (int)LuaDLL.luaL_checknumber(L, 2);
 			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
-			int result = CGamePathFinder.AddWall(x, z, templateId);
+			int result = CGamePathFinder.AddWall(one, another, templateId);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveWall(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int wallId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveWall(wallId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// Doors take a fourth argument, the initial open state, which must be a boolean.
 			ToLua.CheckArgsCount(L, 4);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
+			int one = (int)LuaDLL.luaL_checknumber(L, 1);
+			int another = (int)LuaDLL.luaL_checknumber(L, 2);
 			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
 			bool bOpen = LuaDLL.luaL_checkboolean(L, 4);
-			int result = CGamePathFinder.AddDoor(x, z, templateId, bOpen);
+			int result = CGamePathFinder.AddDoor(one, another, templateId, bOpen);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveDoor(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int doorId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveDoor(doorId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetMapWidth(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			int result = CGamePathFinder.GetMapWidth();
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetMapHeight(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			int result = CGamePathFinder.GetMapHeight();
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int AddMine(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
-			int x = (int)LuaDLL.luaL_checknumber(L, 1);
-			int z = (int)LuaDLL.luaL_checknumber(L, 2);
-			int templateId = (int)LuaDLL.luaL_checknumber(L, 3);
-			int result = CGamePathFinder.AddMine(x, z, templateId);
+			int leftTopCellId = (int)LuaDLL.luaL_checknumber(L, 1);
+			int templateId = (int)LuaDLL.luaL_checknumber(L, 2);
+			int dir = (int)LuaDLL.luaL_checknumber(L, 3);
+			int result = CGamePathFinder.AddMine(leftTopCellId, templateId, dir);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int RemoveMine(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			int mineId = (int)LuaDLL.luaL_checknumber(L, 1);
 			CGamePathFinder.RemoveMine(mineId);
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetAllRedCells(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			int[] result = CGamePathFinder.GetAllRedCells();
 			ToLua.Push(L, (Array)result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetAllBlueAndRedCells(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			int[] result = CGamePathFinder.GetAllBlueAndRedCells();
 			ToLua.Push(L, (Array)result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int ReleasePtr(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
 			CGamePathFinder.ReleasePtr();
-			luaResult = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int GetRegionID(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -746,30 +679,27 @@ public class CGamePathFinderWrap
 			float z = (float)LuaDLL.luaL_checknumber(L, 2);
 			int result = CGamePathFinder.GetRegionID(x, z);
 			LuaDLL.lua_pushinteger(L, result);
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_IMPORT_NAME(IntPtr L)
 	{
-		int luaResult;
 		try
 		{
 			// The getter pushes a fresh constant string on every read. It does not consult any C#
 			// field.
 			LuaDLL.lua_pushstring(L, "AngelicaMobile");
-			luaResult = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			luaResult = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return luaResult;
 	}
 }
