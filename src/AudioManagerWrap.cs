@@ -48,19 +48,17 @@ public class AudioManagerWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int Setup(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			audioManager.Setup();
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -69,20 +67,18 @@ public class AudioManagerWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SetLinster(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			UnityEngine.GameObject l = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
 			audioManager.SetLinster(l);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -93,7 +89,6 @@ public class AudioManagerWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int Play3DSound(IntPtr L)
 	{
-		int result;
 		try
 		{
 			int num = LuaDLL.lua_gettop(L);
@@ -107,7 +102,7 @@ public class AudioManagerWrap
 				int n = audioManager.Play3DSound(name, worldPos);
 				// The returned integer is the handle that is3DSoundPlaying and Stop3DSound take.
 				LuaDLL.lua_pushinteger(L, n);
-				result = 1;
+				return 1;
 			}
 			else if (num == 4)
 			{
@@ -117,7 +112,7 @@ public class AudioManagerWrap
 				float volumscale = (float)LuaDLL.luaL_checknumber(L, 4);
 				int n2 = audioManager2.Play3DSound(name2, worldPos2, volumscale);
 				LuaDLL.lua_pushinteger(L, n2);
-				result = 1;
+				return 1;
 			}
 			else if (num == 5)
 			{
@@ -128,15 +123,14 @@ public class AudioManagerWrap
 				UnityEngine.Transform parent = (UnityEngine.Transform)ToLua.CheckObject<UnityEngine.Transform>(L, 5);
 				int n3 = audioManager3.Play3DSound(name3, worldPos3, volumscale2, parent);
 				LuaDLL.lua_pushinteger(L, n3);
-				result = 1;
+				return 1;
 			}
 			else
 			{
 				// Any count outside 3 to 6 raises a Lua error naming the method.
 				if (num != 6)
 				{
-					result = LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.Play3DSound");
-					return result;
+					return LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.Play3DSound");
 				}
 				AudioManager audioManager4 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 				string name4 = ToLua.CheckString(L, 2);
@@ -146,20 +140,18 @@ public class AudioManagerWrap
 				float lifetime = (float)LuaDLL.luaL_checknumber(L, 6);
 				int n4 = audioManager4.Play3DSound(name4, worldPos4, volumscale3, parent2, lifetime);
 				LuaDLL.lua_pushinteger(L, n4);
-				result = 1;
+				return 1;
 			}
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int is3DSoundPlaying(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -168,32 +160,29 @@ public class AudioManagerWrap
 			int n = (int)LuaDLL.luaL_checknumber(L, 2);
 			bool b = audioManager.is3DSoundPlaying(n);
 			LuaDLL.lua_pushboolean(L, b);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int Stop3DSound(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			int n = (int)LuaDLL.luaL_checknumber(L, 2);
 			audioManager.Stop3DSound(n);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -202,7 +191,6 @@ public class AudioManagerWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int PlayBGM(IntPtr L)
 	{
-		int result;
 		try
 		{
 			int num = LuaDLL.lua_gettop(L);
@@ -211,7 +199,7 @@ public class AudioManagerWrap
 				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 				string name = ToLua.CheckString(L, 2);
 				audioManager.PlayBGM(name);
-				result = 0;
+				return 0;
 			}
 			else if (num == 3)
 			{
@@ -219,24 +207,22 @@ public class AudioManagerWrap
 				string name2 = ToLua.CheckString(L, 2);
 				float volumscale = (float)LuaDLL.luaL_checknumber(L, 3);
 				audioManager2.PlayBGM(name2, volumscale);
-				result = 0;
+				return 0;
 			}
 			else
 			{
-				result = LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.PlayBGM");
+				return LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.PlayBGM");
 			}
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int StopBGM(IntPtr L)
 	{
-		int result;
 		try
 		{
 			// The boolean is required; omitting it is an argument-count error, not a default.
@@ -244,19 +230,17 @@ public class AudioManagerWrap
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			bool resetBGM = LuaDLL.luaL_checkboolean(L, 2);
 			audioManager.StopBGM(resetBGM);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int PlayAmb(IntPtr L)
 	{
-		int result;
 		try
 		{
 			// Same count-based overload choice as PlayBGM.
@@ -266,7 +250,7 @@ public class AudioManagerWrap
 				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 				string name = ToLua.CheckString(L, 2);
 				audioManager.PlayAmb(name);
-				result = 0;
+				return 0;
 			}
 			else if (num == 3)
 			{
@@ -274,91 +258,82 @@ public class AudioManagerWrap
 				string name2 = ToLua.CheckString(L, 2);
 				float volumscale = (float)LuaDLL.luaL_checknumber(L, 3);
 				audioManager2.PlayAmb(name2, volumscale);
-				result = 0;
+				return 0;
 			}
 			else
 			{
-				result = LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.PlayAmb");
+				return LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.PlayAmb");
 			}
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int StopAmb(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			audioManager.StopAmb();
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int PlayUISound(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			string name = ToLua.CheckString(L, 2);
 			audioManager.PlayUISound(name);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int StopUISound(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			audioManager.StopUISound();
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int Release(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			audioManager.Release();
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -368,7 +343,6 @@ public class AudioManagerWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int op_Equality(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -376,13 +350,12 @@ public class AudioManagerWrap
 			UnityEngine.Object y = (UnityEngine.Object)ToLua.ToObject(L, 2);
 			bool b = x == y;
 			LuaDLL.lua_pushboolean(L, b);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -392,7 +365,6 @@ public class AudioManagerWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_maxVolume(IntPtr L)
 	{
-		int result;
 		object obj = null;
 		try
 		{
@@ -400,37 +372,33 @@ public class AudioManagerWrap
 			AudioManager audioManager = (AudioManager)obj;
 			float maxVolume = audioManager.maxVolume;
 			LuaDLL.lua_pushnumber(L, (double)maxVolume);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index maxVolume on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index maxVolume on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_Instance(IntPtr L)
 	{
-		int result;
 		try
 		{
 			// The cast selects the UnityEngine.Object overload of Push, so a destroyed instance
 			// reaches Lua as Unity defines null.
 			ToLua.Push(L, (UnityEngine.Object)AudioManager.Instance);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, null, null);
+			return LuaDLL.toluaL_exception(L, e, null, null);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_isMuteBGM(IntPtr L)
 	{
-		int result;
 		object obj = null;
 		try
 		{
@@ -438,19 +406,17 @@ public class AudioManagerWrap
 			AudioManager audioManager = (AudioManager)obj;
 			bool isMuteBGM = audioManager.isMuteBGM;
 			LuaDLL.lua_pushboolean(L, isMuteBGM);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteBGM on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteBGM on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_BGMName(IntPtr L)
 	{
-		int result;
 		object obj = null;
 		try
 		{
@@ -460,19 +426,17 @@ public class AudioManagerWrap
 			// The name string goes to Lua unchanged; what a null value becomes depends on
 			// lua_pushstring.
 			LuaDLL.lua_pushstring(L, bGMName);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index BGMName on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index BGMName on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_AMBName(IntPtr L)
 	{
-		int result;
 		object obj = null;
 		try
 		{
@@ -480,19 +444,17 @@ public class AudioManagerWrap
 			AudioManager audioManager = (AudioManager)obj;
 			string aMBName = audioManager.AMBName;
 			LuaDLL.lua_pushstring(L, aMBName);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index AMBName on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index AMBName on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_isMuteSoundEffect(IntPtr L)
 	{
-		int result;
 		object obj = null;
 		try
 		{
@@ -500,13 +462,12 @@ public class AudioManagerWrap
 			AudioManager audioManager = (AudioManager)obj;
 			bool isMuteSoundEffect = audioManager.isMuteSoundEffect;
 			LuaDLL.lua_pushboolean(L, isMuteSoundEffect);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteSoundEffect on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteSoundEffect on a nil value");
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -516,7 +477,6 @@ public class AudioManagerWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_maxVolume(IntPtr L)
 	{
-		int result;
 		object obj = null;
 		try
 		{
@@ -526,19 +486,17 @@ public class AudioManagerWrap
 			// beyond float is lost.
 			float maxVolume = (float)LuaDLL.luaL_checknumber(L, 2);
 			audioManager.maxVolume = maxVolume;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index maxVolume on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index maxVolume on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_isMuteBGM(IntPtr L)
 	{
-		int result;
 		object obj = null;
 		try
 		{
@@ -547,19 +505,17 @@ public class AudioManagerWrap
 			// luaL_checkboolean requires a real boolean here.
 			bool isMuteBGM = LuaDLL.luaL_checkboolean(L, 2);
 			audioManager.isMuteBGM = isMuteBGM;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteBGM on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteBGM on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_isMuteSoundEffect(IntPtr L)
 	{
-		int result;
 		object obj = null;
 		try
 		{
@@ -567,12 +523,11 @@ public class AudioManagerWrap
 			AudioManager audioManager = (AudioManager)obj;
 			bool isMuteSoundEffect = LuaDLL.luaL_checkboolean(L, 2);
 			audioManager.isMuteSoundEffect = isMuteSoundEffect;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteSoundEffect on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index isMuteSoundEffect on a nil value");
 		}
-		return result;
 	}
 }
