@@ -71,8 +71,8 @@ public class AudioManagerWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
-			UnityEngine.GameObject l = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
-			audioManager.SetLinster(l);
+			UnityEngine.GameObject listenerOwner = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
+			audioManager.SetLinster(listenerOwner);
 			return 0;
 		}
 		catch (Exception e)
@@ -91,55 +91,55 @@ public class AudioManagerWrap
 	{
 		try
 		{
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 3)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 3)
 			{
 				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 				string name = ToLua.CheckString(L, 2);
 				// ToVector3 does not check its argument the way the Check* calls do, so a
 				// non-vector here is not reported by this line.
 				UnityEngine.Vector3 worldPos = ToLua.ToVector3(L, 3);
-				int n = audioManager.Play3DSound(name, worldPos);
+				int handle = audioManager.Play3DSound(name, worldPos);
 				// The returned integer is the handle that is3DSoundPlaying and Stop3DSound take.
-				LuaDLL.lua_pushinteger(L, n);
+				LuaDLL.lua_pushinteger(L, handle);
 				return 1;
 			}
-			else if (num == 4)
+			else if (count == 4)
 			{
-				AudioManager audioManager2 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
-				string name2 = ToLua.CheckString(L, 2);
-				UnityEngine.Vector3 worldPos2 = ToLua.ToVector3(L, 3);
+				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name = ToLua.CheckString(L, 2);
+				UnityEngine.Vector3 worldPos = ToLua.ToVector3(L, 3);
 				float volumscale = (float)LuaDLL.luaL_checknumber(L, 4);
-				int n2 = audioManager2.Play3DSound(name2, worldPos2, volumscale);
-				LuaDLL.lua_pushinteger(L, n2);
+				int handle = audioManager.Play3DSound(name, worldPos, volumscale);
+				LuaDLL.lua_pushinteger(L, handle);
 				return 1;
 			}
-			else if (num == 5)
+			else if (count == 5)
 			{
-				AudioManager audioManager3 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
-				string name3 = ToLua.CheckString(L, 2);
-				UnityEngine.Vector3 worldPos3 = ToLua.ToVector3(L, 3);
-				float volumscale2 = (float)LuaDLL.luaL_checknumber(L, 4);
+				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name = ToLua.CheckString(L, 2);
+				UnityEngine.Vector3 worldPos = ToLua.ToVector3(L, 3);
+				float volumscale = (float)LuaDLL.luaL_checknumber(L, 4);
 				UnityEngine.Transform parent = (UnityEngine.Transform)ToLua.CheckObject<UnityEngine.Transform>(L, 5);
-				int n3 = audioManager3.Play3DSound(name3, worldPos3, volumscale2, parent);
-				LuaDLL.lua_pushinteger(L, n3);
+				int handle = audioManager.Play3DSound(name, worldPos, volumscale, parent);
+				LuaDLL.lua_pushinteger(L, handle);
 				return 1;
 			}
 			else
 			{
 				// Any count outside 3 to 6 raises a Lua error naming the method.
-				if (num != 6)
+				if (count != 6)
 				{
 					return LuaDLL.luaL_throw(L, "invalid arguments to method: AudioManager.Play3DSound");
 				}
-				AudioManager audioManager4 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
-				string name4 = ToLua.CheckString(L, 2);
-				UnityEngine.Vector3 worldPos4 = ToLua.ToVector3(L, 3);
-				float volumscale3 = (float)LuaDLL.luaL_checknumber(L, 4);
-				UnityEngine.Transform parent2 = (UnityEngine.Transform)ToLua.CheckObject<UnityEngine.Transform>(L, 5);
+				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name = ToLua.CheckString(L, 2);
+				UnityEngine.Vector3 worldPos = ToLua.ToVector3(L, 3);
+				float volumscale = (float)LuaDLL.luaL_checknumber(L, 4);
+				UnityEngine.Transform parent = (UnityEngine.Transform)ToLua.CheckObject<UnityEngine.Transform>(L, 5);
 				float lifetime = (float)LuaDLL.luaL_checknumber(L, 6);
-				int n4 = audioManager4.Play3DSound(name4, worldPos4, volumscale3, parent2, lifetime);
-				LuaDLL.lua_pushinteger(L, n4);
+				int handle = audioManager.Play3DSound(name, worldPos, volumscale, parent, lifetime);
+				LuaDLL.lua_pushinteger(L, handle);
 				return 1;
 			}
 		}
@@ -157,9 +157,9 @@ public class AudioManagerWrap
 			ToLua.CheckArgsCount(L, 2);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 			// A Lua number is truncated toward zero, so 2.9 becomes handle 2.
-			int n = (int)LuaDLL.luaL_checknumber(L, 2);
-			bool b = audioManager.is3DSoundPlaying(n);
-			LuaDLL.lua_pushboolean(L, b);
+			int handle = (int)LuaDLL.luaL_checknumber(L, 2);
+			bool playing = audioManager.is3DSoundPlaying(handle);
+			LuaDLL.lua_pushboolean(L, playing);
 			return 1;
 		}
 		catch (Exception e)
@@ -175,8 +175,8 @@ public class AudioManagerWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
-			int n = (int)LuaDLL.luaL_checknumber(L, 2);
-			audioManager.Stop3DSound(n);
+			int handle = (int)LuaDLL.luaL_checknumber(L, 2);
+			audioManager.Stop3DSound(handle);
 			return 0;
 		}
 		catch (Exception e)
@@ -193,20 +193,20 @@ public class AudioManagerWrap
 	{
 		try
 		{
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 2)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 2)
 			{
 				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 				string name = ToLua.CheckString(L, 2);
 				audioManager.PlayBGM(name);
 				return 0;
 			}
-			else if (num == 3)
+			else if (count == 3)
 			{
-				AudioManager audioManager2 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
-				string name2 = ToLua.CheckString(L, 2);
+				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name = ToLua.CheckString(L, 2);
 				float volumscale = (float)LuaDLL.luaL_checknumber(L, 3);
-				audioManager2.PlayBGM(name2, volumscale);
+				audioManager.PlayBGM(name, volumscale);
 				return 0;
 			}
 			else
@@ -244,20 +244,20 @@ public class AudioManagerWrap
 		try
 		{
 			// Same count-based overload choice as PlayBGM.
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 2)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 2)
 			{
 				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
 				string name = ToLua.CheckString(L, 2);
 				audioManager.PlayAmb(name);
 				return 0;
 			}
-			else if (num == 3)
+			else if (count == 3)
 			{
-				AudioManager audioManager2 = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
-				string name2 = ToLua.CheckString(L, 2);
+				AudioManager audioManager = (AudioManager)ToLua.CheckObject<AudioManager>(L, 1);
+				string name = ToLua.CheckString(L, 2);
 				float volumscale = (float)LuaDLL.luaL_checknumber(L, 3);
-				audioManager2.PlayAmb(name2, volumscale);
+				audioManager.PlayAmb(name, volumscale);
 				return 0;
 			}
 			else
