@@ -40,7 +40,6 @@ public class UIWorldMapWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int MoveTo(IntPtr L)
 	{
-		int result;
 		try
 		{
 			// The count includes self, so scripts must call map:MoveTo(). Calling map.MoveTo()
@@ -48,78 +47,70 @@ public class UIWorldMapWrap
 			ToLua.CheckArgsCount(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			uIWorldMap.MoveTo();
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
 			// Exceptions are turned into Lua errors here rather than left to unwind through the
 			// native Lua frame that called in.
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int setTargetPos(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
 			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			UnityEngine.Vector3 vector = ToLua.ToVector3(L, 2);
 			uIWorldMap.setTargetPos(vector);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int setTargetPosNow(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
 			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			UnityEngine.Vector3 pPos = ToLua.ToVector3(L, 2);
 			uIWorldMap.setTargetPosNow(pPos);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SetLightPos(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
 			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			UnityEngine.Vector3 pos = ToLua.ToVector3(L, 2);
 			uIWorldMap.SetLightPos(pos);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int SetFogofWarState(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -128,19 +119,17 @@ public class UIWorldMapWrap
 			// being read as truthy.
 			bool flag = LuaDLL.luaL_checkboolean(L, 2);
 			uIWorldMap.SetFogofWarState(flag);
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int worldPosTolocal(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -149,19 +138,17 @@ public class UIWorldMapWrap
 			// Exactly one value is returned: the converted position as a Lua Vector3.
 			UnityEngine.Vector3 d = uIWorldMap.worldPosTolocal(pos);
 			ToLua.Push(L, d);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int op_Equality(IntPtr L)
 	{
-		int result;
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
@@ -172,13 +159,12 @@ public class UIWorldMapWrap
 			UnityEngine.Object y = (UnityEngine.Object)ToLua.ToObject(L, 2);
 			bool b = x == y;
 			LuaDLL.lua_pushboolean(L, b);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e);
+			return LuaDLL.toluaL_exception(L, e);
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
@@ -187,67 +173,60 @@ public class UIWorldMapWrap
 		// obj is declared outside the try so the catch can pass it on. When self is nil, the cast
 		// yields null, the member access throws, and the nil-index message below is reported.
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			bool mNeedMove = uIWorldMap.mNeedMove;
 			LuaDLL.lua_pushboolean(L, mNeedMove);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index mNeedMove on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index mNeedMove on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_BasePoint(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			UnityEngine.Vector3 basePoint = uIWorldMap.BasePoint;
 			ToLua.Push(L, basePoint);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index BasePoint on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index BasePoint on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_BaseRotate(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			UnityEngine.Vector3 baseRotate = uIWorldMap.BaseRotate;
 			ToLua.Push(L, baseRotate);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index BaseRotate on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index BaseRotate on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_ScaleSpeed(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
@@ -257,80 +236,72 @@ public class UIWorldMapWrap
 			// wrote 0.1 reads back about 0.10000000149011612, so equality tests against the
 			// literal fail.
 			LuaDLL.lua_pushnumber(L, (double)scaleSpeed);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index ScaleSpeed on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index ScaleSpeed on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_MaxScale(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			float maxScale = uIWorldMap.MaxScale;
 			LuaDLL.lua_pushnumber(L, (double)maxScale);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index MaxScale on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index MaxScale on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_MinScale(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			float minScale = uIWorldMap.MinScale;
 			LuaDLL.lua_pushnumber(L, (double)minScale);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index MinScale on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index MinScale on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_speed(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			float speed = uIWorldMap.speed;
 			LuaDLL.lua_pushnumber(L, (double)speed);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index speed on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index speed on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_MapMinPos(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
@@ -339,40 +310,36 @@ public class UIWorldMapWrap
 			// rotation. A Vector3 passed from Lua loses its z component.
 			UnityEngine.Vector2 mapMinPos = uIWorldMap.MapMinPos;
 			ToLua.Push(L, mapMinPos);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index MapMinPos on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index MapMinPos on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int get_MapMaxPos(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			UnityEngine.Vector2 mapMaxPos = uIWorldMap.MapMaxPos;
 			ToLua.Push(L, mapMaxPos);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index MapMaxPos on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index MapMaxPos on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_mNeedMove(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
@@ -381,60 +348,54 @@ public class UIWorldMapWrap
 			// object type throws InvalidCastException, which is reported like the nil case.
 			bool mNeedMove = LuaDLL.luaL_checkboolean(L, 2);
 			uIWorldMap.mNeedMove = mNeedMove;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index mNeedMove on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index mNeedMove on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_BasePoint(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			UnityEngine.Vector3 basePoint = ToLua.ToVector3(L, 2);
 			uIWorldMap.BasePoint = basePoint;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index BasePoint on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index BasePoint on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_BaseRotate(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			UnityEngine.Vector3 baseRotate = ToLua.ToVector3(L, 2);
 			uIWorldMap.BaseRotate = baseRotate;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index BaseRotate on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index BaseRotate on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_ScaleSpeed(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
@@ -443,20 +404,18 @@ public class UIWorldMapWrap
 			// become infinity, and 0.1 is stored as 0.100000001.
 			float scaleSpeed = (float)LuaDLL.luaL_checknumber(L, 2);
 			uIWorldMap.ScaleSpeed = scaleSpeed;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index ScaleSpeed on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index ScaleSpeed on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_MaxScale(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
@@ -465,92 +424,83 @@ public class UIWorldMapWrap
 			// below MaxScale, so a script that changes both must keep them consistent itself.
 			float maxScale = (float)LuaDLL.luaL_checknumber(L, 2);
 			uIWorldMap.MaxScale = maxScale;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index MaxScale on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index MaxScale on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_MinScale(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			float minScale = (float)LuaDLL.luaL_checknumber(L, 2);
 			uIWorldMap.MinScale = minScale;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index MinScale on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index MinScale on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_speed(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			float speed = (float)LuaDLL.luaL_checknumber(L, 2);
 			uIWorldMap.speed = speed;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index speed on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index speed on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_MapMinPos(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			UnityEngine.Vector2 mapMinPos = ToLua.ToVector2(L, 2);
 			uIWorldMap.MapMinPos = mapMinPos;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index MapMinPos on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index MapMinPos on a nil value");
 		}
-		return result;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	private static int set_MapMaxPos(IntPtr L)
 	{
 		object obj = null;
-		int result;
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			UnityEngine.Vector2 mapMaxPos = ToLua.ToVector2(L, 2);
 			uIWorldMap.MapMaxPos = mapMaxPos;
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaDLL.toluaL_exception(L, e, obj, "attempt to index MapMaxPos on a nil value");
+			return LuaDLL.toluaL_exception(L, e, obj, "attempt to index MapMaxPos on a nil value");
 		}
-		return result;
 	}
 }
