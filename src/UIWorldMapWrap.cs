@@ -64,8 +64,8 @@ public class UIWorldMapWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
-			UnityEngine.Vector3 vector = ToLua.ToVector3(L, 2);
-			uIWorldMap.setTargetPos(vector);
+			UnityEngine.Vector3 pos = ToLua.ToVector3(L, 2);
+			uIWorldMap.setTargetPos(pos);
 			return 0;
 		}
 		catch (Exception e)
@@ -136,8 +136,8 @@ public class UIWorldMapWrap
 			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			UnityEngine.Vector3 pos = ToLua.ToVector3(L, 2);
 			// Exactly one value is returned: the converted position as a Lua Vector3.
-			UnityEngine.Vector3 d = uIWorldMap.worldPosTolocal(pos);
-			ToLua.Push(L, d);
+			UnityEngine.Vector3 localPos = uIWorldMap.worldPosTolocal(pos);
+			ToLua.Push(L, localPos);
 			return 1;
 		}
 		catch (Exception e)
