@@ -371,7 +371,7 @@ public class AudioManagerWrap
 			obj = ToLua.ToObject(L, 1);
 			AudioManager audioManager = (AudioManager)obj;
 			float maxVolume = audioManager.maxVolume;
-			LuaDLL.lua_pushnumber(L, (double)maxVolume);
+			LuaDLL.lua_pushnumber(L, maxVolume);
 			return 1;
 		}
 		catch (Exception e)

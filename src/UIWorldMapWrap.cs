@@ -235,7 +235,7 @@ public class UIWorldMapWrap
 			// Widening float to double is exact, but it exposes float rounding. A script that
 			// wrote 0.1 reads back about 0.10000000149011612, so equality tests against the
 			// literal fail.
-			LuaDLL.lua_pushnumber(L, (double)scaleSpeed);
+			LuaDLL.lua_pushnumber(L, scaleSpeed);
 			return 1;
 		}
 		catch (Exception e)
@@ -253,7 +253,7 @@ public class UIWorldMapWrap
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			float maxScale = uIWorldMap.MaxScale;
-			LuaDLL.lua_pushnumber(L, (double)maxScale);
+			LuaDLL.lua_pushnumber(L, maxScale);
 			return 1;
 		}
 		catch (Exception e)
@@ -271,7 +271,7 @@ public class UIWorldMapWrap
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			float minScale = uIWorldMap.MinScale;
-			LuaDLL.lua_pushnumber(L, (double)minScale);
+			LuaDLL.lua_pushnumber(L, minScale);
 			return 1;
 		}
 		catch (Exception e)
@@ -289,7 +289,7 @@ public class UIWorldMapWrap
 			obj = ToLua.ToObject(L, 1);
 			UIWorldMap uIWorldMap = (UIWorldMap)obj;
 			float speed = uIWorldMap.speed;
-			LuaDLL.lua_pushnumber(L, (double)speed);
+			LuaDLL.lua_pushnumber(L, speed);
 			return 1;
 		}
 		catch (Exception e)
