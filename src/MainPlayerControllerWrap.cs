@@ -77,13 +77,13 @@ public class MainPlayerControllerWrap
 			ToLua.CheckArgsCount(L, 7);
 			MainPlayerController obj = (MainPlayerController)ToLua.CheckObject<MainPlayerController>(L, 1);
 			long logicSerialId = LuaDLL.tolua_checkint64(L, 2);
-			string playerName = ToLua.CheckString(L, 3);
+			string prefabPath = ToLua.CheckString(L, 3);
 			Vector3 pos = ToLua.ToVector3(L, 4);
 			float angleDir = (float)LuaDLL.luaL_checknumber(L, 5);
-			// The Lua number is truncated toward zero by the cast, so 2.9 becomes state 2.
-			int vLogicState = (int)LuaDLL.luaL_checknumber(L, 6);
-			string resLogicPath = ToLua.CheckString(L, 7);
-			C3DCharacter o = obj.CreateByLogic(logicSerialId, playerName, pos, angleDir, vLogicState, resLogicPath);
+			// The Lua number is truncated toward zero by the cast, so 2.9 becomes cluster 2.
+			int animClusterID = (int)LuaDLL.luaL_checknumber(L, 6);
+			string initedAnimSet = ToLua.CheckString(L, 7);
+			C3DCharacter o = obj.CreateByLogic(logicSerialId, prefabPath, pos, angleDir, animClusterID, initedAnimSet);
 			ToLua.PushObject(L, o);
 			return 1;
 		}
@@ -121,10 +121,10 @@ public class MainPlayerControllerWrap
 			MainPlayerController obj = (MainPlayerController)ToLua.CheckObject<MainPlayerController>(L, 1);
 			Vector3 dir = ToLua.ToVector3(L, 2);
 			float distance = (float)LuaDLL.luaL_checknumber(L, 3);
-			float height = (float)LuaDLL.luaL_checknumber(L, 4);
-			// dir, distance and height go through unchanged. Any normalisation happens inside
+			float moveTime = (float)LuaDLL.luaL_checknumber(L, 4);
+			// dir, distance and moveTime go through unchanged. Any normalisation happens inside
 			// GetMoveDest.
-			Vector3 o = obj.GetMoveDest(dir, distance, height);
+			Vector3 o = obj.GetMoveDest(dir, distance, moveTime);
 			ToLua.Push(L, o);
 			return 1;
 		}
