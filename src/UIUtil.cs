@@ -61,8 +61,7 @@ public static class UIUtil
     public static string LoadSepFile(string file)
     {
         byte[] b = CGame.Instance.LoadSepFile(file);
-        string scriptStr = Encoding.UTF8.GetString(b);
-        return scriptStr;
+        return Encoding.UTF8.GetString(b);
     }
 
     public static string ReadFileAllText(string relativeFilePath)
@@ -85,7 +84,7 @@ public static class UIUtil
                 var prefab = ResourcesManager.Instance.LoadGameObject(path, AssetBundleSystem.AssetBundleUnloadMode.Early, false);
                 if (prefab != null)
                 {
-                    _goBgUI = GameObject.Instantiate(prefab) as GameObject;
+                    _goBgUI = GameObject.Instantiate(prefab);
                     ResourcesManager.Instance.UnLoadResource(prefab);
                 }
             }
