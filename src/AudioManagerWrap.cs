@@ -422,10 +422,10 @@ public class AudioManagerWrap
 		{
 			obj = ToLua.ToObject(L, 1);
 			AudioManager audioManager = (AudioManager)obj;
-			string bGMName = audioManager.BGMName;
+			string bgmName = audioManager.BGMName;
 			// The name string goes to Lua unchanged; what a null value becomes depends on
 			// lua_pushstring.
-			LuaDLL.lua_pushstring(L, bGMName);
+			LuaDLL.lua_pushstring(L, bgmName);
 			return 1;
 		}
 		catch (Exception e)
@@ -442,8 +442,8 @@ public class AudioManagerWrap
 		{
 			obj = ToLua.ToObject(L, 1);
 			AudioManager audioManager = (AudioManager)obj;
-			string aMBName = audioManager.AMBName;
-			LuaDLL.lua_pushstring(L, aMBName);
+			string ambName = audioManager.AMBName;
+			LuaDLL.lua_pushstring(L, ambName);
 			return 1;
 		}
 		catch (Exception e)

@@ -45,8 +45,8 @@ public class UIWorldMapWrap
 			// The count includes self, so scripts must call map:MoveTo(). Calling map.MoveTo()
 			// passes 0 arguments and fails the check.
 			ToLua.CheckArgsCount(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
-			uIWorldMap.MoveTo();
+			UIWorldMap worldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
+			worldMap.MoveTo();
 			return 0;
 		}
 		catch (Exception e)
@@ -63,9 +63,9 @@ public class UIWorldMapWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
+			UIWorldMap worldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			UnityEngine.Vector3 pos = ToLua.ToVector3(L, 2);
-			uIWorldMap.setTargetPos(pos);
+			worldMap.setTargetPos(pos);
 			return 0;
 		}
 		catch (Exception e)
@@ -80,9 +80,9 @@ public class UIWorldMapWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
+			UIWorldMap worldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			UnityEngine.Vector3 pPos = ToLua.ToVector3(L, 2);
-			uIWorldMap.setTargetPosNow(pPos);
+			worldMap.setTargetPosNow(pPos);
 			return 0;
 		}
 		catch (Exception e)
@@ -97,9 +97,9 @@ public class UIWorldMapWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
+			UIWorldMap worldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			UnityEngine.Vector3 pos = ToLua.ToVector3(L, 2);
-			uIWorldMap.SetLightPos(pos);
+			worldMap.SetLightPos(pos);
 			return 0;
 		}
 		catch (Exception e)
@@ -114,11 +114,11 @@ public class UIWorldMapWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
+			UIWorldMap worldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			// The argument must be an actual boolean. A number or nil raises an error instead of
 			// being read as truthy.
 			bool flag = LuaDLL.luaL_checkboolean(L, 2);
-			uIWorldMap.SetFogofWarState(flag);
+			worldMap.SetFogofWarState(flag);
 			return 0;
 		}
 		catch (Exception e)
@@ -133,10 +133,10 @@ public class UIWorldMapWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			UIWorldMap uIWorldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
+			UIWorldMap worldMap = (UIWorldMap)ToLua.CheckObject<UIWorldMap>(L, 1);
 			UnityEngine.Vector3 pos = ToLua.ToVector3(L, 2);
 			// Exactly one value is returned: the converted position as a Lua Vector3.
-			UnityEngine.Vector3 localPos = uIWorldMap.worldPosTolocal(pos);
+			UnityEngine.Vector3 localPos = worldMap.worldPosTolocal(pos);
 			ToLua.Push(L, localPos);
 			return 1;
 		}
@@ -176,8 +176,8 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
-			bool mNeedMove = uIWorldMap.mNeedMove;
+			UIWorldMap worldMap = (UIWorldMap)obj;
+			bool mNeedMove = worldMap.mNeedMove;
 			LuaDLL.lua_pushboolean(L, mNeedMove);
 			return 1;
 		}
@@ -194,8 +194,8 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
-			UnityEngine.Vector3 basePoint = uIWorldMap.BasePoint;
+			UIWorldMap worldMap = (UIWorldMap)obj;
+			UnityEngine.Vector3 basePoint = worldMap.BasePoint;
 			ToLua.Push(L, basePoint);
 			return 1;
 		}
@@ -212,8 +212,8 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
-			UnityEngine.Vector3 baseRotate = uIWorldMap.BaseRotate;
+			UIWorldMap worldMap = (UIWorldMap)obj;
+			UnityEngine.Vector3 baseRotate = worldMap.BaseRotate;
 			ToLua.Push(L, baseRotate);
 			return 1;
 		}
@@ -230,8 +230,8 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
-			float scaleSpeed = uIWorldMap.ScaleSpeed;
+			UIWorldMap worldMap = (UIWorldMap)obj;
+			float scaleSpeed = worldMap.ScaleSpeed;
 			// Widening float to double is exact, but it exposes float rounding. A script that
 			// wrote 0.1 reads back about 0.10000000149011612, so equality tests against the
 			// literal fail.
@@ -251,8 +251,8 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
-			float maxScale = uIWorldMap.MaxScale;
+			UIWorldMap worldMap = (UIWorldMap)obj;
+			float maxScale = worldMap.MaxScale;
 			LuaDLL.lua_pushnumber(L, maxScale);
 			return 1;
 		}
@@ -269,8 +269,8 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
-			float minScale = uIWorldMap.MinScale;
+			UIWorldMap worldMap = (UIWorldMap)obj;
+			float minScale = worldMap.MinScale;
 			LuaDLL.lua_pushnumber(L, minScale);
 			return 1;
 		}
@@ -287,8 +287,8 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
-			float speed = uIWorldMap.speed;
+			UIWorldMap worldMap = (UIWorldMap)obj;
+			float speed = worldMap.speed;
 			LuaDLL.lua_pushnumber(L, speed);
 			return 1;
 		}
@@ -305,10 +305,10 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			// MapMinPos and MapMaxPos cross as Vector2, unlike the Vector3 base point and
 			// rotation. A Vector3 passed from Lua loses its z component.
-			UnityEngine.Vector2 mapMinPos = uIWorldMap.MapMinPos;
+			UnityEngine.Vector2 mapMinPos = worldMap.MapMinPos;
 			ToLua.Push(L, mapMinPos);
 			return 1;
 		}
@@ -325,8 +325,8 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
-			UnityEngine.Vector2 mapMaxPos = uIWorldMap.MapMaxPos;
+			UIWorldMap worldMap = (UIWorldMap)obj;
+			UnityEngine.Vector2 mapMaxPos = worldMap.MapMaxPos;
 			ToLua.Push(L, mapMaxPos);
 			return 1;
 		}
@@ -343,11 +343,11 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			// Setters index self with ToObject and a plain cast rather than a type check. A wrong
 			// object type throws InvalidCastException, which is reported like the nil case.
 			bool mNeedMove = LuaDLL.luaL_checkboolean(L, 2);
-			uIWorldMap.mNeedMove = mNeedMove;
+			worldMap.mNeedMove = mNeedMove;
 			return 0;
 		}
 		catch (Exception e)
@@ -363,9 +363,9 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			UnityEngine.Vector3 basePoint = ToLua.ToVector3(L, 2);
-			uIWorldMap.BasePoint = basePoint;
+			worldMap.BasePoint = basePoint;
 			return 0;
 		}
 		catch (Exception e)
@@ -381,9 +381,9 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			UnityEngine.Vector3 baseRotate = ToLua.ToVector3(L, 2);
-			uIWorldMap.BaseRotate = baseRotate;
+			worldMap.BaseRotate = baseRotate;
 			return 0;
 		}
 		catch (Exception e)
@@ -399,11 +399,11 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			// Lua numbers are doubles and are narrowed to float here. Values beyond float range
 			// become infinity, and 0.1 is stored as 0.100000001.
 			float scaleSpeed = (float)LuaDLL.luaL_checknumber(L, 2);
-			uIWorldMap.ScaleSpeed = scaleSpeed;
+			worldMap.ScaleSpeed = scaleSpeed;
 			return 0;
 		}
 		catch (Exception e)
@@ -419,11 +419,11 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			// MaxScale and MinScale are stored independently. Nothing here keeps MinScale at or
 			// below MaxScale, so a script that changes both must keep them consistent itself.
 			float maxScale = (float)LuaDLL.luaL_checknumber(L, 2);
-			uIWorldMap.MaxScale = maxScale;
+			worldMap.MaxScale = maxScale;
 			return 0;
 		}
 		catch (Exception e)
@@ -439,9 +439,9 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			float minScale = (float)LuaDLL.luaL_checknumber(L, 2);
-			uIWorldMap.MinScale = minScale;
+			worldMap.MinScale = minScale;
 			return 0;
 		}
 		catch (Exception e)
@@ -457,9 +457,9 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			float speed = (float)LuaDLL.luaL_checknumber(L, 2);
-			uIWorldMap.speed = speed;
+			worldMap.speed = speed;
 			return 0;
 		}
 		catch (Exception e)
@@ -475,9 +475,9 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			UnityEngine.Vector2 mapMinPos = ToLua.ToVector2(L, 2);
-			uIWorldMap.MapMinPos = mapMinPos;
+			worldMap.MapMinPos = mapMinPos;
 			return 0;
 		}
 		catch (Exception e)
@@ -493,9 +493,9 @@ public class UIWorldMapWrap
 		try
 		{
 			obj = ToLua.ToObject(L, 1);
-			UIWorldMap uIWorldMap = (UIWorldMap)obj;
+			UIWorldMap worldMap = (UIWorldMap)obj;
 			UnityEngine.Vector2 mapMaxPos = ToLua.ToVector2(L, 2);
-			uIWorldMap.MapMaxPos = mapMaxPos;
+			worldMap.MapMaxPos = mapMaxPos;
 			return 0;
 		}
 		catch (Exception e)
