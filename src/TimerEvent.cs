@@ -244,7 +244,7 @@ public class LuaSkillTimerEvent : TimerEvent, INoKeyPoolObj
         onTime = null;
         if (onKill != null)
         {
-            onKill.Dispose(); ;
+            onKill.Dispose();
         }
         onKill = null;
 
